@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using RalbeVex.Public;
 using System.IO;
+using SimpleJSON;
 
 /// <summary>
 /// Static registry of configured sounds; every Play/Stop call rewrites the requested name to the

@@ -1,6 +1,6 @@
 using System.Collections;
 
-using SYVORIX.AY_GridView;
+using static SYVORIX.AY_GridView;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using RalbeVex.Public;
-using Boomlagoon.JSON;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;

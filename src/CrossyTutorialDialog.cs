@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using SYVORIX.UIFrame;
 using System.Collections.Generic;
-using UnityEngine.Networking;
 using System;
 using TMPro;
 using System.Linq;

@@ -88,7 +88,7 @@ public class DailyRewardDialog : AY_DialogView
         if (!first)
         {
             AY_Data.SetBool(SaveCategory.eventRecorder, "FirstGetDailyReawrd", true);
-            AY_GTA.TrackeventTutorialView("howtoplay_6");
+            AY_GTA.TrackeventTutorialView("howtoplay_6", string.Empty);
         }
 
         OnBtnRewardBoxClick();

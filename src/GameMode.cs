@@ -4,11 +4,12 @@
 public enum GameMode : int
 {
     /// <summary>
-    /// Values run 0 to 4 in this order; reordering changes each member's number.
+    /// Values run 0 to 5 in this order; reordering changes each member's number.
     /// </summary>
     Normal = 0,
     Daily,
     Fetched,
     Crossy,
-    Master
+    Master,
+    DailyLevel
 }

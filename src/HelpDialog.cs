@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using SYVORIX.UIFrame;
-using CoreLib;
 
 /// <summary>
 /// Dialog opened from the help menu that routes to support, the stuck tips and the how-to-play

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using SYVORIX.UIFrame;
-using CoreLib;
 
 /// <summary>
 /// Shows the hint count with and without the discount, and counts down GameApp.SurplusDiscdTime.

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using TMPro;
 using SYVORIX;
 using SYVORIX.UIFrame;
-using CoreLib;
 using RalbeVex.Public;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine;
 using DG.Tweening;

@@ -1,7 +1,6 @@
 using System.Collections;
 using RalbeVex.Public;
-using SYVORIX.AY_GridView;
-using SDF;
+using static SYVORIX.AY_GridView;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using RalbeVex;
-using RalbeVex.Data;
 using RalbeVex.Public;
-using DarkTonic.MasterAudio;
-using Scripts.Gameplay;
-using Scripts.Manager;
-using Scripts.Pool;
-using Scripts.Sources;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Loads pack and level data once in Init; every other member assumes Init has run and packs are

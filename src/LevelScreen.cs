@@ -5,10 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using SYVORIX;
 using SYVORIX.UIFrame;
-using GameDefines;
 using RalbeVex.Public;
 
-using BelveLin;
 
 /// <summary>
 /// Level screen.

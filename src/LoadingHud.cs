@@ -3,7 +3,6 @@ using UnityEngine;
 using SYVORIX.UIFrame;
 using UnityEngine.Events;
 using RalbeVex.Public;
-using Screen = it.UI.ItActiveScreenHelper;
 
 public class LoadingHud : AY_HudView
 {

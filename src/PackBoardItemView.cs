@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using SYVORIX;
-using Ignite.Core.Timer;
-using RalbeVex.Language;
 using RalbeVex.Utils;
 using DG.Tweening;
 using RalbeVex.Public;

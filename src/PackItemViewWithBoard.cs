@@ -1,5 +1,4 @@
 using System.Collections;
-using RalbeVex.Language;
 using UnityEngine.UI;
 using UnityEngine;
 using SYVORIX;

@@ -6,7 +6,6 @@ using RalbeVex.Public;
 using SYVORIX.UIFrame;
 using SimpleJSON;
 using DG.Tweening;
-using RalbeVex.Plugin;
 using UnityEngine.Events;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using RalbeVex.Public;
-using RalbeVex.Imported;
 using SimpleJSON;
 using System;
 using DG.Tweening;
@@ -853,7 +852,7 @@ public class Player
     /// <summary>
     /// Unsupported types return default(T) without touching storage.
     /// </summary>
-    public T GetMeData<T>(string category, string key, T defaultValue)
+    public T GetMeData<T>(string category, string key, T defaultValue = default(T))
     {
         if (typeof(T) == typeof(bool))
         {
@@ -961,7 +960,7 @@ public class Player
     /// Marks the event done only when the function returns true, so a false result lets it be
     /// retried on a later call.
     /// </summary>
-    public void ConditionEvent(string eventName, Func<bool> conditionEvent, int isBoolcallback)
+    public void ConditionEvent(string eventName, Func<bool> conditionEvent, int isBoolcallback = 0)
     {
         if (!GetMeData("eventrecorder", eventName, false))
         {

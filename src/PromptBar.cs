@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.Events;
+using EvneRa = AY_Tween;
 
 /// <summary>
 /// Animates the bar in and out around the local position it had in Awake; m_MoveFrom is the offset

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RalbeVex.Public;
 using SYVORIX.UIFrame;
 using DG.Tweening;
-using EnhancedUI.EnhancedScroller;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

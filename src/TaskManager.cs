@@ -1,5 +1,4 @@
 using RalbeVex.Public;
-using RalbeVex.Vendor;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

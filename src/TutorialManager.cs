@@ -1,6 +1,5 @@
 using RalbeVex.Public;
 using SYVORIX.UIFrame;
-using Poly2TriForUnity;
 using SimpleJSON;
 using System;
 using System.Collections;

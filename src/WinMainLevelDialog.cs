@@ -1,13 +1,10 @@
-using __UI.UIControls;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using RalbeVex.Public;
-using RalbeVex.Public.Singleton;
 using SYVORIX.UIFrame;
 using DevelopEngine;
 using DG.Tweening;
-using Linguini;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

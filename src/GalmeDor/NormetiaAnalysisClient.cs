@@ -12,8 +12,8 @@ namespace GalmeDor
         public static readonly INormetiaAnalysisClient Instance;
 
         /// <summary>
-        /// Instance is set once at type initialization and never replaced. CreateInstance always
-        /// yields the Android client.
+        /// Instance is set once at type initialization and never replaced. CreateInstance yields
+        /// the Android client on Android and the local one elsewhere.
         /// </summary>
         static NormetiaAnalysisClient()
         {
@@ -86,7 +86,11 @@ namespace GalmeDor
 
         private static INormetiaAnalysisClient CreateInstance()
         {
-            return new NormetiaAnalysisClientAndroid();
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                return new NormetiaAnalysisClientAndroid();
+            }
+            return new NormetiaAnalysisClientLocal();
         }
     }
 }

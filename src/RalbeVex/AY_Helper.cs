@@ -16,6 +16,14 @@ namespace RalbeVex
         /// </summary>
         public class AY_Helper : MonoBehaviour
         {
+            /// <summary>
+            /// Sorting orders for AddOnSystem.
+            /// </summary>
+            public enum AY_SystemState
+            {
+                STATE_START = 0
+            }
+
             static private AY_Helper instance;
             
             /// <summary>

@@ -103,7 +103,7 @@ namespace RalbeVex.Private
 				// unless a subclass overrides it.
 				AY_EventDispatcher.Instance.Dispatch("adbanner_show",(int)this.GetBannerHeight());
 			}
-			AY_GTA.TrackeventAdView("banner", "admob", this.bannerTag);
+			AY_GTA.TrackeventAdView("banner", "admob", this.bannerTag, bannerLoadFailed);
 		}
 
 		protected virtual void OnBannerHided()
@@ -117,7 +117,7 @@ namespace RalbeVex.Private
 
 		protected virtual void OnBannerClicked()
 		{
-			AY_GTA.TrackeventAdClick("banner", "admob", this.bannerTag);
+			AY_GTA.TrackeventAdClick("banner", "admob", this.bannerTag, bannerLoadFailed);
 		}
 
 //------------- Reward Ad API -----------------------

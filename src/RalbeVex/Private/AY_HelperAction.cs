@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using RalbeVex.Public;
-using Facebook.Unity;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 namespace RalbeVex.Private{
     /// <summary>

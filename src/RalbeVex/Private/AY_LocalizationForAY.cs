@@ -1,6 +1,5 @@
 using UnityEngine;
 using RalbeVex.Public;
-using Facebook.Unity;
 
 namespace RalbeVex.Private{
 	public class AY_LocalizationForAY {

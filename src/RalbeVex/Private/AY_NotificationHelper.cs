@@ -2,8 +2,6 @@ using System;
 using RalbeVex.Public;
 using UnityEngine;
 using UnityEngine.UI;
-using RalbeVex.ExternalSDK;
-using Facebook.Unity;
 
 namespace RalbeVex.Private{
     public class AY_NotificationHelper : MonoBehaviour {

@@ -1,9 +1,7 @@
 using System.Diagnostics;
 using UnityEngine;
 using RalbeVex.Public;
-using Facebook.Unity;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using Debug = UnityEngine.Debug;
 
 namespace RalbeVex.Private{

@@ -2832,7 +2832,7 @@ namespace RalbeVex.Public
 		/// </summary>
 		private static JSONNode ReadParamsInfo()
 		{
-			string jstring = RalbeVex.Private.AY_File.ReadFromFile(paramsName);
+			string jstring = RalbeVex.Public.AY_File.ReadFromFile(paramsName);
 			return AY_Utils.GetJsonMap(jstring);
 		}
 		/// <summary>
@@ -2840,7 +2840,7 @@ namespace RalbeVex.Public
 		/// </summary>
 		static private void WriteParamsInfo()
 		{
-			RalbeVex.Private.AY_File.WriteToFile(paramsName, paramsJson.ToString());
+			RalbeVex.Public.AY_File.WriteToFile(paramsName, paramsJson.ToString());
 		}
 		/// <summary>
 		/// 通过本地文件存储该数据，因为应用有可能从启动到关闭会有多次，该数据必须做持久化，防止数据丢失.
@@ -3038,7 +3038,7 @@ namespace RalbeVex.Public
 		}
 		private static string GetLocaleCountry()
 		{
-			return RalbeVex.Private.AY_Utils.GetCountryCode();
+			return RalbeVex.Public.AY_Utils.GetCountryCode();
 		}
 		private static int GetPlaySecondsFromInstall()
 		{

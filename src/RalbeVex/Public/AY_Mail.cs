@@ -143,7 +143,7 @@ namespace RalbeVex.Public
         public static void Init()
         {
             UpdateAllMailList();
-            AY_Helper.AddOnSystem(logTag, OnSystem);
+            AY_Helper.AddOnSystem(logTag, OnSystem, (int)AY_Helper.AY_SystemState.STATE_START);
         }
 
         public static void UpdateRemoteMail(JSONNode inboxJSONNode)

@@ -512,14 +512,57 @@ namespace SYVORIX.UIFrame
                 return null;
         }
 
+        /// <summary>
+        /// Instantiates the prefab when one is registered; otherwise makes a GameObject named as an
+        /// instantiated copy ("ShopDialog(Clone)") carrying the view class of that name, or the
+        /// view type's base class when the game has no such class.
+        /// </summary>
+        public AY_View GenerateView(GameObject layer, AY_ViewType viewType, string viewName, GameObject prefab = null)
+        {
+            AY_View view;
+            if (prefab != null)
+            {
+                view = Instantiate(prefab, layer.transform, false).GetComponent<AY_View>();
+            }
+            else
+            {
+                GameObject viewGO = new GameObject(viewName + "(Clone)");
+                viewGO.AddComponent<RectTransform>();
+                viewGO.transform.SetParent(layer.transform, false);
+                view = viewGO.AddComponent(GetViewClass(viewType, viewName)) as AY_View;
+            }
+            view.SetViewName(viewName);
+            return view;
+        }
 
+        private System.Type GetViewClass(AY_ViewType viewType, string viewName)
+        {
+            // One sale goes by this name: A until it is bought (FlashSaleBuyTimes 1), then B.
+            if (viewName == "LimitedSaleDialog")
+            {
+                viewName = AY_Data.GetInt("taskrecorder", "FlashSaleBuyTimes", 0) > 0 ? "LimitedSaleBDialog" : "LimitedSaleADialog";
+            }
+            System.Type type = typeof(AY_ViewManager).Assembly.GetType(viewName);
+            if (type != null && type.IsSubclassOf(typeof(AY_View)))
+            {
+                return type;
+            }
+            return viewType == AY_ViewType.Screen ? typeof(AY_ScreenView) : viewType == AY_ViewType.Dialog ? typeof(AY_DialogView)
+                : viewType == AY_ViewType.Message ? typeof(AY_MessageView) : typeof(AY_HudView);
+        }
+
+        public AY_ViewType GetViewType(AY_View view)
+        {
+            return view is AY_ScreenView ? AY_ViewType.Screen : view is AY_DialogView ? AY_ViewType.Dialog
+                : view is IAY_MessageView ? AY_ViewType.Message : AY_ViewType.Hud;
+        }
 
         /// <summary>
         /// OnUnload always runs. A view survives only by being cached: always when
         /// immediatelyDestroy is false, otherwise only if it is in the explicit cache list for its
         /// type. Others get OnUninit and are destroyed.
         /// </summary>
-        private void CloseView(AY_View view)
+        public void CloseView(AY_View view)
         {
             view.OnUnload();
 

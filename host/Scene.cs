@@ -1,0 +1,54 @@
+using System.Reflection;
+using SYVORIX.UIFrame;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The engine's part of loading the game's scene: its root objects are built inactive, the
+/// serialized references are filled in as the scene file would, and then they are activated
+/// together, so every Awake sees the whole scene.
+/// </summary>
+public static class Scene
+{
+    public static GameApp Load()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+
+        GameObject eventSystem = new GameObject("EventSystem");
+        eventSystem.SetActive(false);
+        eventSystem.AddComponent<EventSystem>();
+
+        GameObject viewRoot = new GameObject("Canvas");
+        viewRoot.SetActive(false);
+        viewRoot.tag = "viewroot";
+        Canvas canvas = viewRoot.AddComponent<Canvas>();
+        canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+        viewRoot.AddComponent<GraphicRaycaster>();
+        AY_ViewManager viewManager = viewRoot.AddComponent<AY_ViewManager>();
+        GameObject mainPanel = new GameObject("MainPanel", typeof(RectTransform));
+        mainPanel.transform.SetParent(viewRoot.transform, false);
+        RectTransform panel = (RectTransform)mainPanel.transform;
+        panel.anchorMin = Vector2.zero;
+        panel.anchorMax = Vector2.one;
+        panel.sizeDelta = Vector2.zero;
+        SetSerializedField(viewManager, "m_MainCanvas", canvas);
+        SetSerializedField(viewManager, "m_MainPanel", panel);
+
+        GameObject app = new GameObject("GameApp");
+        app.SetActive(false);
+        GameApp gameApp = app.AddComponent<GameApp>();
+
+        eventSystem.SetActive(true);
+        viewRoot.SetActive(true);
+        app.SetActive(true);
+        return gameApp;
+    }
+
+    static void SetSerializedField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The RectTransform property RectTweenHelper.Tween animates.
+/// </summary>
+public enum RectTweenType
+{
+    LocalScale,
+}

@@ -1,0 +1,12 @@
+using UnityEngine.UI;
+
+namespace SYVORIX
+{
+    /// <summary>
+    /// A button whose click the view holding it passes to the handler named after it: a click on
+    /// "BtnShop" calls OnBtnShopClick (see AY_UIView).
+    /// </summary>
+    public class AY_Button : Button
+    {
+    }
+}

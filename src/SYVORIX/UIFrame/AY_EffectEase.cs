@@ -1,0 +1,9 @@
+namespace SYVORIX.UIFrame
+{
+    public enum AY_EffectEase
+    {
+        Linear,
+        InSine,
+        OutSine
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for DOTween (DG.Tweening): the hidden MonoBehaviour, on a DontDestroyOnLoad GameObject,
+// that advances every tween by Time.deltaTime each frame.
+using UnityEngine;
+
+namespace DG.Tweening.Core
+{
+    public class DOTweenComponent : MonoBehaviour
+    {
+        private void Update()
+        {
+            DOTween.Step(Time.deltaTime);
+        }
+    }
+}

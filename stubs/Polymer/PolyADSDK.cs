@@ -1,0 +1,87 @@
+// Stand-in for the Polymer ad SDK (namespace Polymer): PolyADSDK, the object through which the SDK reports its
+// events to the game. Reports are queued by PolyBaseApi and delivered in order on the next frame of the engine loop.
+// Test hooks: adsReady (false: no interstitial or rewarded video is ready, and a banner does not show) and
+// abtConfigs (the A/B configs the ad network hands out, by placement id; none unless a test adds them).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Polymer
+{
+    public class PolyADSDK : MonoBehaviour
+    {
+        public static Action<bool, string> AvidlySDKInitFinishedCallback;
+
+        public static Action<string, string> AvidlyInterstitialDidShowCallback;
+        public static Action<string, string> AvidlyInterstitialDidClickCallback;
+        public static Action<string, string> AvidlyInterstitialDidCloseCallback;
+
+        public static Action<string, string> AvidlyRewardDidOpenCallback;
+        public static Action<string, string> AvidlyRewardDidClickCallback;
+        public static Action<string, string> AvidlyRewardDidCloseCallback;
+        public static Action<string, string> AvidlyRewardDidGivenCallback;
+        public static Action<string, string> AvidlyRewardDidAbandonCallback;
+
+        public static Action<string, string> AvidlyBannerDidShowCallback;
+        public static Action<string, string> AvidlyBannerDidClickCallback;
+        public static Action<string, string> AvidlyBannerDidRemoveCallback;
+
+        public static Action<string, string> AvidlyExitAdDidShowCallback;
+        public static Action<string, string> AvidlyExitAdDidClickCallback;
+        public static Action<string, string> AvidlyExitAdDidClickMoreCallback;
+        public static Action<string, string> AvidlyExitAdOnExitCallback;
+        public static Action<string, string> AvidlyExitAdOnCancelCallback;
+
+        // Test hook: whether the network has an ad to show.
+        public static bool adsReady = true;
+
+        // Test hook: A/B config JSON by placement id ("global" holds the shared limits).
+        public static Dictionary<string, string> abtConfigs = new Dictionary<string, string>();
+
+        static PolyADSDK s_Instance;
+        static List<Action> s_Reports = new List<Action>();
+
+        // Queues a report for the next frame. The reporting object is made on first use and again after the engine
+        // was reset; reports queued before a reset are dropped with the old object.
+        internal static void Post(Action report)
+        {
+            if (s_Instance == null)
+            {
+                s_Reports.Clear();
+                GameObject go = new GameObject("PolyADSDK");
+                DontDestroyOnLoad(go);
+                s_Instance = go.AddComponent<PolyADSDK>();
+            }
+            s_Reports.Add(report);
+        }
+
+        internal static void Report(Action<string, string> callback, string placeId, string message)
+        {
+            if (callback != null)
+            {
+                callback(placeId, message);
+            }
+        }
+
+        void Update()
+        {
+            if (s_Reports.Count == 0)
+            {
+                return;
+            }
+            List<Action> reports = new List<Action>(s_Reports);
+            s_Reports.Clear();
+            foreach (Action report in reports)
+            {
+                try
+                {
+                    report();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+    }
+}
