@@ -7,7 +7,7 @@ using SYVORIX.UIFrame;
 /// gotolevelN (progress and selection to level N), extrawordN (bonus words found), lucky2levelN
 /// (Lucky2 task progress), postrecord (send progress to the cloud save), winmain, winall, rate, qu,
 /// noninvitable, onekey, audio, collection, freestyle (switch a Player test flag), testaudio (the
-/// sound test dialog). None of them touches purchases.
+/// sound test dialog). Any other code goes to AY_Backdoor.DealCommand. None of them touches purchases.
 /// </summary>
 public static class GameCheat
 {
@@ -80,7 +80,9 @@ public static class GameCheat
                 AY_ViewManager.main.PopupDialogByDef("TestAudioDialog");
                 return "Audio test";
         }
-        return "Unknown code: " + code;
+        // Codes the game doesn't know go to the SDK's back door (the cheat entry is unlocked by
+        // appparams/bdcode).
+        return AY_Backdoor.DealCommand(code) ? "Back door: " + code : "Unknown code: " + code;
     }
 
     /// <summary>

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using ShareServer;
+using SYVORIX.UIFrame;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The game started once for all tests, as the host starts it, with its player data in a fresh
+/// temporary folder and the game's server URLs pointed at the share-server stand-in. The game's
+/// state is static, as on a device, so tests share it and each sets up what it relies on.
+/// </summary>
+public class GameFixture : IDisposable
+{
+    public readonly string DataPath;
+    public readonly LocalShareServer Server;
+    public readonly GameApp App;
+    public readonly List<string> Log = new List<string>();
+
+    public GameFixture()
+    {
+        DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+        Server = LocalShareServer.Start();
+        Environment.SetEnvironmentVariable("UNITY_WWW_URL_MAP", "https://share.example/=" + Server.Url);
+        Application.logMessageReceived += (condition, stackTrace, type) => Log.Add(type + ": " + condition);
+
+        App = Scene.Load();
+        RegisterPrefabs(BlankPrefab<HomeScreen>());
+        Frames(10);
+    }
+
+    public AY_ViewManager Views
+    {
+        get { return AY_ViewManager.main; }
+    }
+
+    public void Frames(int count)
+    {
+        EngineLoop.Run(count);
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds; fails after maxFrames.
+    /// </summary>
+    public void RunUntil(Func<bool> condition, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++)
+        {
+            EngineLoop.Step();
+            System.Threading.Thread.Sleep(0);
+        }
+        Assert.True(condition(), "condition not reached after " + maxFrames + " frames");
+    }
+
+    public void Dispose()
+    {
+        Server.Dispose();
+    }
+
+    public static T GetField<T>(object target, string name)
+    {
+        return (T)FindField(target is Type ? (Type)target : target.GetType(), name).GetValue(target is Type ? null : target);
+    }
+
+    /// <summary>
+    /// Fills a serialized field as a prefab or the scene file would.
+    /// </summary>
+    public static void SetField(object target, string name, object value)
+    {
+        FindField(target is Type ? (Type)target : target.GetType(), name).SetValue(target is Type ? null : target, value);
+    }
+
+    static FieldInfo FindField(Type type, string name)
+    {
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                return f;
+            }
+        }
+        throw new MissingFieldException(type.Name, name);
+    }
+
+    /// <summary>
+    /// A blank prefab of the component T: an inactive GameObject named after T whose empty
+    /// serialized engine references get blank engine objects (a child GameObject, with the
+    /// component the field asks for), as an unstyled prefab would hold.
+    /// </summary>
+    public static GameObject BlankPrefab<T>() where T : Component
+    {
+        GameObject prefab = new GameObject(typeof(T).Name, typeof(RectTransform));
+        prefab.SetActive(false);
+        T component = prefab.AddComponent<T>();
+        for (Type t = typeof(T); t != null && t.Assembly == typeof(T).Assembly; t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+                if (!serialized || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(component) != null)
+                {
+                    continue;
+                }
+                GameObject child = new GameObject(f.Name, typeof(RectTransform));
+                child.transform.SetParent(prefab.transform, false);
+                if (f.FieldType == typeof(GameObject))
+                {
+                    f.SetValue(component, child);
+                }
+                else if (typeof(Transform).IsAssignableFrom(f.FieldType))
+                {
+                    f.SetValue(component, child.transform);
+                }
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                {
+                    f.SetValue(component, child.AddComponent(f.FieldType));
+                }
+                else
+                {
+                    UnityEngine.Object.DestroyImmediate(child);
+                }
+            }
+        }
+        return prefab;
+    }
+
+    /// <summary>
+    /// Registers prefabs with the view manager, as the scene's prefab list would.
+    /// </summary>
+    public void RegisterPrefabs(params GameObject[] prefabs)
+    {
+        List<GameObject> all = new List<GameObject>(GetField<GameObject[]>(Views, "prefabs"));
+        all.AddRange(prefabs);
+        SetField(Views, "prefabs", all.ToArray());
+    }
+}
+
+[CollectionDefinition("Game")]
+public class GameCollection : ICollectionFixture<GameFixture>
+{
+}
