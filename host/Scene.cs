@@ -37,14 +37,26 @@ public static class Scene
         SetSerializedField(viewManager, "m_MainCanvas", canvas);
         SetSerializedField(viewManager, "m_MainPanel", panel);
 
+        // Its sprite arrays were filled in the editor by its own context menu and saved with the scene.
+        GameObject resources = new GameObject("ResourcesManager");
+        resources.SetActive(false);
+        ResourcesManager resourcesManager = resources.AddComponent<ResourcesManager>();
+        RunContextMenu(resourcesManager, "LoadIconSprite");
+
         GameObject app = new GameObject("GameApp");
         app.SetActive(false);
         GameApp gameApp = app.AddComponent<GameApp>();
 
         eventSystem.SetActive(true);
+        resources.SetActive(true);
         viewRoot.SetActive(true);
         app.SetActive(true);
         return gameApp;
+    }
+
+    static void RunContextMenu(object target, string method)
+    {
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
     }
 
     static void SetSerializedField(object target, string name, object value)

@@ -283,6 +283,7 @@ public class CoreController : MonoBehaviour
     {
         get
         {
+            SetAllLevelWords();
             return levelWords;
         }
     }
@@ -1491,7 +1492,7 @@ public class CoreController : MonoBehaviour
         List<string> theList = new List<string>();
         for (int i = 0; i < levelInfo.words.Length; i++)
         {
-            if (!string.IsNullOrEmpty(recordInfo.revaealedWords[i]))
+            if (!string.IsNullOrEmpty(recordInfo.revaealedWords[i]) && !recordInfo.revaealedWords[i].Equals("0"))
                 theList.Add(recordInfo.revaealedWords[i]);
         }
         levelWords.Add(theList);

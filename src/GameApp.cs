@@ -109,9 +109,12 @@ public class GameApp : AY_BaseGameApp
                 discdStartTime = int.Parse(discdSplit[0]);
                 discdEndTime = int.Parse(discdSplit[1]);
                 SurplusDiscdTime = discdEndTime-curr;
-                // If the multiplier field does not parse, TryParse still writes 0 into
-                // UseHintDiscd, which makes SetUseHintCount produce a hint cost of 0.
-                if (!float.TryParse(discdSplit[2],out UseHintDiscd))
+                float multiplier;
+                if (float.TryParse(discdSplit[2], out multiplier))
+                {
+                    UseHintDiscd = multiplier;
+                }
+                else
                 {
                     Debug.Log("discd value does not change");
                 }
@@ -584,8 +587,8 @@ public class GameApp : AY_BaseGameApp
             {
                 float curr = AY_Utils.GetElapsedRealtime();
                 // On regaining focus the remaining discount time is rebuilt from the stored
-                // window; if the clock is now outside it, the discount is dropped here without
-                // dispatching EVENT_HINT_DISCD_CHANGE or recomputing UseHintCount.
+                // window; if the clock is now outside it, no time is left and the next Update
+                // drops the discount.
                 if (discdEndTime >= curr && discdStartTime <=curr)
                 {
                     SurplusDiscdTime = discdEndTime - curr;
@@ -593,7 +596,6 @@ public class GameApp : AY_BaseGameApp
                 else
                 {
                     SurplusDiscdTime = 0;
-                    UseHintDiscd = 1;
                 }
             }
 

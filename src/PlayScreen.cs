@@ -9,9 +9,10 @@ using UnityEngine.UI;
 /// <summary>
 /// The gameplay screen. It plays, on its CoreController (the child "Core"), the level GameApp.Mode
 /// and the player have chosen: the selected level (Normal, Crossy), the top master level, today's
-/// daily level or the fetched puzzle. It gives the core's sounds and star rewards their effects,
-/// hands a won level to the Player and shows the win dialog, and then starts the next level or
-/// goes home. Hint and shuffle go to the core.
+/// daily level or the fetched puzzle. It gives the core's sounds, star rewards, praise and bonus
+/// words their effects, opens the tutorials of this screen, hands a won level to the Player and
+/// shows the win dialog, and then starts the next level or goes home. Hint and shuffle go to the
+/// core.
 /// </summary>
 public class PlayScreen : AY_ScreenView
 {
@@ -34,6 +35,15 @@ public class PlayScreen : AY_ScreenView
     private GameObject m_OnekeyBtn;
     [SerializeField]
     private GameObject m_GoldLetterParticles;
+    /// <summary>
+    /// The word being swiped.
+    /// </summary>
+    [SerializeField]
+    private Text m_PressedStrText;
+    [SerializeField]
+    private EncourageEffect m_EncourageEffect;
+    [SerializeField]
+    private ExtraWordsEffect m_ExtraWordsEffect;
 
     /// <summary>
     /// Shown once something is collected; opens the collection.
@@ -64,6 +74,10 @@ public class PlayScreen : AY_ScreenView
         m_CoreController.onStarRewardAction = OnStarReward;
         m_CoreController.onBackInterfaceAction = OnBackInterface;
         m_CoreController.onLevelUp.AddListener(OnLevelUp);
+        m_CoreController.onPressedStrChanged.AddListener(OnPressedStrChanged);
+        m_CoreController.onPressedStrDisAble.AddListener(OnPressedStrDisAble);
+        m_CoreController.onShowEncouragement.AddListener(m_EncourageEffect.Open);
+        m_CoreController.onFindHideWord.AddListener(OnFindHideWord);
     }
 
     public override void OnLoad(object args)
@@ -126,7 +140,7 @@ public class PlayScreen : AY_ScreenView
         m_CoreController.InitLevel(mode, levelJson, level);
         m_CoreController.InitCharacters();
         m_CoreController.InitAnswer();
-        m_CoreController.PlayCharEnterAnim();
+        m_CoreController.PlayCharEnterAnim(0, OnLevelEntered);
 
         LevelInfo levelInfo = m_CoreController.levelInfo;
         AY_GTA.TrackeventLevelBegin(level, levelInfo.mapSize, string.Join("_", levelInfo.words));
@@ -286,6 +300,52 @@ public class PlayScreen : AY_ScreenView
     {
         m_CanExit = canExit;
     }
+
+    private void OnPressedStrChanged()
+    {
+        m_PressedStrText.text = m_CoreController.pressedString;
+    }
+
+    private void OnPressedStrDisAble()
+    {
+        m_PressedStrText.text = string.Empty;
+    }
+
+    /// <summary>
+    /// The first bonus word brings its tutorial, which points at the bonus words button; the core
+    /// leaves the word showing while it is open.
+    /// </summary>
+    private void OnFindHideWord()
+    {
+        m_ExtraWordsEffect.Open();
+        GameApp.player.ConditionEvent(RecordKey.HideWordsShow, () =>
+        {
+            return TutorialManager.Instance.ShowDialog(this, TutorialManager.DialogType.ExtraWordDlg);
+        });
+    }
+    #endregion
+
+    #region tutorials
+    /// <summary>
+    /// The letters are in place: the core takes input again (the core leaves that to a given
+    /// callback), and the tutorial whose conditions hold opens, one at a time.
+    /// </summary>
+    private void OnLevelEntered()
+    {
+        OnBackInterface(true);
+        TutorialManager tutorial = TutorialManager.Instance;
+        // The first how-to-play; the dialog records its end.
+        if (!AY_Data.GetBool("eventrecorder", "FirstHTPEnd", false))
+        {
+            tutorial.ShowDialog(this, TutorialManager.DialogType.HandTutorialDialog, true, m_CoreController.levelInfo);
+        }
+        tutorial.ShowDialogForPlayScreen(this);
+        // The crossword tutorial records its end itself.
+        if (!AY_Data.GetBool("eventrecorder", "ShowCrossyTutorial", false))
+        {
+            tutorial.ShowDialog(this, TutorialManager.DialogType.CrossyTutorialDlg);
+        }
+    }
     #endregion
 
     #region buttons
@@ -298,7 +358,8 @@ public class PlayScreen : AY_ScreenView
         int cost = GameApp.UseHintCount;
         if (!m_CoreController.CanUseHint(cost))
         {
-            viewManager.PopupDialogByDef("ShopDialog");
+            // It offers the shop and hints for sharing.
+            viewManager.PopupDialogByDef("MoreHintDialog");
             return;
         }
         // The core takes the coins from the item store itself.
@@ -353,6 +414,27 @@ public class PlayScreen : AY_ScreenView
     private void OnBtnCollectionClick(AY_Button button)
     {
         viewManager.PopupDialogByDef("CollectionDisplayDialog");
+    }
+
+    private void OnBtnGoldClick(AY_Button button)
+    {
+        viewManager.PopupDialogByDef("ShopDialog");
+    }
+
+    /// <summary>
+    /// The bonus words found in this level.
+    /// </summary>
+    private void OnBtnExtraWordClick(AY_Button button)
+    {
+        viewManager.PopupDialogByDef("BonusWordsListDialog", m_CoreController.CurLevelExtraList);
+    }
+
+    /// <summary>
+    /// Definitions of the words found in this level, answers and bonus words.
+    /// </summary>
+    private void OnBtnDicClick(AY_Button button)
+    {
+        viewManager.PopupDialogByDef("DicDialog", m_CoreController.LevelWords);
     }
 
     private void OnBtnOnekeyClick(AY_Button button)

@@ -454,14 +454,14 @@ public class Player
     /// <summary>
     /// Reads one level's hint record and returns whether it was solved and how many hints were used
     /// in total. The missing-record default "n" yields false and 0. Three layouts are read: "v="
-    /// records, records starting with 'q' or 'g', and a plain digit layout.
+    /// and "g=" records, records starting with 'q' or 'g', and a plain digit layout.
     /// </summary>
     public void HintGetLevelUsedCount(string levelCateg,int level,out bool isSolved,out int hintCount)
     {
         hintCount = 0;
         isSolved = false;
         string record = AY_Data.GetString(levelCateg, level.ToString(), "n");
-        bool isValidRecord = record.StartsWith("v=");
+        bool isValidRecord = IsNewVersionRecord(record);
         // Older layouts are handled here. In every layout the solved flag is the last character
         // being '1'.
         if (!isValidRecord)
@@ -496,13 +496,15 @@ public class Player
         }
         else
         {     
-            // "v=" layout. The hint counts are the comma-separated values between "h=" and "|r=".
-            // Entries that fail TryParse are skipped, so "h=1,2,,x|r=" sums to 3. Substring throws
-            // if either marker is absent.
+            // "v=" (or "g=") layout. The hint counts are the comma-separated values between "h="
+            // and "|r=". Entries that fail TryParse are skipped, so "h=1,2,,x|r=" sums to 3.
+            // Substring throws if either marker is absent. A crossword record adds "@" and its
+            // hinted cells, one a hint ("h=2,1,0@16,17" is 2 hints), since its words count a
+            // crossing cell twice.
             int hStartIndex = record.IndexOf("h=");
             int hEndIndex = record.IndexOf("|r=");
-            string hint = record.Substring(hStartIndex + 2, hEndIndex - hStartIndex - 2);
-            string[] counts = hint.Split(',');
+            string[] hint = record.Substring(hStartIndex + 2, hEndIndex - hStartIndex - 2).Split('@');
+            string[] counts = hint[0].Split(',');
             for (int i = 0; i < counts.Length; i++)
             {
                 int c = 0;
@@ -510,6 +512,10 @@ public class Player
                 {
                     hintCount += c;
                 }
+            }
+            if (hint.Length > 1)
+            {
+                hintCount = hint[1].Length > 0 ? hint[1].Split(',').Length : 0;
             }
             isSolved = record[record.Length - 1] == '1';
         }

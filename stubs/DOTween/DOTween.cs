@@ -87,7 +87,16 @@ namespace DG.Tweening
         {
             foreach (Tween tween in s_Tweens.ToArray())
             {
-                tween.Update(deltaTime);
+                // Safe mode: a tween whose target throws (a null target, say) is killed with a warning.
+                try
+                {
+                    tween.Update(deltaTime);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogWarning("DOTween safe mode: a tween's target threw, the tween is killed: " + e.Message);
+                    tween.active = false;
+                }
             }
             s_Tweens.RemoveAll(t => !t.active);
         }

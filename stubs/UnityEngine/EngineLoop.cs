@@ -15,6 +15,7 @@ namespace UnityEngine
         static List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         static Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
         static int s_Phase;
+        static float s_FixedTime;
 
         class InvokeEntry
         {
@@ -26,12 +27,20 @@ namespace UnityEngine
 
         // ---- the frame ----
 
-        // One frame: pending Starts, Update, coroutines, Invoke timers, LateUpdate, end of frame, deferred Destroy.
+        // One frame: pending Starts, FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, end of frame, deferred Destroy.
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
             Canvas.DriveRootCanvases();
             RunStarts();
+            // FixedUpdate once for each fixedDeltaTime of game time passed.
+            for (s_FixedTime += Time.deltaTime; s_FixedTime >= Time.fixedDeltaTime; s_FixedTime -= Time.fixedDeltaTime)
+            {
+                foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                {
+                    if (mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed) SendMessage(mb, "FixedUpdate");
+                }
+            }
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
                 if (mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed) SendMessage(mb, "Update");
@@ -65,6 +74,7 @@ namespace UnityEngine
             s_Invokes.Clear();
             s_Destroys.Clear();
             Time.ResetTime();
+            s_FixedTime = 0f;
             Screen.ResetScreen();
             Input.ResetInput();
             Application.ResetApplication();

@@ -105,13 +105,13 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
-        // Blank clips have no length, so a clip stays "playing" until stopped, paused or replaced.
+        // Blank clips have no length: a looping clip plays until stopped or paused, any other ends at once.
         public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = clip != null; }
+        public void Play() { isPlaying = clip != null && loop; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
+        public void UnPause() { isPlaying = clip != null && loop; }
         public void PlayOneShot(AudioClip clip) { }
     }
 }

@@ -53,7 +53,8 @@ public class GameFixture : IDisposable
         for (int i = 0; i < maxFrames && !condition(); i++)
         {
             EngineLoop.Step();
-            System.Threading.Thread.Sleep(0);
+            // Lets loopback replies arrive before the game's own network timeouts run out.
+            System.Threading.Thread.Sleep(2);
         }
         Assert.True(condition(), "condition not reached after " + maxFrames + " frames");
     }
@@ -89,15 +90,23 @@ public class GameFixture : IDisposable
         throw new MissingFieldException(type.Name, name);
     }
 
+    static GameObject prefabHolder;
+
     /// <summary>
-    /// A blank prefab of the component T: an inactive GameObject named after T whose empty
+    /// A blank prefab of the component T: a GameObject named after T whose empty
     /// serialized engine references get blank engine objects (a child GameObject, with the
     /// component the field asks for), as an unstyled prefab would hold.
     /// </summary>
     public static GameObject BlankPrefab<T>() where T : Component
     {
+        // Kept under an inactive holder, so it stays an asset: it never wakes, and its copies are active.
+        if (prefabHolder == null)
+        {
+            prefabHolder = new GameObject("Prefabs");
+            prefabHolder.SetActive(false);
+        }
         GameObject prefab = new GameObject(typeof(T).Name, typeof(RectTransform));
-        prefab.SetActive(false);
+        prefab.transform.SetParent(prefabHolder.transform, false);
         T component = prefab.AddComponent<T>();
         for (Type t = typeof(T); t != null && t.Assembly == typeof(T).Assembly; t = t.BaseType)
         {

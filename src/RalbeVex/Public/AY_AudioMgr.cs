@@ -39,7 +39,8 @@ namespace RalbeVex.Public
         }
 
         /// <summary>
-        /// Muting stops the music; unmuting leaves it to the game to start it again.
+        /// Muting silences the music, which plays on, so unmuting brings it back (AudioHelper does
+        /// not restart the track already chosen).
         /// </summary>
         public static bool musicMute
         {
@@ -47,10 +48,7 @@ namespace RalbeVex.Public
             set
             {
                 AY_Data.SetBool("sys", KEY_MUSIC_MUTE, value, true);
-                if (value)
-                {
-                    StopMusic();
-                }
+                GetInstance().musicSource.mute = value;
             }
         }
 
@@ -169,10 +167,7 @@ namespace RalbeVex.Public
 
         public static void ResumeMusic()
         {
-            if (!musicMute)
-            {
-                GetInstance().musicSource.UnPause();
-            }
+            GetInstance().musicSource.UnPause();
         }
 
         public static void StopMusic()
@@ -183,7 +178,7 @@ namespace RalbeVex.Public
         }
 
         /// <summary>
-        /// The clip is set even while music is muted, but it only plays when unmuted.
+        /// While music is muted the clip plays silently.
         /// </summary>
         private static void PlayMusicClip(AudioClip clip, bool loop, float fadeTime)
         {
@@ -195,10 +190,6 @@ namespace RalbeVex.Public
             mgr.StopFade();
             mgr.musicSource.clip = clip;
             mgr.musicSource.loop = loop;
-            if (musicMute)
-            {
-                return;
-            }
             if (fadeTime > 0f)
             {
                 mgr.musicSource.volume = 0f;
@@ -245,6 +236,7 @@ namespace RalbeVex.Public
             }
             instance = this;
             musicSource = gameObject.AddComponent<AudioSource>();
+            musicSource.mute = musicMute;
             soundSource = gameObject.AddComponent<AudioSource>();
             loopSource = gameObject.AddComponent<AudioSource>();
             DontDestroyOnLoad(gameObject);

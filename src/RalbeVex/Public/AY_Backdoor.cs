@@ -39,9 +39,9 @@ namespace RalbeVex.Public
 				string intArg = System.Text.RegularExpressions.Regex.Replace (strArg, "(^[^[^0-9]*)|([^0-9]*$)", string.Empty);
 				intArg = System.Text.RegularExpressions.Regex.Replace (strArg, " ", string.Empty);
 				if (intervalRegex.IsMatch (intArg)) {
-					string[] intervalStrings = intArg.Split (new char[]{ '-' });
-					int startIndex = int.Parse (intervalStrings [0]);
-					int endIndex = int.Parse (intervalStrings [1]);
+					int separator = intArg.IndexOf ('-', 1);
+					int startIndex = int.Parse (intArg.Substring (0, separator));
+					int endIndex = int.Parse (intArg.Substring (separator + 1));
 					if (startIndex > endIndex) {
 						int tmpIndex = endIndex;
 						endIndex = startIndex;
