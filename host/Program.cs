@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The start: loads the game's scene, then runs the engine's frame loop, printing the log, for the
@@ -29,6 +30,34 @@ public static class Program
             }
         }
         EngineLoop.SetApplicationFocus(false);
+        Debug.Log("Scene after " + Time.frameCount + " frames:");
+        foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
+        {
+            if (go.transform.parent == null)
+            {
+                PrintTree(go.transform, "  ");
+            }
+        }
         return 0;
+    }
+
+    /// <summary>
+    /// Prints an object and its children with their components, as the editor's hierarchy shows them.
+    /// </summary>
+    static void PrintTree(Transform node, string indent)
+    {
+        string components = string.Empty;
+        foreach (Component c in node.GetComponents<Component>())
+        {
+            if (!(c is Transform))
+            {
+                components += (components.Length == 0 ? " (" : ", ") + c.GetType().Name;
+            }
+        }
+        Console.WriteLine(indent + node.name + (components.Length > 0 ? components + ")" : string.Empty));
+        foreach (Transform child in node)
+        {
+            PrintTree(child, indent + "  ");
+        }
     }
 }

@@ -22,7 +22,7 @@ public class AdsTests
         PolyADSDK.adsReady = adsReady;
         try
         {
-            Lucky2Dialog dialog = EconomyKit.OpenDialog<Lucky2Dialog>(game, null, "BtnWatchVideo");
+            Lucky2Dialog dialog = game.OpenDialog<Lucky2Dialog>(null, "BtnWatchVideo");
             EconomyKit.Click(dialog, "BtnWatchVideo");
             if (adsReady)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using ShareServer;
+using SYVORIX;
 using SYVORIX.UIFrame;
 using UnityEngine;
 using Xunit;
@@ -93,11 +94,11 @@ public class GameFixture : IDisposable
     static GameObject prefabHolder;
 
     /// <summary>
-    /// A blank prefab of the component T: a GameObject named after T whose empty
-    /// serialized engine references get blank engine objects (a child GameObject, with the
-    /// component the field asks for), as an unstyled prefab would hold.
+    /// A blank prefab of the component T: a GameObject named after T, holding AY_Buttons with the
+    /// given names, whose empty serialized engine references get blank engine objects, as an
+    /// unstyled prefab would hold.
     /// </summary>
-    public static GameObject BlankPrefab<T>() where T : Component
+    public static GameObject BlankPrefab<T>(params string[] buttons) where T : Component
     {
         // Kept under an inactive holder, so it stays an asset: it never wakes, and its copies are active.
         if (prefabHolder == null)
@@ -107,18 +108,29 @@ public class GameFixture : IDisposable
         }
         GameObject prefab = new GameObject(typeof(T).Name, typeof(RectTransform));
         prefab.transform.SetParent(prefabHolder.transform, false);
-        T component = prefab.AddComponent<T>();
-        for (Type t = typeof(T); t != null && t.Assembly == typeof(T).Assembly; t = t.BaseType)
+        FillBlank(prefab.AddComponent<T>(), 2);
+        AddButtons(prefab, buttons);
+        return prefab;
+    }
+
+    /// <summary>
+    /// Each empty serialized engine reference of the component gets a child GameObject carrying
+    /// what the field asks for; the game's own components added so get theirs too, depth levels down.
+    /// </summary>
+    public static void FillBlank(Component component, int depth = 1)
+    {
+        for (Type t = component.GetType(); t != null && t.Assembly == typeof(GameApp).Assembly; t = t.BaseType)
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                if (!serialized || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(component) != null)
+                bool engineType = f.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract);
+                if (!serialized || !engineType || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(component) != null)
                 {
                     continue;
                 }
                 GameObject child = new GameObject(f.Name, typeof(RectTransform));
-                child.transform.SetParent(prefab.transform, false);
+                child.transform.SetParent(component.transform, false);
                 if (f.FieldType == typeof(GameObject))
                 {
                     f.SetValue(component, child);
@@ -127,27 +139,67 @@ public class GameFixture : IDisposable
                 {
                     f.SetValue(component, child.transform);
                 }
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    f.SetValue(component, child.AddComponent(f.FieldType));
-                }
                 else
                 {
-                    UnityEngine.Object.DestroyImmediate(child);
+                    Component added = child.AddComponent(f.FieldType);
+                    f.SetValue(component, added);
+                    if (depth > 1 && f.FieldType.Assembly == typeof(GameApp).Assembly)
+                    {
+                        FillBlank(added, depth - 1);
+                    }
                 }
             }
         }
+    }
+
+    static void AddButtons(GameObject prefab, string[] buttons)
+    {
+        foreach (string button in buttons)
+        {
+            if (prefab.transform.Find(button) == null)
+            {
+                GameObject go = new GameObject(button, typeof(RectTransform));
+                go.transform.SetParent(prefab.transform, false);
+                go.AddComponent<AY_Button>();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Puts prefabs first in the view manager's list, as the scene's prefab list would hold them.
+    /// </summary>
+    public void RegisterPrefabs(params GameObject[] prefabs)
+    {
+        List<GameObject> all = new List<GameObject>(prefabs);
+        all.AddRange(GetField<GameObject[]>(Views, "prefabs"));
+        SetField(Views, "prefabs", all.ToArray());
+    }
+
+    /// <summary>
+    /// The view's registered prefab, a blank one the first time, holding AY_Buttons with the names.
+    /// </summary>
+    public GameObject Prefab<T>(params string[] buttons) where T : Component
+    {
+        GameObject prefab = Views.FindPrefabInPrePrabsArr(typeof(T).Name);
+        if (prefab == null)
+        {
+            RegisterPrefabs(prefab = BlankPrefab<T>());
+        }
+        AddButtons(prefab, buttons);
         return prefab;
     }
 
     /// <summary>
-    /// Registers prefabs with the view manager, as the scene's prefab list would.
+    /// Opens a dialog by name as the game does, from its prefab (see Prefab).
     /// </summary>
-    public void RegisterPrefabs(params GameObject[] prefabs)
+    public T OpenDialog<T>(object args, params string[] buttons) where T : AY_DialogView
     {
-        List<GameObject> all = new List<GameObject>(GetField<GameObject[]>(Views, "prefabs"));
-        all.AddRange(prefabs);
-        SetField(Views, "prefabs", all.ToArray());
+        Prefab<T>(buttons);
+        Views.PopupDialog(typeof(T).Name, AY_EffectType.None, args);
+        Frames(2);
+        T dialog = Views.GetDialog(typeof(T).Name) as T;
+        Assert.NotNull(dialog);
+        return dialog;
     }
 }
 

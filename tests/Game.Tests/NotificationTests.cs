@@ -118,7 +118,7 @@ public class NotificationTests
     public void DailyBonusNotificationShowsTheDailyRewardDialog()
     {
         ViewSetup.Settle(game);
-        ViewSetup.Prefab<DailyRewardDialog>(game);
+        game.Prefab<DailyRewardDialog>();
         AY_Data.SetBool("eventrecorder", "FirstHTPEnd", true);
         AY_Data.DeleteKey("taskrecorder", "LastDailyRewardDate");
         TaskManager.Instance.BeginTask("CoinsFirstWeek");
@@ -139,7 +139,7 @@ public class NotificationTests
     public void NotificationBeforeTheViewsAreReadyIsHandledOnceTheyAre()
     {
         ViewSetup.Settle(game);
-        ViewSetup.Prefab<DailyRewardDialog>(game);
+        game.Prefab<DailyRewardDialog>();
         AY_Data.SetBool("eventrecorder", "FirstHTPEnd", true);
         AY_Data.DeleteKey("taskrecorder", "LastDailyRewardDate");
         TaskManager.Instance.BeginTask("CoinsFirstWeek");
@@ -165,8 +165,8 @@ public class NotificationTests
     public void QueuedDailyRewardIsSkippedWhenClaimedBeforeItsTurn()
     {
         ViewSetup.Settle(game);
-        ViewSetup.Prefab<DailyRewardDialog>(game);
-        ViewSetup.Prefab<FreeHintDialog>(game, "BtnOK");
+        game.Prefab<DailyRewardDialog>();
+        game.Prefab<FreeHintDialog>("BtnOK");
         game.Views.AddDialog("DailyRewardDialog", DialogPriority.First);
         game.Views.AddDialog("FreeHintDialog", DialogPriority.Second);
         TaskManager.Instance.InitLoginDate();

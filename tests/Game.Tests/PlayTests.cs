@@ -20,7 +20,7 @@ public class PlayTests
         this.game = game;
         if (game.Views.FindPrefabInPrePrabsArr("PlayScreen") == null)
         {
-            game.RegisterPrefabs(PlayScreenPrefab(), DialogPrefab<CollectionDialog>(), DialogPrefab<WinLevelDialog>());
+            game.RegisterPrefabs(PlayScreenPrefab(), GameFixture.BlankPrefab<CollectionDialog>(), GameFixture.BlankPrefab<WinLevelDialog>());
         }
     }
 
@@ -30,13 +30,9 @@ public class PlayTests
     /// </summary>
     static GameObject PlayScreenPrefab()
     {
-        GameObject prefab = GameFixture.BlankPrefab<PlayScreen>();
+        GameObject prefab = GameFixture.BlankPrefab<PlayScreen>("BtnHint");
         PlayScreen screen = prefab.GetComponent<PlayScreen>();
         UnityEngine.Object.DestroyImmediate(GameFixture.GetField<CoreController>(screen, "m_CoreController").gameObject);
-        FillChildren(prefab);
-        GameObject hint = new GameObject("BtnHint", typeof(RectTransform));
-        hint.transform.SetParent(prefab.transform, false);
-        hint.AddComponent<AY_Button>();
         GameObject coreGo = GameFixture.BlankPrefab<CoreController>();
         coreGo.name = "Core";
         coreGo.transform.SetParent(prefab.transform, false);
@@ -49,7 +45,7 @@ public class PlayTests
             LayoutAnswerGroupBase group = GameFixture.GetField<LayoutAnswerGroupBase>(core, name);
             GameFixture.SetField(group, "m_CoreController", core);
             GameFixture.SetField(group, "m_AnswerCharPrefab", GameFixture.BlankPrefab<AnswerBox>());
-            FillBlank(group);
+            GameFixture.FillBlank(group);
         }
         // The engine components the core reads from its objects.
         GameFixture.GetField<LayoutAnswerGroupBase>(core, "m_normallayoutAnswerGroup").answerContainer.AddComponent<HorizontalLayoutGroup>();
@@ -66,60 +62,6 @@ public class PlayTests
         GameFixture.SetField(array.segments[0], "m_MapSize", "");
         GameFixture.GetField<LayoutAnswerGroupBase.AnswerCharStyle>(crossy, "m_AnswerCharStyle").segments = new[] { new LayoutAnswerGroupBase.AnsBoxStyleSegment() };
         return prefab;
-    }
-
-    static GameObject DialogPrefab<T>() where T : Component
-    {
-        GameObject prefab = GameFixture.BlankPrefab<T>();
-        FillChildren(prefab);
-        return prefab;
-    }
-
-    static void FillChildren(GameObject prefab)
-    {
-        foreach (Transform child in prefab.transform)
-        {
-            foreach (MonoBehaviour mb in child.GetComponents<MonoBehaviour>())
-            {
-                FillBlank(mb);
-            }
-        }
-    }
-
-    /// <summary>
-    /// Gives the empty serialized engine references of a component under a blank prefab blank
-    /// objects, as GameFixture.BlankPrefab does for the prefab's own component.
-    /// </summary>
-    static void FillBlank(Component component)
-    {
-        for (Type t = component.GetType(); t != null && t.Assembly == typeof(PlayScreen).Assembly; t = t.BaseType)
-        {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(component) != null)
-                {
-                    continue;
-                }
-                GameObject child = new GameObject(f.Name, typeof(RectTransform));
-                child.transform.SetParent(component.transform, false);
-                if (f.FieldType == typeof(GameObject))
-                {
-                    f.SetValue(component, child);
-                }
-                else if (typeof(Transform).IsAssignableFrom(f.FieldType))
-                {
-                    f.SetValue(component, child.transform);
-                }
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    f.SetValue(component, child.AddComponent(f.FieldType));
-                }
-                else
-                {
-                    UnityEngine.Object.DestroyImmediate(child);
-                }
-            }
-        }
     }
 
     /// <summary>

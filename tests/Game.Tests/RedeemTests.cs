@@ -16,7 +16,7 @@ public class RedeemTests
     {
         GameCheat.ExecuteCheatCode("gotolevel3");
         EconomyKit.SetCoins(0);
-        RedeemDialog dialog = EconomyKit.OpenDialog<RedeemDialog>(game, null, "BtnExcuteRedeem");
+        RedeemDialog dialog = game.OpenDialog<RedeemDialog>(null, "BtnExcuteRedeem");
         dialog.CodeInputField.text = "restore20";
 
         EconomyKit.Click(dialog, "BtnExcuteRedeem");
@@ -48,7 +48,7 @@ public class RedeemTests
     [InlineData("WELCOME100", "WELCOME100")]
     public void RedeemInputKeepsOnlyUppercaseLettersAndDigits(string typed, string kept)
     {
-        RedeemDialog dialog = EconomyKit.OpenDialog<RedeemDialog>(game, null);
+        RedeemDialog dialog = game.OpenDialog<RedeemDialog>(null);
         dialog.CodeInputField.text = typed;
         Assert.Equal(kept, dialog.CodeInputField.text);
         game.Views.CloseDialog(dialog);

@@ -15,7 +15,7 @@ public class RewardTests
 
     void ClaimAndClose<T>(object args, string button) where T : AY_DialogView
     {
-        T dialog = EconomyKit.OpenDialog<T>(game, args, button);
+        T dialog = game.OpenDialog<T>(args, button);
         EconomyKit.Click(dialog, button);
         game.RunUntil(() => game.Views.GetDialog(typeof(T).Name) == null, 300);
     }

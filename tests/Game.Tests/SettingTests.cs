@@ -22,7 +22,7 @@ public class SettingTests
         AY_AudioMgr.soundMute = false;
         AY_AudioMgr.musicMute = false;
         AY_Notification.SetEnableInternal(1);
-        SettingDialog dialog = SocialKit.Open<SettingDialog>(game, null);
+        SettingDialog dialog = game.OpenDialog<SettingDialog>(null);
         try
         {
             Assert.True(dialog.SoundToggle.isOn && dialog.BGMToggle.isOn && dialog.NotificationToggle.isOn);
@@ -63,7 +63,7 @@ public class SettingTests
         AudioHelper.StopMusic();
         AudioHelper.PlayResMusicFadein("Music");
         UnityEngine.AudioSource music = UnityEngine.GameObject.Find("AY_AudioMgr").GetComponents<UnityEngine.AudioSource>()[0];
-        SettingDialog dialog = SocialKit.Open<SettingDialog>(game, null);
+        SettingDialog dialog = game.OpenDialog<SettingDialog>(null);
         try
         {
             for (int i = 0; i < 2; i++)
@@ -85,7 +85,7 @@ public class SettingTests
     [Fact]
     public void SupportButtonOpensAMailToSupport()
     {
-        SettingDialog dialog = SocialKit.Open<SettingDialog>(game, null, "BtnSupport");
+        SettingDialog dialog = game.OpenDialog<SettingDialog>(null, "BtnSupport");
         int from = game.Log.Count;
         SocialKit.Click(game, dialog, "BtnSupport");
         SocialKit.Close(game, dialog);
@@ -97,7 +97,7 @@ public class SettingTests
     {
         GameFixture.SetField(typeof(CheatDialog), "cheatUnlocked", false);
         GameCheat.ExecuteCheatCode("gotolevel3");
-        CheatDialog dialog = SocialKit.Open<CheatDialog>(game, null, "BtnDoCheat");
+        CheatDialog dialog = game.OpenDialog<CheatDialog>(null, "BtnDoCheat");
         int closedWith = -1;
         dialog.onClose.AddListener(detail => closedWith = detail);
         dialog.CheatInputField.text = "gotolevel9";
@@ -109,7 +109,7 @@ public class SettingTests
         AY_Data.SetString("appparams", "bdcode", "open42");
         try
         {
-            dialog = SocialKit.Open<CheatDialog>(game, null, "BtnDoCheat");
+            dialog = game.OpenDialog<CheatDialog>(null, "BtnDoCheat");
             foreach (string code in new[] { "open42", "gotolevel9" })
             {
                 dialog.CheatInputField.text = code;

@@ -38,8 +38,8 @@ public class SocialTests
         FBHelper.DisConnectFB();
         GameCheat.ExecuteCheatCode("gotolevel" + local);
         CloudRecords.Write(FacebookSdk.LocalUserId, new Dictionary<string, string> { { "Level", remote.ToString() } });
-        SocialKit.Prefab<DataSyncDialog>(game, "BtnConnectFB");
-        SettingDialog setting = SocialKit.Open<SettingDialog>(game, null, "BtnDataSync");
+        game.Prefab<DataSyncDialog>("BtnConnectFB");
+        SettingDialog setting = game.OpenDialog<SettingDialog>(null, "BtnDataSync");
         try
         {
             SocialKit.Click(game, setting, "BtnDataSync");
@@ -63,7 +63,7 @@ public class SocialTests
     public void InviteAsksToSignInFirstThenOpensTheInviteDialog()
     {
         FBHelper.DisConnectFB();
-        SocialKit.Prefab<FBDialog>(game, "BtnConnectFB");
+        game.Prefab<FBDialog>("BtnConnectFB");
         FBHelper.ShowInviteDlg();
         game.Frames(2);
         try
@@ -93,7 +93,7 @@ public class SocialTests
         int coins = GoodsManager.coinCount;
         int gift = AY_Data.GetInt("appparams", "sa_gift_hint");
         int from = game.Log.Count;
-        MoreHintDialog dialog = SocialKit.Open<MoreHintDialog>(game, null, "BtnShareF");
+        MoreHintDialog dialog = game.OpenDialog<MoreHintDialog>(null, "BtnShareF");
         try
         {
             Assert.True(dialog.FBSharebtn.activeSelf);
@@ -141,7 +141,7 @@ public class SocialTests
         AY_Data.SetBool("apprecorder", "HaveClickRate", false, true);
         Assert.True(RateHelper.RequireShowRate(9));
         int from = game.Log.Count;
-        RateAppDialog dialog = SocialKit.Open<RateAppDialog>(game, null, "BtnToAppWin");
+        RateAppDialog dialog = game.OpenDialog<RateAppDialog>(null, "BtnToAppWin");
         SocialKit.Click(game, dialog, "BtnToAppWin");
         game.RunUntil(() => game.Views.GetDialog("RateAppDialog") == null, 120);
         Assert.True(SocialKit.Logged(game, from, "OpenURL: market://details?id=com.example.wordpuzzle"));
@@ -154,7 +154,7 @@ public class SocialTests
     {
         AY_Data.SetBool("apprecorder", "QuCmpl", false, true);
         Assert.True(RateHelper.RequireShowQuestionnaire(9));
-        GameObject prefab = SocialKit.Prefab<QuestionnaireDialog>(game, "BtnStart", "BtnNext");
+        GameObject prefab = game.Prefab<QuestionnaireDialog>("BtnStart", "BtnNext");
         QuestionnaireDialog q = prefab.GetComponent<QuestionnaireDialog>();
         if (GameFixture.GetField<GameObject[]>(q, "m_QuestionItems").Length == 0)
         {
@@ -175,7 +175,7 @@ public class SocialTests
         }
         int coins = GoodsManager.coinCount;
         int reward = AY_Data.GetInt("appparams", "qu_reward");
-        QuestionnaireDialog dialog = SocialKit.Open<QuestionnaireDialog>(game, null);
+        QuestionnaireDialog dialog = game.OpenDialog<QuestionnaireDialog>(null);
         try
         {
             SocialKit.Click(game, dialog, "BtnStart");

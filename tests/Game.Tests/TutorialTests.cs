@@ -32,7 +32,7 @@ public class TutorialTests
     {
         // PlayTests registers the play screen's blank prefab.
         new PlayTests(game);
-        GameObject prefab = SocialKit.Prefab<HandTutorialDialog>(game);
+        GameObject prefab = game.Prefab<HandTutorialDialog>();
         if (prefab.GetComponentInChildren<Poly2TriTest>(true) == null)
         {
             new GameObject("GuideMask", typeof(RectTransform), typeof(Poly2TriTest)).transform.SetParent(prefab.transform, false);

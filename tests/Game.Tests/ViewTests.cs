@@ -64,9 +64,9 @@ public class ViewTests
     {
         AY_ViewManager views = game.Views;
         ViewSetup.Settle(game);
-        ViewSetup.Prefab<QuitGameDialog>(game);
-        ViewSetup.Prefab<LogoutDialog>(game);
-        ViewSetup.Prefab<FreeHintDialog>(game, "BtnOK");
+        game.Prefab<QuitGameDialog>();
+        game.Prefab<LogoutDialog>();
+        game.Prefab<FreeHintDialog>("BtnOK");
         List<string> closed = new List<string>();
         views.AddDialog("QuitGameDialog", DialogPriority.Four, null, d => closed.Add("Quit"));
         views.AddDialog("LogoutDialog", DialogPriority.Second, null, d => closed.Add("Logout"));
@@ -96,7 +96,7 @@ public class ViewTests
     {
         AY_ViewManager views = game.Views;
         ViewSetup.Settle(game);
-        ViewSetup.Prefab<FreeHintDialog>(game, "BtnOK");
+        game.Prefab<FreeHintDialog>("BtnOK");
         views.PopupDialog("FreeHintDialog");
         game.Frames(1);
         AY_DialogView dialog = views.GetDialog("FreeHintDialog");
@@ -120,28 +120,6 @@ public class ViewTests
 static class ViewSetup
 {
     static HashSet<string> registered = new HashSet<string>();
-
-    /// <summary>
-    /// Puts a blank prefab of T, holding the named buttons, first in the view manager's list.
-    /// </summary>
-    public static void Prefab<T>(GameFixture game, params string[] buttons) where T : AY_DialogView
-    {
-        if (!registered.Add(typeof(T).Name))
-        {
-            return;
-        }
-        GameObject prefab = GameFixture.BlankPrefab<T>();
-        foreach (string name in buttons)
-        {
-            GameObject button = new GameObject(name, typeof(RectTransform));
-            button.transform.SetParent(prefab.transform, false);
-            button.AddComponent<AY_Button>();
-        }
-        List<GameObject> all = new List<GameObject>(GameFixture.GetField<GameObject[]>(game.Views, "prefabs"));
-        all.Insert(0, prefab);
-        GameFixture.SetField(game.Views, "prefabs", all.ToArray());
-    }
-
     public static AY_Button Button(AY_View view, string name)
     {
         foreach (AY_Button button in view.GetComponentsInChildren<AY_Button>(true))
