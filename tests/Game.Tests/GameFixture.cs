@@ -63,6 +63,7 @@ public class GameFixture : IDisposable
     public void Dispose()
     {
         Server.Dispose();
+        Directory.Delete(DataPath, true);
     }
 
     public static T GetField<T>(object target, string name)
