@@ -114,14 +114,29 @@ public class NotificationTests
         }
     }
 
-    [Fact]
-    public void DailyBonusNotificationShowsTheDailyRewardDialog()
+    /// <summary>
+    /// A player past the how-to-play with the daily reward due, and nothing on screen.
+    /// </summary>
+    void DailyRewardDue()
     {
         ViewSetup.Settle(game);
         game.Prefab<DailyRewardDialog>();
         AY_Data.SetBool("eventrecorder", "FirstHTPEnd", true);
         AY_Data.DeleteKey("taskrecorder", "LastDailyRewardDate");
         TaskManager.Instance.BeginTask("CoinsFirstWeek");
+    }
+
+    void DailyRewardClaimed()
+    {
+        AY_Data.DeleteKey("eventrecorder", "FirstHTPEnd");
+        TaskManager.Instance.InitLoginDate();
+        ViewSetup.Settle(game);
+    }
+
+    [Fact]
+    public void DailyBonusNotificationShowsTheDailyRewardDialog()
+    {
+        DailyRewardDue();
         try
         {
             Assert.True(game.App.DealWithNotificationSource(DailyBonus, false));
@@ -129,20 +144,14 @@ public class NotificationTests
         }
         finally
         {
-            AY_Data.DeleteKey("eventrecorder", "FirstHTPEnd");
-            TaskManager.Instance.InitLoginDate();
-            ViewSetup.Settle(game);
+            DailyRewardClaimed();
         }
     }
 
     [Fact]
     public void NotificationBeforeTheViewsAreReadyIsHandledOnceTheyAre()
     {
-        ViewSetup.Settle(game);
-        game.Prefab<DailyRewardDialog>();
-        AY_Data.SetBool("eventrecorder", "FirstHTPEnd", true);
-        AY_Data.DeleteKey("taskrecorder", "LastDailyRewardDate");
-        TaskManager.Instance.BeginTask("CoinsFirstWeek");
+        DailyRewardDue();
         try
         {
             game.Views.Inited = false;
@@ -155,9 +164,7 @@ public class NotificationTests
         finally
         {
             game.Views.Inited = true;
-            AY_Data.DeleteKey("eventrecorder", "FirstHTPEnd");
-            TaskManager.Instance.InitLoginDate();
-            ViewSetup.Settle(game);
+            DailyRewardClaimed();
         }
     }
 
@@ -213,9 +220,7 @@ public class NotificationTests
         finally
         {
             GameApp.player.SaveCheatNomalLevel(levelBefore, true);
-            AY_Data.DeleteKey("eventrecorder", "FirstHTPEnd");
-            TaskManager.Instance.InitLoginDate();
-            ViewSetup.Settle(game);
+            DailyRewardClaimed();
         }
     }
 
