@@ -1,35 +1,62 @@
 using System;
-using System.Threading;
+using ShareServer;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The start: loads the game's scene, then runs the engine's frame loop, printing the log, for the
-/// number of frames given on the command line, or until the end of input.
+/// The start: loads the game's scene, then runs the engine's frame loop, printing the log. Given a
+/// number of frames, it runs them and prints the scene; without one, it takes a player's actions
+/// from standard input, one a line (see PlayerInput), and prints the views after each.
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
-        int frames = args.Length > 0 ? int.Parse(args[0]) : -1;
-        bool inputEnded = false;
-        if (frames < 0)
+        // The game's servers are the share-server stand-in, unless a map says otherwise.
+        LocalShareServer server = null;
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_WWW_URL_MAP")))
         {
-            Thread reader = new Thread(() => { while (Console.In.ReadLine() != null) { } inputEnded = true; });
-            reader.IsBackground = true;
-            reader.Start();
+            server = LocalShareServer.Start();
+            Environment.SetEnvironmentVariable("UNITY_WWW_URL_MAP", "https://share.example/=" + server.Url);
         }
-
         Scene.Load();
-        for (int frame = 0; frames < 0 ? !inputEnded : frame < frames; frame++)
+        if (args.Length > 0)
         {
-            EngineLoop.Step();
-            if (frames < 0)
+            EngineLoop.Run(int.Parse(args[0]));
+            PrintScene();
+        }
+        else
+        {
+            PlayerInput.Settle();
+            Console.WriteLine(PlayerInput.Describe());
+            string line;
+            while (!EngineLoop.quitRequested && (line = Console.ReadLine()) != null)
             {
-                Thread.Sleep(16);
+                if (line.Trim().Length == 0)
+                {
+                    continue;
+                }
+                Console.WriteLine("> " + line);
+                string error = PlayerInput.Do(line);
+                if (error != null)
+                {
+                    Console.WriteLine(error);
+                }
+                PlayerInput.Settle();
+                Console.WriteLine(PlayerInput.Describe());
             }
         }
+        // The player leaves the game.
         EngineLoop.SetApplicationFocus(false);
+        if (server != null)
+        {
+            server.Dispose();
+        }
+        return 0;
+    }
+
+    static void PrintScene()
+    {
         Debug.Log("Scene after " + Time.frameCount + " frames:");
         foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
         {
@@ -38,7 +65,6 @@ public static class Program
                 PrintTree(go.transform, "  ");
             }
         }
-        return 0;
     }
 
     /// <summary>

@@ -36,6 +36,7 @@ public static class Scene
         panel.sizeDelta = Vector2.zero;
         SetSerializedField(viewManager, "m_MainCanvas", canvas);
         SetSerializedField(viewManager, "m_MainPanel", panel);
+        SetSerializedField(viewManager, "prefabs", Prefabs.Build());
 
         // Its sprite arrays were filled in the editor by its own context menu and saved with the scene.
         GameObject resources = new GameObject("ResourcesManager");

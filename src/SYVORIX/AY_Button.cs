@@ -4,7 +4,7 @@ namespace SYVORIX
 {
     /// <summary>
     /// A button whose click the view holding it passes to the handler named after it: a click on
-    /// "BtnShop" calls OnBtnShopClick (see AY_UIView).
+    /// "btn_Shop" calls OnBtnShopClick (see AY_UIView).
     /// </summary>
     public class AY_Button : Button
     {

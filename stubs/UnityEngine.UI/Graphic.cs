@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Graphic (holds its state; nothing is drawn).
+// Stand-in for the Unity engine: UnityEngine.UI.Graphic (holds its state; its mesh is built as the
+// canvas would build it, and nothing is drawn).
+using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -12,6 +14,10 @@ namespace UnityEngine.UI
         private bool m_RaycastTarget = true;
         private Material m_Material;
         private RectTransform m_RectTransform;
+        private readonly List<UIVertex> m_DrawnTriangles = new List<UIVertex>();
+
+        // Graphics whose mesh is rebuilt before the frame ends.
+        private static readonly List<Graphic> s_Dirty = new List<Graphic>();
 
         public virtual Color color
         {
@@ -54,9 +60,49 @@ namespace UnityEngine.UI
             }
         }
 
-        // The stand-in builds no mesh, so marking the vertices dirty has nothing to rebuild.
+        /// <summary>
+        /// Stand-in only: the mesh last built, three vertices a triangle, as the canvas holds it.
+        /// </summary>
+        public IList<UIVertex> drawnTriangles
+        {
+            get { return m_DrawnTriangles; }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            SetVerticesDirty();
+        }
+
         public virtual void SetVerticesDirty()
         {
+            if (IsActive() && !s_Dirty.Contains(this))
+            {
+                s_Dirty.Add(this);
+            }
+        }
+
+        // The canvas's rebuild at the end of a frame: each dirty graphic still shown builds its mesh.
+        internal static void RebuildDirty()
+        {
+            Graphic[] dirty = s_Dirty.ToArray();
+            s_Dirty.Clear();
+            foreach (Graphic graphic in dirty)
+            {
+                if (graphic != null && graphic.IsActive())
+                {
+                    VertexHelper vh = new VertexHelper();
+                    try
+                    {
+                        graphic.OnPopulateMesh(vh);
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                    vh.GetUIVertexStream(graphic.m_DrawnTriangles);
+                }
+            }
         }
 
         public virtual void SetNativeSize()

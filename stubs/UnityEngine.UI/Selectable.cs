@@ -14,14 +14,19 @@ namespace UnityEngine.UI
             set { m_Interactable = value; }
         }
 
-        // False when this or a parent CanvasGroup is not interactable.
+        // False when a CanvasGroup on this object or above is not interactable; a group that
+        // ignores its parents hides the groups above it.
         public virtual bool IsInteractable()
         {
             if (!m_Interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && !group.interactable) return false;
+                if (group != null && group.enabled)
+                {
+                    if (!group.interactable) return false;
+                    if (group.ignoreParentGroups) break;
+                }
             }
             return true;
         }

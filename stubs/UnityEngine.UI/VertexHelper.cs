@@ -31,6 +31,18 @@ namespace UnityEngine.UI
             m_Indices.Add(idx2);
         }
 
+        /// <summary>
+        /// The triangles' vertices, three a triangle.
+        /// </summary>
+        public void GetUIVertexStream(List<UIVertex> stream)
+        {
+            stream.Clear();
+            foreach (int index in m_Indices)
+            {
+                stream.Add(m_Vertices[index]);
+            }
+        }
+
         public void Dispose()
         {
             Clear();

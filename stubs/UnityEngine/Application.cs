@@ -66,6 +66,7 @@ namespace UnityEngine
         {
             Debug.Log("Application.Quit");
             EngineLoop.SendToAll("OnApplicationQuit");
+            EngineLoop.quitRequested = true;
         }
 
 

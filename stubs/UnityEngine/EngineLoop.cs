@@ -17,6 +17,9 @@ namespace UnityEngine
         static int s_Phase;
         static float s_FixedTime;
 
+        // Set once the game has called Application.Quit; the host ends then.
+        public static bool quitRequested { get; internal set; }
+
         class InvokeEntry
         {
             public MonoBehaviour target;
@@ -51,6 +54,7 @@ namespace UnityEngine
             {
                 if (mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed) SendMessage(mb, "LateUpdate");
             }
+            UI.Graphic.RebuildDirty();
             RunCoroutines(true);
             RunDestroys();
         }
@@ -84,16 +88,16 @@ namespace UnityEngine
             GUIUtility.systemCopyBuffer = "";
         }
 
-        // The app gains or loses focus: OnApplicationFocus(focus) and OnApplicationPause(!focus) to every script.
+        // The app gains or loses focus: OnApplicationFocus(focus) and OnApplicationPause(!focus) to every active script.
         public static void SetApplicationFocus(bool focus)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
-                if (!mb.m_Destroyed) SendMessage(mb, "OnApplicationFocus", focus);
+                if (!mb.m_Destroyed && mb.isActiveAndEnabled) SendMessage(mb, "OnApplicationFocus", focus);
             }
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
-                if (!mb.m_Destroyed) SendMessage(mb, "OnApplicationPause", !focus);
+                if (!mb.m_Destroyed && mb.isActiveAndEnabled) SendMessage(mb, "OnApplicationPause", !focus);
             }
         }
 

@@ -156,15 +156,23 @@ namespace UnityEngine
 
         // Like Unity's serializer on a new component: serialized strings, arrays, lists and plain
         // serializable classes left null get an empty value.
-        internal static void FillDefaults(object obj)
+        internal static void FillDefaults(object obj, int depth = 0)
         {
             foreach (FieldInfo f in SerializedFields(obj.GetType()))
             {
-                if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(f.FieldType) || IsEngineType(f.DeclaringType)) continue;
                 Type t = f.FieldType;
-                if (t == typeof(string)) f.SetValue(obj, "");
-                else if (t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
-                else if (!t.IsValueType) f.SetValue(obj, NewInstance(t));
+                if (typeof(Object).IsAssignableFrom(t) || IsEngineType(f.DeclaringType) || t.IsValueType) continue;
+                object value = f.GetValue(obj);
+                if (value == null && t == typeof(string)) f.SetValue(obj, "");
+                else if (value == null && t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t != typeof(string) && !t.IsArray && !IsList(t) && depth < 10)
+                {
+                    // A class held by value is filled the same way, some levels down.
+                    value = value ?? NewInstance(t);
+                    FillDefaults(value, depth + 1);
+                    f.SetValue(obj, value);
+                }
+                else if (value == null) f.SetValue(obj, NewInstance(t));
             }
         }
 

@@ -11,7 +11,7 @@ namespace SYVORIX.UIFrame
 {
     /// <summary>
     /// Base of screens, dialogs and HUDs. It joins each of its buttons to the handler named after
-    /// the button: a click on "BtnShop" calls OnBtnShopClick() or OnBtnShopClick(AY_Button), and
+    /// the button: a click on "btn_Shop" calls OnBtnShopClick() or OnBtnShopClick(AY_Button), and
     /// the Android back key calls OnAndroidBackClick(). Handlers are usually private.
     /// </summary>
     public class AY_UIView : AY_View
@@ -152,7 +152,8 @@ namespace SYVORIX.UIFrame
                 if (m_BoundButtons.Add(button))
                 {
                     AY_Button b = button;
-                    b.onClick.AddListener(() => CallHandler(b.transform, "On" + b.name + "Click", b));
+                    string handler = b.name.StartsWith("btn_") ? "Btn" + b.name.Substring(4) : b.name;
+                    b.onClick.AddListener(() => CallHandler(b.transform, "On" + handler + "Click", b));
                 }
             }
         }
@@ -171,13 +172,14 @@ namespace SYVORIX.UIFrame
                     MethodInfo method = FindHandler(target.GetType(), handlerName);
                     if (method != null)
                     {
+                        object owner = method.IsStatic ? null : target;
                         if (method.GetParameters().Length == 0)
                         {
-                            ((Action)Delegate.CreateDelegate(typeof(Action), target, method))();
+                            ((Action)Delegate.CreateDelegate(typeof(Action), owner, method))();
                         }
                         else
                         {
-                            ((Action<AY_Button>)Delegate.CreateDelegate(typeof(Action<AY_Button>), target, method))(button);
+                            ((Action<AY_Button>)Delegate.CreateDelegate(typeof(Action<AY_Button>), owner, method))(button);
                         }
                         return true;
                     }
@@ -194,7 +196,7 @@ namespace SYVORIX.UIFrame
         {
             for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
             {
-                foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (method.Name != handlerName || method.ReturnType != typeof(void))
                     {

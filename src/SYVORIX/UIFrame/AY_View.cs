@@ -211,7 +211,7 @@ namespace SYVORIX.UIFrame
             Action<object> closed = (object arg) =>
             {
                 view.OnExitEnd();
-                mgr.CloseView(view);
+                mgr.UnloadView(view);
             };
             GameObject parent = view.transform.parent != null ? view.transform.parent.gameObject : null;
             if (!useEffect)

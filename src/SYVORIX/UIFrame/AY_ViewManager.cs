@@ -562,7 +562,7 @@ namespace SYVORIX.UIFrame
         /// immediatelyDestroy is false, otherwise only if it is in the explicit cache list for its
         /// type. Others get OnUninit and are destroyed.
         /// </summary>
-        public void CloseView(AY_View view)
+        private void CloseView(AY_View view)
         {
             view.OnUnload();
 
@@ -591,6 +591,14 @@ namespace SYVORIX.UIFrame
             {
                 UnloadUnusedAssets();
             }
+        }
+
+        /// <summary>
+        /// The unload at the end of AY_View.CloseView.
+        /// </summary>
+        internal void UnloadView(AY_View view)
+        {
+            CloseView(view);
         }
 
         public void UnloadUnusedAssets()
