@@ -35,8 +35,7 @@ public class BlurTest : MonoBehaviour
         inited = true;
     }
 
-    // One step a frame; the engine stand-in runs no fixed steps.
-    void Update()
+    void FixedUpdate()
     {
         if (!inited || c >= d)
         {

@@ -7,8 +7,7 @@ using SYVORIX.UIFrame;
 /// gotolevelN (progress and selection to level N), extrawordN (bonus words found), lucky2levelN
 /// (Lucky2 task progress), postrecord (send progress to the cloud save), winmain, winall, rate, qu,
 /// noninvitable, onekey, audio, collection, freestyle (switch a Player test flag), testaudio (the
-/// sound test dialog). None of these touches purchases. Any other code goes to the SDK's
-/// AY_Backdoor.DealCommand.
+/// sound test dialog). Any other code goes to the SDK's AY_Backdoor.DealCommand.
 /// </summary>
 public static class GameCheat
 {

@@ -1,58 +1,19 @@
 using System;
-using System.Collections;
-using UnityEngine;
+using RalbeVex.Private;
 
 /// <summary>
 /// Delayed calls for code that has no MonoBehaviour of its own, date and id helpers.
 /// </summary>
 public static class GameUtils
 {
-    /// <summary>
-    /// Runs the delayed calls; created on first use and kept across scenes.
-    /// </summary>
-    private class Runner : MonoBehaviour
-    {
-    }
-
-    private static Runner s_Runner;
-
-    private static Runner runner
-    {
-        get
-        {
-            if (s_Runner == null)
-            {
-                GameObject go = new GameObject("[GameUtils]");
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                s_Runner = go.AddComponent<Runner>();
-            }
-            return s_Runner;
-        }
-    }
-
     public static void WaitForSecondsDo(float seconds, Action action)
     {
-        runner.StartCoroutine(ToWaitForSecondsDo(seconds, action));
+        AY_Helper.PerformWithDelay(seconds, action);
     }
 
     public static void WaitForFramesDo(int frames, Action action)
     {
-        runner.StartCoroutine(ToWaitForFramesDo(frames, action));
-    }
-
-    private static IEnumerator ToWaitForSecondsDo(float seconds, Action action)
-    {
-        yield return new WaitForSeconds(seconds);
-        action();
-    }
-
-    private static IEnumerator ToWaitForFramesDo(int frames, Action action)
-    {
-        while (frames-- > 0)
-        {
-            yield return null;
-        }
-        action();
+        AY_Helper.PerformWithDelayFrame(frames, action);
     }
 
     /// <summary>

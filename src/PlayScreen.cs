@@ -335,13 +335,13 @@ public class PlayScreen : AY_ScreenView
         OnBackInterface(true);
         TutorialManager tutorial = TutorialManager.Instance;
         // The first how-to-play; the dialog records its end.
-        if (!AY_Data.GetBool("eventrecorder", "FirstHTPEnd", false))
+        if (!AY_Data.GetBool("eventrecorder", RecordKey.FirstHTPEnd, false))
         {
             tutorial.ShowDialog(this, TutorialManager.DialogType.HandTutorialDialog, true, m_CoreController.levelInfo);
         }
         tutorial.ShowDialogForPlayScreen(this);
         // The crossword tutorial records its end itself.
-        if (!AY_Data.GetBool("eventrecorder", "ShowCrossyTutorial", false))
+        if (!AY_Data.GetBool("eventrecorder", CrossywordSaveDefine.ShowCrossyTutorial, false))
         {
             tutorial.ShowDialog(this, TutorialManager.DialogType.CrossyTutorialDlg);
         }

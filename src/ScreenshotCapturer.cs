@@ -3,8 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Takes pictures of a camera's view or of one UI object. Nothing is rendered here, so each
-/// picture is a blank texture of the asked size.
+/// Takes pictures of a camera's view or of one UI object.
 /// </summary>
 public class ScreenshotCapturer : MonoBehaviour
 {

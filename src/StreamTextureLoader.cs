@@ -45,11 +45,11 @@ public class StreamTextureLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// A blank 1x1 texture that stands in until, or instead of, the loaded one.
+    /// ResourcesManager's blank texture, which stands in until, or instead of, the loaded one.
     /// </summary>
     public static Texture2D GetTextureDefault()
     {
-        return new Texture2D(1, 1, TextureFormat.RGBA32, false, true);
+        return ResourcesManager.Instance.GetTextureDefault();
     }
 
     /// <summary>

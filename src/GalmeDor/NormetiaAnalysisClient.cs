@@ -12,8 +12,8 @@ namespace GalmeDor
         public static readonly INormetiaAnalysisClient Instance;
 
         /// <summary>
-        /// Instance is set once at type initialization and never replaced. CreateInstance yields
-        /// the Android client on Android and the local one elsewhere.
+        /// Instance is set once at type initialization and never replaced. CreateInstance always
+        /// yields the Android client.
         /// </summary>
         static NormetiaAnalysisClient()
         {
@@ -86,11 +86,7 @@ namespace GalmeDor
 
         private static INormetiaAnalysisClient CreateInstance()
         {
-            if (Application.platform == RuntimePlatform.Android)
-            {
-                return new NormetiaAnalysisClientAndroid();
-            }
-            return new NormetiaAnalysisClientLocal();
+            return new NormetiaAnalysisClientAndroid();
         }
     }
 }

@@ -48,7 +48,7 @@ static class EconomyKit
         Assert.True(up(), "no alert");
         AY_AlertDialog alert = (AY_AlertDialog)game.Views.GetDialog(AY_AlertDialog.VIEW_NAME);
         string message = alert.m_MessageText.text;
-        alert.m_BtnOK.onClick.Invoke();
+        SocialKit.Click(game, alert, "BtnOK");
         game.Frames(2);
         return message;
     }

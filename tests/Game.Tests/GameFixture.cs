@@ -32,7 +32,7 @@ public class GameFixture : IDisposable
         Application.logMessageReceived += (condition, stackTrace, type) => Log.Add(type + ": " + condition);
 
         App = Scene.Load();
-        RegisterPrefabs(BlankPrefab<HomeScreen>());
+        RegisterPrefabs(BlankPrefab<HomeScreen>(), BlankPrefab<AY_AlertDialog>("BtnOK", "BtnCancel"));
         Frames(10);
     }
 

@@ -54,7 +54,7 @@ public class MailTests
         int ret = -1;
         AY_MonthCard.PurchaseMonthCard("pkg_monthcard", r => ret = r);
         game.RunUntil(() => ret != -1, 30);
-        Assert.Equal(AY_IAPMgr.RESULT_FAILED, ret);
+        Assert.Equal(1, ret);
         Assert.Equal(0, AY_MonthCard.GetRewardRemainDays("pkg_monthcard"));
 
         Billing.Store.MarkPaid("pkg_monthcard");

@@ -43,7 +43,7 @@ public class SettingTests
             SocialKit.Click(game, dialog.NotificationToggle);
             Assert.False(dialog.NotificationToggle.isOn);
             game.RunUntil(() => game.Views.GetDialog(AY_AlertDialog.VIEW_NAME) != null, 60);
-            SocialKit.Click(game, ((AY_AlertDialog)game.Views.GetDialog(AY_AlertDialog.VIEW_NAME)).m_BtnOK);
+            SocialKit.Click(game, game.Views.GetDialog(AY_AlertDialog.VIEW_NAME), "BtnOK");
             game.Frames(10);
             Assert.True(dialog.NotificationToggle.isOn && dialog.NotificationToggle.enabled);
             Assert.Equal(1, AY_Notification.GetEnable());
@@ -115,7 +115,7 @@ public class SettingTests
                 dialog.CheatInputField.text = code;
                 SocialKit.Click(game, dialog, "BtnDoCheat");
                 game.RunUntil(() => game.Views.GetDialog(AY_AlertDialog.VIEW_NAME) != null, 120);
-                SocialKit.Click(game, ((AY_AlertDialog)game.Views.GetDialog(AY_AlertDialog.VIEW_NAME)).m_BtnOK);
+                SocialKit.Click(game, game.Views.GetDialog(AY_AlertDialog.VIEW_NAME), "BtnOK");
                 game.RunUntil(() => game.Views.GetDialog(AY_AlertDialog.VIEW_NAME) == null, 120);
             }
             Assert.Equal(9, GameApp.player.TopLevel);

@@ -80,7 +80,7 @@ public class ShopTests
         int result = -1;
         AY_ItemMgr.Restore(r => result = r);
         game.RunUntil(() => result != -1, 30);
-        Assert.Equal(AY_IAPMgr.RESULT_FAILED, result);
+        Assert.Equal(1, result);
         Assert.Equal(50, GoodsManager.coinCount);
         Assert.False(AY_IAPMgr.isRemoveAds);
     }

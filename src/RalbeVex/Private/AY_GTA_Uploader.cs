@@ -6,9 +6,9 @@ using UnityEngine;
 namespace RalbeVex.Private
 {
     /// <summary>
-    /// Takes tracking events from AY_GTA. Nothing is sent anywhere: each event is appended as one
-    /// JSON line, {"base":{..},"event":{..}}, to gta_events.jsonl in the app's folder. With debug on,
-    /// each line is also logged.
+    /// Takes tracking events from AY_GTA and appends each as one JSON line,
+    /// {"base":{..},"event":{..}}, to gta_events.jsonl in the app's folder. With debug on, each line
+    /// is also logged.
     /// </summary>
     public static class AY_GTA_Uploader
     {

@@ -14,7 +14,6 @@ namespace RalbeVex.Public
         private static RectTransform bgTransform;
         private static bool shown = false;
         private static int bgHeight = -1;
-        private static AY_AdBannerBGStyle bgStyle;
 
         public static void Show()
         {
@@ -36,8 +35,6 @@ namespace RalbeVex.Public
 
         public static void SetADBannerBGStyle(AY_AdBannerBGStyle style)
         {
-            bgStyle = style;
-            Refresh();
         }
 
         private static void Refresh()

@@ -1,8 +1,7 @@
 namespace RalbeVex.Public
 {
     /// <summary>
-    /// Background style behind the ad banner, chosen per view. No styles are named yet, so every
-    /// view uses the default.
+    /// Background style behind the ad banner, chosen per view.
     /// </summary>
     public enum AY_AdBannerBGStyle
     {

@@ -47,7 +47,6 @@ namespace RalbeVex.Public
         private static AY_QueryWordDetail LookUp(string word)
         {
             AY_QueryWordDetail detail = new AY_QueryWordDetail();
-            detail.queryWord = word;
             if (!LoadDefinitions())
             {
                 detail.queryWordStatus = AY_QueryWordStatus.QueryFailed;
@@ -60,7 +59,6 @@ namespace RalbeVex.Public
                 return detail;
             }
             AY_QueryWordDefinition group = new AY_QueryWordDefinition();
-            group.phonetic = string.Empty;
             group.wordDefinitions = wordDefinitions.ToArray();
             detail.queryWordDefinitions = new AY_QueryWordDefinition[] { group };
             detail.queryWordStatus = AY_QueryWordStatus.QuerySucceed;

@@ -55,7 +55,14 @@ namespace RalbeVex.Public
             {
                 string tempPath = path + ".tmp";
                 File.WriteAllText(tempPath, content);
-                File.Move(tempPath, path, true);
+                if (File.Exists(path))
+                {
+                    File.Replace(tempPath, path, null);
+                }
+                else
+                {
+                    File.Move(tempPath, path);
+                }
             }
             else
             {

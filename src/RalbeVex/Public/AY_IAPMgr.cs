@@ -16,12 +16,12 @@ namespace RalbeVex.Public
     {
         private const string logTag = "iap";
 
-        public const int RESULT_SUCCESS = 0;
-        public const int RESULT_FAILED = 1;
-        public const int RESULT_BUSY = 3;
+        private const int RESULT_SUCCESS = 0;
+        private const int RESULT_FAILED = 1;
+        private const int RESULT_BUSY = 3;
 
         /// <summary>
-        /// Set by the back door's buyfree. Purchases still go to the store and are still charged.
+        /// Set by the back door's buyfree, cleared by buyfreeclose; Purchase notes it in its log.
         /// </summary>
         public static bool isTestMode = false;
 

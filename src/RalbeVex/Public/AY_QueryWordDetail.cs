@@ -6,7 +6,6 @@ namespace RalbeVex.Public
     /// </summary>
     public class AY_QueryWordDetail
     {
-        public string queryWord;
         public AY_QueryWordStatus queryWordStatus;
         public AY_QueryWordDefinition[] queryWordDefinitions = new AY_QueryWordDefinition[0];
     }

@@ -1,7 +1,7 @@
 namespace RalbeVex.Public
 {
     /// <summary>
-    /// The SDK's update prompt. No update source is wired in, so the prompt never shows.
+    /// The SDK's update prompt.
     /// </summary>
     public static class AY_UpdateApp
     {

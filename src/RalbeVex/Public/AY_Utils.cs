@@ -18,7 +18,7 @@ namespace RalbeVex.Public
 
         /// <summary>
         /// Seconds since the device booted, a clock the user cannot set. Android reports its
-        /// elapsed realtime; elsewhere the system tick count is used.
+        /// elapsed realtime; elsewhere the system's monotonic timer is used.
         /// </summary>
         public static int GetElapsedRealtime()
         {
@@ -26,7 +26,7 @@ namespace RalbeVex.Public
             {
                 return AY_Android.GetElapsedRealtime();
             }
-            return (int)(Environment.TickCount64 / 1000);
+            return (int)(System.Diagnostics.Stopwatch.GetTimestamp() / System.Diagnostics.Stopwatch.Frequency);
         }
 
         /// <summary>
@@ -238,23 +238,16 @@ namespace RalbeVex.Public
         //------------------------------------------------------------------ ui and links
 
         /// <summary>
-        /// Opens the ad link for an ad config ("adid", "aid", "ad_method"), with the same
-        /// parameters as AY_AdsUtils.OpenAdUrl.
+        /// AY_AdsUtils.OpenAdUrl for an ad config held in a dictionary.
         /// </summary>
         public static void OpenAdUrl(Dictionary<string, string> adData)
         {
-            Dictionary<string, string> kPair = new Dictionary<string, string>();
-            kPair.Add("d", GetDeviceId());
-            kPair.Add("ad", GetValue(adData, "adid"));
-            kPair.Add("t", GetTargetType().ToString());
-            kPair.Add("m", SystemInfo.deviceModel);
-            kPair.Add("dv", GetDeviceType().ToString());
-            kPair.Add("fa", AY_Data.GetString("appcfg", "aid", string.Empty));
-            kPair.Add("ta", GetValue(adData, "aid"));
-            kPair.Add("am", GetValue(adData, "ad_method"));
-            string kAdUrl = "https://ad-links.example/l/?" + ArrayToUrlValuePair(kPair);
-            AY_DebugForAY.Log("ads", "OpenAdUrl\n" + kAdUrl);
-            Application.OpenURL(kAdUrl);
+            JSONClass node = new JSONClass();
+            foreach (KeyValuePair<string, string> pair in adData)
+            {
+                node[pair.Key] = pair.Value;
+            }
+            AY_AdsUtils.OpenAdUrl(node);
         }
 
         /// <summary>
@@ -340,12 +333,6 @@ namespace RalbeVex.Public
             {
                 AY_ViewManager.main.PopupDialogNonModalByDef(AY_AlertDialog.VIEW_NAME, args);
             }
-        }
-
-        private static string GetValue(Dictionary<string, string> dict, string key)
-        {
-            string value;
-            return dict.TryGetValue(key, out value) ? value : string.Empty;
         }
     }
 }

@@ -20,7 +20,6 @@ namespace SYVORIX.UIFrame
         public override void OnSelect(BaseEventData eventData)
         {
             base.OnSelect(eventData);
-            // The platform is a desktop one: there is no on-screen keyboard, so its height is 0.
             onSelectDo.Invoke(0f);
         }
 

@@ -32,7 +32,6 @@ namespace SYVORIX.UIFrame
         public class RunningInfo
         {
             public Timeline timeline;
-            public float startTime;
         }
 
         [Serializable]
@@ -76,7 +75,6 @@ namespace SYVORIX.UIFrame
             }
             runningInfo = new RunningInfo();
             runningInfo.timeline = timeline;
-            runningInfo.startTime = Time.time;
             m_Running = StartCoroutine(Run(timeline));
         }
 
