@@ -148,45 +148,64 @@ public static class PlayerInput
     }
 
     /// <summary>
-    /// Runs frames until the game has settled: at least `frames`, then until the views have been
-    /// still for half a second. Each frame leaves the network a moment.
+    /// Runs frames until the game has settled: at least `frames`, then until the view taking taps
+    /// has been ready for half a second. Each frame leaves the network a moment.
     /// </summary>
     public static void Settle(int frames = 120)
     {
         int still = 0;
-        for (int i = 0; i < 3600 && (i < frames || still < 30) && !EngineLoop.quitRequested; i++)
+        for (int i = 0; i < 1200 && (i < frames || still < 30) && !EngineLoop.quitRequested; i++)
         {
             EngineLoop.Step();
             Thread.Sleep(1);
-            still = Views != null && !Views.IsTransiting() && Views.interactable ? still + 1 : 0;
+            AY_View top = Top();
+            still = !Views.IsTransiting() && Views.interactable && (top == null || top.interactable) ? still + 1 : 0;
         }
     }
 
     /// <summary>
-    /// The current screen and the open dialogs, each with its active controls and the texts it shows.
+    /// The current screen and the open dialogs, and the views opened inside them, each with its
+    /// active controls, the texts it shows and the letters on its wheel.
     /// </summary>
     public static string Describe()
     {
         StringBuilder text = new StringBuilder();
         foreach (AY_View view in Views.GetCurrViews())
         {
-            text.Append(view is AY_ScreenView ? "screen " : "dialog ").Append(view.viewName).AppendLine();
-            List<string> controls = new List<string>();
-            foreach (Selectable control in view.GetComponentsInChildren<Selectable>())
+            foreach (AY_UIView shown in view.GetComponentsInChildren<AY_UIView>())
             {
-                controls.Add(control.name);
-            }
-            text.Append("  controls: ").AppendLine(string.Join(" ", controls));
-            List<string> shown = new List<string>();
-            foreach (Component label in view.GetComponentsInChildren<Component>())
-            {
-                string s = label is Text ? ((Text)label).text : label is TMP_Text ? ((TMP_Text)label).text : null;
-                if (!string.IsNullOrEmpty(s))
+                text.Append(shown is AY_ScreenView ? "screen " : shown == view ? "dialog " : "  view ").Append(shown.viewName ?? shown.name);
+                text.AppendLine(shown.interactable ? string.Empty : " (disabled)");
+                List<string> controls = new List<string>();
+                List<string> texts = new List<string>();
+                List<string> wheel = new List<string>();
+                foreach (Component c in shown.GetComponentsInChildren<Component>())
                 {
-                    shown.Add("\"" + s.Replace("\n", " ") + "\"");
+                    if (c.GetComponentInParent<AY_UIView>() != shown)
+                    {
+                        continue;
+                    }
+                    string s = c is Text ? ((Text)c).text : c is TMP_Text ? ((TMP_Text)c).text : null;
+                    if (!string.IsNullOrEmpty(s))
+                    {
+                        texts.Add("\"" + s.Replace("\n", " ") + "\"");
+                    }
+                    if (c is Selectable)
+                    {
+                        controls.Add(c.name);
+                    }
+                    if (c is CharButton)
+                    {
+                        wheel.Add(((CharButton)c).CharacterText);
+                    }
+                }
+                text.Append("  controls: ").AppendLine(string.Join(" ", controls));
+                text.Append("  texts: ").AppendLine(string.Join(" ", texts));
+                if (wheel.Count > 0)
+                {
+                    text.Append("  wheel: ").AppendLine(string.Join(" ", wheel));
                 }
             }
-            text.Append("  texts: ").AppendLine(string.Join(" ", shown));
         }
         return text.ToString();
     }

@@ -18,7 +18,7 @@ public class AY_AlertDialog : AY_DialogView
     public Text m_MessageText;
     public Text m_OKText;
     public Text m_CancelText;
-    public GameObject m_BtnCancel;
+    public GameObject btn_Cancel;
 
     private Action actionOK;
     private Action actionCancel;
@@ -32,7 +32,7 @@ public class AY_AlertDialog : AY_DialogView
         m_OKText.text = ht["okLabel"] as string;
         string cancelLabel = ht["cancelLabel"] as string;
         m_CancelText.text = cancelLabel;
-        m_BtnCancel.SetActive(!string.IsNullOrEmpty(cancelLabel));
+        btn_Cancel.SetActive(!string.IsNullOrEmpty(cancelLabel));
         actionOK = ht["actionOK"] as Action;
         actionCancel = ht["actionCancel"] as Action;
     }

@@ -424,7 +424,7 @@ public class PlayScreen : AY_ScreenView
     /// <summary>
     /// The bonus words found in this level.
     /// </summary>
-    private void OnBtnExtraWordClick(AY_Button button)
+    private void OnBtnExtraClick(AY_Button button)
     {
         viewManager.PopupDialogByDef("BonusWordsListDialog", m_CoreController.CurLevelExtraList);
     }
