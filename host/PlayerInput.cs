@@ -148,18 +148,20 @@ public static class PlayerInput
     }
 
     /// <summary>
-    /// Runs frames until the game has settled: at least `frames`, then until the view taking taps
-    /// has been ready for half a second. Each frame leaves the network a moment.
+    /// Runs frames until the game has settled: until the view taking taps, and the wheel on it, have
+    /// been ready for ten frames, or twenty seconds have passed. Each frame leaves the network a moment.
     /// </summary>
-    public static void Settle(int frames = 120)
+    public static void Settle()
     {
-        int still = 0;
-        for (int i = 0; i < 1200 && (i < frames || still < 30) && !EngineLoop.quitRequested; i++)
+        int ready = 0;
+        for (int i = 0; i < 1200 && ready < 10 && !EngineLoop.quitRequested; i++)
         {
             EngineLoop.Step();
             Thread.Sleep(1);
             AY_View top = Top();
-            still = !Views.IsTransiting() && Views.interactable && (top == null || top.interactable) ? still + 1 : 0;
+            CoreController core = top != null ? top.GetComponentInChildren<CoreController>() : null;
+            bool idle = !Views.IsTransiting() && Views.interactable && top != null && top.interactable && (core == null || core.IsInteractable());
+            ready = idle ? ready + 1 : 0;
         }
     }
 
