@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
+using SYVORIX;
 using SYVORIX.UIFrame;
 using TMPro;
 using UnityEngine;
@@ -10,7 +11,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A player's actions on the running game, one line each: "tap NAME" presses the control of that
-/// name, "swipe LETTERS" draws a word on the wheel, "type NAME TEXT" enters text into a field and
+/// name (a grid's item by its caption, shown in brackets), "swipe LETTERS" draws a word on the wheel, "type NAME TEXT" enters text into a field and
 /// "back" is the Android back key. Taps reach the top dialog, or the screen when no dialog is open.
 /// </summary>
 public static class PlayerInput
@@ -25,19 +26,21 @@ public static class PlayerInput
     /// </summary>
     public static string Do(string line)
     {
-        string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        string command = words.Length > 0 ? words[0] : string.Empty;
-        if (command == "tap" && words.Length > 1)
+        string[] words = line.Trim().Split(new[] { ' ' }, 2);
+        string command = words[0];
+        string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+        if (command == "tap" && rest.Length > 0)
         {
-            return Tap(words[1]);
+            return Tap(rest);
         }
-        if (command == "swipe" && words.Length > 1)
+        if (command == "swipe" && rest.Length > 0)
         {
-            return Swipe(words[1]);
+            return Swipe(rest);
         }
-        if (command == "type" && words.Length > 1)
+        if (command == "type" && rest.Length > 0)
         {
-            return Type(words[1], words.Length > 2 ? words[2] : string.Empty);
+            string[] field = rest.Split(new[] { ' ' }, 2);
+            return Type(field[0], field.Length > 1 ? field[1] : string.Empty);
         }
         if (command == "back")
         {
@@ -52,7 +55,11 @@ public static class PlayerInput
     /// </summary>
     public static string Tap(string name)
     {
-        Selectable control = Find<Selectable>(name);
+        Component control = Find<Selectable>(name);
+        if (control == null)
+        {
+            control = FindItem(name);
+        }
         if (control == null)
         {
             return "no control named " + name;
@@ -64,6 +71,25 @@ public static class PlayerInput
         }
         events.PointerDown(control.gameObject);
         events.PointerUp(control.gameObject);
+        return null;
+    }
+
+    /// <summary>
+    /// A grid's item is named by its caption.
+    /// </summary>
+    static Component FindItem(string caption)
+    {
+        AY_View top = Top();
+        if (top != null)
+        {
+            foreach (AY_GridView.AY_GridItemViewBase item in top.GetComponentsInChildren<AY_GridView.AY_GridItemViewBase>())
+            {
+                if (item.data != null && item.data.caption == caption)
+                {
+                    return item;
+                }
+            }
+        }
         return null;
     }
 
@@ -195,6 +221,10 @@ public static class PlayerInput
                     if (c is Selectable)
                     {
                         controls.Add(c.name);
+                    }
+                    if (c is AY_GridView.AY_GridItemViewBase && ((AY_GridView.AY_GridItemViewBase)c).data != null)
+                    {
+                        controls.Add("[" + ((AY_GridView.AY_GridItemViewBase)c).data.caption + "]");
                     }
                     if (c is CharButton)
                     {

@@ -34,15 +34,24 @@ public static class Scene
         panel.anchorMin = Vector2.zero;
         panel.anchorMax = Vector2.one;
         panel.sizeDelta = Vector2.zero;
-        SetSerializedField(viewManager, "m_MainCanvas", canvas);
-        SetSerializedField(viewManager, "m_MainPanel", panel);
-        SetSerializedField(viewManager, "prefabs", Prefabs.Build());
+        Prefabs.Set(viewManager, "m_MainCanvas", canvas);
+        Prefabs.Set(viewManager, "m_MainPanel", panel);
+        Prefabs.Set(viewManager, "prefabs", Prefabs.Build());
 
         // Its sprite arrays were filled in the editor by its own context menu and saved with the scene.
         GameObject resources = new GameObject("ResourcesManager");
         resources.SetActive(false);
         ResourcesManager resourcesManager = resources.AddComponent<ResourcesManager>();
         RunContextMenu(resourcesManager, "LoadIconSprite");
+
+        // The level list's thumbnail maker, with the letter grids its editor builder made.
+        GameObject thumbnails = new GameObject("LevelThumbnailCreater", typeof(RectTransform));
+        thumbnails.SetActive(false);
+        LevelThumbnailCreater creater = thumbnails.AddComponent<LevelThumbnailCreater>();
+        Prefabs.Set(creater, "m_CharItemPrefab", Prefabs.Blank<ThumbnailCharItem>().gameObject);
+        Sprite blank = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        Prefabs.Set(creater, "m_LevelBg", new[] { blank, blank, blank, blank, blank });
+        creater.CreateLevelGrids();
 
         GameObject app = new GameObject("GameApp");
         app.SetActive(false);
@@ -51,6 +60,7 @@ public static class Scene
         eventSystem.SetActive(true);
         resources.SetActive(true);
         viewRoot.SetActive(true);
+        thumbnails.SetActive(true);
         app.SetActive(true);
         return gameApp;
     }
@@ -58,10 +68,5 @@ public static class Scene
     static void RunContextMenu(object target, string method)
     {
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
-    }
-
-    static void SetSerializedField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

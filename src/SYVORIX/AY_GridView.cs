@@ -131,6 +131,7 @@ namespace SYVORIX
 
         private ObservableCollection<GridItem> m_Items;
         private List<AY_GridItemViewBase> m_Views = new List<AY_GridItemViewBase>();
+        private List<AY_GridItemViewBase> m_Uncommitted = new List<AY_GridItemViewBase>();
         private List<int> m_Selected = new List<int>();
         private ScrollRect m_ScrollRect;
         private RectTransform m_Content;
@@ -309,7 +310,7 @@ namespace SYVORIX
                         AY_GridItemViewBase view = go.GetComponent<AY_GridItemViewBase>();
                         m_Views.Insert(index, view);
                         ShiftSelection(index, 1);
-                        Commit(index);
+                        m_Uncommitted.Add(view);
                         if (m_AutoItemEnterAnim)
                         {
                             StartCoroutine(ScaleItem(view, 0f, 1f, 0f));
@@ -335,6 +336,21 @@ namespace SYVORIX
                 m_Items[i].itemIndex = i;
             }
             Layout();
+        }
+
+        /// <summary>
+        /// A new item view gets its data on the grid's next frame, once it has started.
+        /// </summary>
+        private void Update()
+        {
+            foreach (AY_GridItemViewBase view in m_Uncommitted.ToArray())
+            {
+                m_Uncommitted.Remove(view);
+                if (m_Views.Contains(view))
+                {
+                    Commit(m_Views.IndexOf(view));
+                }
+            }
         }
 
         private void Commit(int index)
