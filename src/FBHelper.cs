@@ -151,9 +151,17 @@ public class FBHelper
             if (success && lhud != null && !lhud.IsCancelled())
             {
                 GameApp.player.GetRemoteRecoder(callback);
-                // After a successful connect the pending operation is always set to Invite,
-                // whatever was pending before.
-                stackedOperation = new Operation(OperationKind.Invite);
+                // What the player asked for before connecting follows the connect, once.
+                Operation operation = stackedOperation;
+                stackedOperation = null;
+                if (operation != null && operation.kind == OperationKind.LeaderBoard)
+                {
+                    ShowLeaderBoard();
+                }
+                else if (operation != null)
+                {
+                    ShowInviteDlg();
+                }
             }
             else if(lhud != null && !lhud.IsCancelled())
             {

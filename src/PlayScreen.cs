@@ -147,12 +147,13 @@ public class PlayScreen : AY_ScreenView
     }
 
     /// <summary>
-    /// A shared puzzle travels as its letters and words only.
+    /// A shared puzzle travels as its letters and words only; the letters of its grid, empty cells
+    /// left out, make the wheel.
     /// </summary>
     private JSONNode GetFetchedPuzzleJson(LevelInfo puzzle)
     {
         JSONNode json = JSONNode.Parse("{}");
-        json["queue"] = puzzle.queue;
+        json["queue"] = puzzle.queue.Replace(LevelInfo.NULL_CHAR.ToString(), string.Empty);
         for (int i = 0; i < puzzle.words.Length; i++)
         {
             json["words"][i] = puzzle.words[i];
