@@ -165,7 +165,7 @@ public static class PlayerInput
 
     /// <summary>
     /// The current screen and the open dialogs, and the views opened inside them, each with its
-    /// active controls, the texts it shows and the letters on its wheel.
+    /// active controls (a toggle with its state), the texts it shows and the letters on its wheel.
     /// </summary>
     public static string Describe()
     {
@@ -192,7 +192,7 @@ public static class PlayerInput
                     }
                     if (c is Selectable)
                     {
-                        controls.Add(c.name);
+                        controls.Add(c is Toggle ? c.name + (((Toggle)c).isOn ? "(on)" : "(off)") : c.name);
                     }
                     if (c is CharButton)
                     {

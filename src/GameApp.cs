@@ -264,7 +264,7 @@ public class GameApp : AY_BaseGameApp
 
         if (string.IsNullOrEmpty(mgr.defaultViewName))
         {
-            mgr.GotoScreen("PlayScreen");
+            DoChangeScreen();
         }
     }
 

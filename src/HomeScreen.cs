@@ -232,6 +232,7 @@ public class HomeScreen : AY_ScreenView,CollectionMoveDestElement
 	public override void OnEnterEnd()
 	{
 		base.OnEnterEnd();
+		OnNewVersionOnce();
 		if (needShowFinishGame)
 		{
 			viewManager.PopupDialogByDef("FinishGameDialog");

@@ -82,7 +82,7 @@ public class ShopTests
         game.RunUntil(() => result != -1, 30);
         Assert.Equal(1, result);
         Assert.Equal(50, GoodsManager.coinCount);
-        Assert.False(AY_IAPMgr.isRemoveAds);
+        Assert.False(AY_AdsUtils.IsRemoveAds());
     }
 
     [Fact]

@@ -138,7 +138,7 @@ using Private;
         {
             string shouldShow = "noConfig";
 
-            if (AY_IAPMgr.isRemoveAds) {
+            if (IsRemoveAds()) {
                 return "iap_remove";
             }
 
@@ -220,7 +220,7 @@ using Private;
         {
             string shouldShow = "noConfig";
 
-            if (AY_IAPMgr.isRemoveAds) {
+            if (IsRemoveAds()) {
                 return "iap_remove";
             }
 

@@ -25,11 +25,6 @@ namespace RalbeVex.Public
         /// </summary>
         public static bool isTestMode = false;
 
-        /// <summary>
-        /// True while the store account owns the remove-ads product.
-        /// </summary>
-        public static bool isRemoveAds = false;
-
         private static bool purchaseBusying = false;
         private static bool restoreBusying = false;
 
@@ -61,7 +56,7 @@ namespace RalbeVex.Public
             {
                 if (GetIapData(owned.productId, "var_name") == "noads")
                 {
-                    isRemoveAds = true;
+                    AY_Data.SetInt("sys", "is_removeads", 1, true);
                 }
             }
         }
@@ -157,7 +152,7 @@ namespace RalbeVex.Public
                         restored++;
                         if (GetIapData(purchase.productId, "var_name") == "noads")
                         {
-                            isRemoveAds = true;
+                            AY_Data.SetInt("sys", "is_removeads", 1, true);
                         }
                         AY_GTA.TrackeventIapRestoreDone(purchase.productId, false, iapType == "consumable", GetPurchaseDetail(purchase));
                     }
@@ -209,7 +204,7 @@ namespace RalbeVex.Public
         public static void RestAllUnConsumableProduct()
         {
             Store.ResetNonConsumables();
-            isRemoveAds = false;
+            AY_Data.SetInt("sys", "is_removeads", 0, true);
         }
 
         /// <summary>
@@ -242,7 +237,7 @@ namespace RalbeVex.Public
             AY_ItemMgr.ReceiveItem(goods.destItem, goods.destCount, null, AY_ItemMgr.GET_ITEM_SOURCE_PURCHASE, attachMsg);
             if (GetIapData(iapKey, "var_name") == "noads")
             {
-                isRemoveAds = true;
+                AY_Data.SetInt("sys", "is_removeads", 1, true);
             }
         }
 

@@ -43,7 +43,8 @@ namespace RalbeVex.Public
 
             // AY_Notification talks to the Android notification plugin. Elsewhere no notification
             // can have opened the app, so the game gets an empty source, as Android gives it when
-            // the app was opened normally.
+            // the app was opened normally; the player's saved choice is read on every platform.
+            AY_Notification.SetEnableInternal(AY_Data.GetInt("sys", "notification_enable", AY_BaseGameApp.GetNotificationEnabled() ? 1 : 0));
             if (Application.platform == RuntimePlatform.Android)
             {
                 AY_Notification.Init();
