@@ -264,7 +264,7 @@ public class GameApp : AY_BaseGameApp
 
         if (string.IsNullOrEmpty(mgr.defaultViewName))
         {
-            DoChangeScreen();
+            mgr.GotoScreen("PlayScreen");
         }
     }
 
