@@ -22,6 +22,7 @@ public class LimitSale : MonoSingleton<LimitSale>
 
     private void OnEnable()
     {
+        SetBtnLimitSaleState();
     }
 
     void OnBtnLimitSaleClick(AY_Button button)
@@ -35,11 +36,45 @@ public class LimitSale : MonoSingleton<LimitSale>
         AY_GTA.TrackeventButtonClick("FlashSaleTag", "PlayScreen");
         AudioHelper.PlaySound("OnButtonClick", string.Empty);
 
-        AY_ViewManager.main.PopupDialogByDef("LimitedSaleDialog", null);
+        string dlgName = GetSaleDialogName();
+        AY_ViewManager.main.PopupDialogByDef(dlgName, null);
 
-        AY_DialogView dlg = AY_ViewManager.main.GetDialog("LimitedSaleDialog");
+        AY_DialogView dlg = AY_ViewManager.main.GetDialog(dlgName);
+        dlg.onClose.AddListener(OnSaleClose);
 
         AY_GTA.TrackeventSetEventFrom(m_BtnLimitedSale.name, screen.name);
+    }
+
+    /// <summary>
+    /// Queues the sale behind the dialogs queued before it; "auto" starts a new countdown, which the
+    /// button shows once the sale closes.
+    /// </summary>
+    public void QueueSale(object showType)
+    {
+        AY_ViewManager.main.AddDialog(GetSaleDialogName(), DialogPriority.Third, showType, OnSaleClose);
+    }
+
+    /// <summary>
+    /// Sale A until it is bought (FlashSaleBuyTimes 1), then sale B.
+    /// </summary>
+    static string GetSaleDialogName()
+    {
+        return AY_Data.GetInt("taskrecorder", TaskParams.FLASHSALEBUYTIMES, 0) > 0 ? "LimitedSaleBDialog" : "LimitedSaleADialog";
+    }
+
+    /// <summary>
+    /// A sale closes with detail 1 when it was bought, which ends the sale for good.
+    /// </summary>
+    void OnSaleClose(int detail)
+    {
+        if (detail == 1)
+        {
+            AY_Data.SetBool("taskrecorder", TaskParams.ON_BUYLIMIT_SALE, true, true);
+        }
+        if (this != null)
+        {
+            SetBtnLimitSaleState();
+        }
     }
 
     bool CanShowBtnLimitedSale()

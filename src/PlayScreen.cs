@@ -195,6 +195,8 @@ public class PlayScreen : AY_ScreenView
                 break;
         }
         viewManager.Dispatch("levelUp");
+        // The limited sale is offered once, after the first win, behind the win and daily dialogs.
+        GameApp.player.ConditionEvent(RecordKey.ShowLimitedSale, () => LimitSale.Instance.QueueSale("auto"));
         WaitForSecondsDo(delay, () =>
         {
             ShowWin(winInfo);

@@ -537,11 +537,6 @@ namespace SYVORIX.UIFrame
 
         private System.Type GetViewClass(AY_ViewType viewType, string viewName)
         {
-            // One sale goes by this name: A until it is bought (FlashSaleBuyTimes 1), then B.
-            if (viewName == "LimitedSaleDialog")
-            {
-                viewName = AY_Data.GetInt("taskrecorder", "FlashSaleBuyTimes", 0) > 0 ? "LimitedSaleBDialog" : "LimitedSaleADialog";
-            }
             System.Type type = typeof(AY_ViewManager).Assembly.GetType(viewName);
             if (type != null && type.IsSubclassOf(typeof(AY_View)))
             {
