@@ -1,104 +1,68 @@
-// Stand-in for NGUI's tweener family: UITweener, the base. While enabled it moves its factor
-// (0 = from, 1 = to) by Time.deltaTime / duration in its Update, after its delay, shaped by
-// animationCurve. Style.Once stops and disables itself at the end; Loop wraps; PingPong bounces.
+// Stand-in for NGUI's tweener family: UITweener, the base. While enabled, once its delay has passed,
+// each Update moves it between from (0) and to (1) by Time.deltaTime / duration, shaped by
+// animationCurve; at the end it disables itself.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style
-    {
-        Once,
-        Loop,
-        PingPong
-    }
+    public enum Style { Once }
 
     public Style style = Style.Once;
-    public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
+    public AnimationCurve animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
     public float delay = 0f;
     public float duration = 1f;
 
-    private bool mStarted = false;
-    private float mDelayLeft = 0f;
-    private float mFactor = 0f;
-    private float mDirection = 1f;
+    bool m_Begun;
+    float m_DelayLeft;
+    float m_Place;
+    float m_Direction = 1f;
 
-    private void Update()
+    void Update()
     {
-        float delta = Time.deltaTime;
-        if (!mStarted)
+        float dt = Time.deltaTime;
+        if (!m_Begun)
         {
-            mStarted = true;
-            mDelayLeft = delay;
+            m_Begun = true;
+            m_DelayLeft = delay;
         }
-        if (mDelayLeft > 0f)
+        if (m_DelayLeft > 0f)
         {
-            mDelayLeft -= delta;
-            if (mDelayLeft > 0f)
-            {
-                return;
-            }
-            delta = -mDelayLeft;
+            m_DelayLeft -= dt;
+            if (m_DelayLeft > 0f) return;
+            // Only the part of the frame after the delay counts.
+            dt = -m_DelayLeft;
         }
-
-        mFactor += (duration > 0f ? delta / duration : 1f) * mDirection;
-
-        if (style == Style.Loop)
-        {
-            mFactor -= Mathf.Floor(mFactor);
-        }
-        else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
-        {
-            mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-            mDirection = -mDirection;
-        }
-
-        if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
-        {
-            mFactor = Mathf.Clamp01(mFactor);
-            Sample(mFactor);
-            enabled = false;
-        }
-        else
-        {
-            Sample(mFactor);
-        }
+        m_Place = Mathf.Clamp01(m_Place + (duration > 0f ? dt / duration : 1f) * m_Direction);
+        Apply();
+        if (m_Place == (m_Direction > 0f ? 1f : 0f)) enabled = false;
     }
 
-    private void Sample(float factor)
+    void Apply()
     {
-        float val = Mathf.Clamp01(factor);
-        if (animationCurve != null)
-        {
-            val = animationCurve.Evaluate(val);
-        }
-        OnUpdate(val);
+        OnUpdate(animationCurve != null ? animationCurve.Evaluate(m_Place) : m_Place);
     }
 
     // Back to the start of the current direction (from when playing forward, to when reversed),
     // with the delay to wait again.
     public void ResetToBeginning()
     {
-        mStarted = false;
-        mFactor = mDirection < 0f ? 1f : 0f;
-        Sample(mFactor);
+        m_Begun = false;
+        m_Place = m_Direction < 0f ? 1f : 0f;
+        Apply();
     }
 
     public void PlayForward()
     {
-        Play(true);
+        m_Direction = 1f;
+        enabled = true;
     }
 
     public void PlayReverse()
     {
-        Play(false);
-    }
-
-    private void Play(bool forward)
-    {
-        mDirection = forward ? 1f : -1f;
+        m_Direction = -1f;
         enabled = true;
     }
 
-    // Sets the animated value for curve value factor (0 = from, 1 = to).
+    // Sets the animated value for the curve's value (0 = from, 1 = to).
     protected abstract void OnUpdate(float factor);
 }

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Dropdown (holds options and value; no list is shown).
-using System;
+// Stand-in for the Unity engine: UnityEngine.UI.Dropdown (holds options and the chosen one; no list is shown).
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -9,55 +8,33 @@ namespace UnityEngine.UI
     {
         public class OptionData
         {
-            private string m_Text;
+            public OptionData(string text) { this.text = text; }
 
-            public OptionData(string text)
-            {
-                m_Text = text;
-            }
-
-            public string text
-            {
-                get { return m_Text; }
-                set { m_Text = value; }
-            }
+            public string text { get; set; }
         }
 
-        [Serializable]
         public class DropdownEvent : UnityEvent<int> { }
 
-        private List<OptionData> m_Options = new List<OptionData>();
-        private int m_Value;
-        private DropdownEvent m_OnValueChanged = new DropdownEvent();
+        int m_Value;
 
-        public List<OptionData> options
-        {
-            get { return m_Options; }
-            set { m_Options = value; }
-        }
+        public List<OptionData> options { get; private set; } = new List<OptionData>();
+        public DropdownEvent onValueChanged { get; private set; } = new DropdownEvent();
 
-        public DropdownEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        // Setting the same value, or any value with no options, changes nothing and fires nothing.
+        // The chosen option's index; another choice is told to onValueChanged.
         public int value
         {
             get { return m_Value; }
             set
             {
-                if (value == m_Value || options.Count == 0) return;
-                m_Value = Mathf.Clamp(value, 0, options.Count - 1);
-                m_OnValueChanged.Invoke(m_Value);
+                if (value == m_Value) return;
+                m_Value = value;
+                onValueChanged.Invoke(value);
             }
         }
 
-        public void AddOptions(List<string> options)
+        public void AddOptions(List<string> texts)
         {
-            for (int i = 0; i < options.Count; i++)
-                m_Options.Add(new OptionData(options[i]));
+            foreach (string t in texts) options.Add(new OptionData(t));
         }
     }
 }

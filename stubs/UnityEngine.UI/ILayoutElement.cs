@@ -1,21 +1,7 @@
-// Stand-in for the Unity engine: UnityEngine.UI.ILayoutElement and ILayoutIgnorer.
+// Stand-in for the Unity engine: UnityEngine.UI.ILayoutElement and ILayoutIgnorer (the stand-in does no layout, so it asks nothing of them).
 namespace UnityEngine.UI
 {
-    public interface ILayoutElement
-    {
-        void CalculateLayoutInputHorizontal();
-        void CalculateLayoutInputVertical();
-        float minWidth { get; }
-        float preferredWidth { get; }
-        float flexibleWidth { get; }
-        float minHeight { get; }
-        float preferredHeight { get; }
-        float flexibleHeight { get; }
-        int layoutPriority { get; }
-    }
+    public interface ILayoutElement { }
 
-    public interface ILayoutIgnorer
-    {
-        bool ignoreLayout { get; }
-    }
+    public interface ILayoutIgnorer { }
 }

@@ -3,13 +3,7 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
+        public enum Type { Simple, Tiled }
 
         private Sprite m_Sprite;
         private Type m_Type = Type.Simple;

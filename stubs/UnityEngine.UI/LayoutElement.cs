@@ -1,38 +1,12 @@
-// Stand-in for the Unity engine: UnityEngine.UI.LayoutElement (holds its sizes; -1 means unset).
+// Stand-in for the Unity engine: UnityEngine.UI.LayoutElement (holds the least sizes the game gives it; no layout is done).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public class LayoutElement : UIBehaviour, ILayoutElement, ILayoutIgnorer
+    public class LayoutElement : UIBehaviour
     {
-        private bool m_IgnoreLayout = false;
-        private float m_MinWidth = -1;
-        private float m_MinHeight = -1;
-        private float m_PreferredWidth = -1;
-        private float m_PreferredHeight = -1;
-        private float m_FlexibleWidth = -1;
-        private float m_FlexibleHeight = -1;
-        private int m_LayoutPriority = 1;
-
-        public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
-
-        public virtual void CalculateLayoutInputHorizontal() { }
-
-        public virtual void CalculateLayoutInputVertical() { }
-
-        public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
-
-        public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
-
-        public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
-
-        public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
-
-        public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; } }
-
-        public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; } }
-
-        public virtual int layoutPriority { get { return m_LayoutPriority; } set { m_LayoutPriority = value; } }
+        public float minWidth { get; set; }
+        public float minHeight { get; set; }
     }
 }

@@ -6,11 +6,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
-        private RectOffset m_Padding = new RectOffset();
-        private TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
-
-        public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-
-        public TextAnchor childAlignment { get { return m_ChildAlignment; } set { m_ChildAlignment = value; } }
+        public RectOffset padding { get; set; } = new RectOffset();
+        public TextAnchor childAlignment { get; set; }
     }
 }

@@ -5,25 +5,19 @@ namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
     {
-        private string m_Text = String.Empty;
+        private string m_Text = "";
         private int m_FontSize = 14;
 
+        // A null text is kept as ""; a change marks the mesh for rebuilding.
         public virtual string text
         {
             get { return m_Text; }
             set
             {
-                if (String.IsNullOrEmpty(value))
-                {
-                    if (String.IsNullOrEmpty(m_Text)) return;
-                    m_Text = "";
-                    SetVerticesDirty();
-                }
-                else if (m_Text != value)
-                {
-                    m_Text = value;
-                    SetVerticesDirty();
-                }
+                string t = value ?? "";
+                if (t == m_Text) return;
+                m_Text = t;
+                SetVerticesDirty();
             }
         }
 

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.UI.Toggle (no group or check-mark graphic).
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -7,36 +6,28 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler
     {
-        [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        private bool m_IsOn;
+        bool m_IsOn;
 
+        // A change is told to onValueChanged.
         public bool isOn
         {
             get { return m_IsOn; }
-            set { Set(value); }
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
         }
 
-        private void Set(bool value)
-        {
-            if (m_IsOn == value) return;
-            m_IsOn = value;
-            onValueChanged.Invoke(m_IsOn);
-        }
-
-        private void InternalToggle()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            isOn = !isOn;
-        }
-
+        // A tap flips an active, interactable toggle.
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            InternalToggle();
+            if (IsActive() && IsInteractable()) isOn = !isOn;
         }
     }
 }

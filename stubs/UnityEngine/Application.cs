@@ -39,41 +39,20 @@ namespace UnityEngine
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
-        public static RuntimePlatform platform
-        {
-            get
-            {
-                if (OperatingSystem.IsWindows()) return RuntimePlatform.WindowsPlayer;
-                if (OperatingSystem.IsMacOS()) return RuntimePlatform.OSXPlayer;
-                return RuntimePlatform.LinuxPlayer;
-            }
-        }
-
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static string version { get { return "1.0.0"; } }
-        public static string identifier { get { return "com.standin.wordgame"; } }
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get { return "WordGame"; } }
+        // The stand-in is a desktop player.
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
+        // Sends OnApplicationQuit, then raises EngineLoop.quitRequested for the host to end on.
         public static void Quit()
         {
             Debug.Log("Application.Quit");
             EngineLoop.SendToAll("OnApplicationQuit");
-        }
-
-
-        internal static void ResetApplication()
-        {
-            logMessageReceived = null;
-            targetFrameRate = -1;
-            runInBackground = false;
+            EngineLoop.quitRequested = true;
         }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 
         // Nothing is drawn in the stand-in.
         public void Render() { }

@@ -4,27 +4,13 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
-        float m_ScaleFactor = 1f;
-
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public Camera worldCamera { get; set; }
 
-        public RenderMode renderMode
-        {
-            get { return m_RenderMode; }
-            set { m_RenderMode = value; Drive(); }
-        }
+        public RenderMode renderMode { get; set; }
 
-        public float scaleFactor
-        {
-            get { return m_ScaleFactor; }
-            set { m_ScaleFactor = value > 0f ? value : 1f; Drive(); }
-        }
-
-        public bool isRootCanvas
+        bool isRootCanvas
         {
             get
             {
@@ -33,20 +19,6 @@ namespace UnityEngine
                     if (t.m_GameObject.GetComponent<Canvas>() != null) return false;
                 }
                 return true;
-            }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform.m_Parent; t != null; t = t.m_Parent)
-                {
-                    Canvas c = t.m_GameObject.GetComponent<Canvas>();
-                    if (c != null) root = c;
-                }
-                return root;
             }
         }
 
@@ -62,12 +34,12 @@ namespace UnityEngine
         void Drive()
         {
             RectTransform rt = transform as RectTransform;
-            if (rt == null || m_RenderMode == RenderMode.WorldSpace || !isRootCanvas) return;
+            if (rt == null || !isRootCanvas) return;
             rt.anchorMin = Vector2.zero;
             rt.anchorMax = Vector2.zero;
             rt.pivot = new Vector2(0.5f, 0.5f);
-            rt.sizeDelta = new Vector2(Screen.width / m_ScaleFactor, Screen.height / m_ScaleFactor);
-            rt.localScale = new Vector3(m_ScaleFactor, m_ScaleFactor, m_ScaleFactor);
+            rt.sizeDelta = new Vector2(Screen.width, Screen.height);
+            rt.localScale = Vector3.one;
             rt.rotation = Quaternion.identity;
             rt.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
         }

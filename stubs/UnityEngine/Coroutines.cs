@@ -4,15 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum Wait { Frame, Seconds, EndOfFrame, Other, Custom }
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal bool m_Done;
         internal Wait m_Wait;
         internal float m_ResumeAt;
@@ -21,51 +18,43 @@ namespace UnityEngine
         internal CustomYieldInstruction m_Custom;
         internal List<Coroutine> m_Waiters = new List<Coroutine>();
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
             m_Routine = routine;
-            m_MethodName = methodName;
         }
     }
 
     // Scaled time (Time.time).
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    // A yield that holds the coroutine while keepWaiting is true (checked each frame).
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
     }
 
-    // Unscaled time (Time.realtimeSinceStartup); the wait starts when first asked.
+    // Unscaled time (Time.realtimeSinceStartup), counted from the frame the coroutine first waits on it.
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        float m_WaitUntilTime = -1f;
+        readonly float m_Seconds;
+        float m_End = -1f;
 
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float seconds) { m_Seconds = seconds; }
 
         public override bool keepWaiting
         {
             get
             {
-                if (m_WaitUntilTime < 0f) m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime;
-                if (!wait) Reset();
-                return wait;
+                if (m_End < 0f) m_End = Time.realtimeSinceStartup + m_Seconds;
+                return Time.realtimeSinceStartup < m_End;
             }
         }
-
-        public override void Reset() { m_WaitUntilTime = -1f; }
     }
 }

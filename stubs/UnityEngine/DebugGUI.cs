@@ -9,27 +9,22 @@ namespace UnityEngine
     public sealed class GUISkin : Object
     {
         public GUIStyle label { get; set; } = new GUIStyle();
-        public GUIStyle button { get; set; } = new GUIStyle();
-        public GUIStyle box { get; set; } = new GUIStyle();
     }
-
-    public sealed class GUILayoutOption { }
 
     public static class GUI
     {
         public static GUISkin skin { get; set; } = new GUISkin();
         public static bool Button(Rect position, string text) { return false; }
         public static void Box(Rect position, string text) { }
-        public static void Label(Rect position, string text) { }
     }
 
     public static class GUILayout
     {
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text) { }
     }
 
     public static class GUIUtility

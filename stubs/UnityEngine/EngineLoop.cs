@@ -17,6 +17,9 @@ namespace UnityEngine
         static int s_Phase;
         static float s_FixedTime;
 
+        /// <summary>Set once Application.Quit has sent OnApplicationQuit; the host ends on it.</summary>
+        public static bool quitRequested;
+
         class InvokeEntry
         {
             public MonoBehaviour target;
@@ -60,30 +63,6 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step(deltaTime);
         }
 
-        // Destroys every object and clears the engine's state, so a test starts clean.
-        public static void Reset()
-        {
-            foreach (GameObject go in s_GameObjects.ToArray())
-            {
-                if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
-            }
-            foreach (GameObject go in s_GameObjects.ToArray()) DestroyNow(go);
-            s_GameObjects.Clear();
-            s_Behaviours.Clear();
-            s_Coroutines.Clear();
-            s_Invokes.Clear();
-            s_Destroys.Clear();
-            Time.ResetTime();
-            s_FixedTime = 0f;
-            Screen.ResetScreen();
-            Input.ResetInput();
-            Application.ResetApplication();
-            PlayerPrefs.ResetCache();
-            Resources.ResetCache();
-            RenderTexture.active = null;
-            GUIUtility.systemCopyBuffer = "";
-        }
-
         // The app gains or loses focus: OnApplicationFocus(focus) and OnApplicationPause(!focus) to every script.
         public static void SetApplicationFocus(bool focus)
         {
@@ -119,7 +98,7 @@ namespace UnityEngine
                     MethodInfo m = FindMethod(mb.GetType(), "Start", false);
                     if (m == null) continue;
                     IEnumerator routine = Call(mb, m, null) as IEnumerator;
-                    if (routine != null && !mb.m_Destroyed) StartCoroutine(mb, routine, null);
+                    if (routine != null && !mb.m_Destroyed) StartCoroutine(mb, routine);
                 }
             }
         }
@@ -153,7 +132,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Debug.LogException(e, target);
+                Debug.LogException(e);
                 return null;
             }
         }
@@ -308,15 +287,15 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.m_Destroyed || !owner.m_GameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError(owner.name + " is inactive or gone: no coroutine starts on it.");
                 return null;
             }
-            Coroutine c = new Coroutine(owner, routine, methodName);
+            Coroutine c = new Coroutine(owner, routine);
             s_Coroutines.Add(c);
             Resume(c);
             return c;
@@ -361,7 +340,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Debug.LogException(e, c.m_Owner);
+                Debug.LogException(e);
                 return false;
             }
         }
@@ -378,7 +357,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e, c.m_Owner);
+                    Debug.LogException(e);
                     more = false;
                 }
                 if (c.m_Done) return;
@@ -423,7 +402,7 @@ namespace UnityEngine
             }
             else if (y is IEnumerator)
             {
-                Coroutine child = new Coroutine(c.m_Owner, (IEnumerator)y, null);
+                Coroutine child = new Coroutine(c.m_Owner, (IEnumerator)y);
                 s_Coroutines.Add(child);
                 c.m_Wait = Coroutine.Wait.Other;
                 child.m_Waiters.Add(c);
@@ -458,7 +437,7 @@ namespace UnityEngine
 
         internal static bool IsInvoking(MonoBehaviour target, string method)
         {
-            return s_Invokes.Exists(e => e.target == (object)target && (method == null || e.method == method));
+            return s_Invokes.Exists(e => e.target == (object)target && e.method == method);
         }
 
         static void RunInvokes()
@@ -474,7 +453,7 @@ namespace UnityEngine
                 if (e.repeat > 0f) e.due += e.repeat;
                 else s_Invokes.Remove(e);
                 MethodInfo m = FindMethod(e.target.GetType(), e.method, false);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
+                if (m == null) Debug.LogError(e.target.GetType().Name + " has no method " + e.method + " to invoke.");
                 else Call(e.target, m, null);
             }
         }

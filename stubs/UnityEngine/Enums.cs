@@ -1,69 +1,43 @@
-// Stand-in for the Unity engine: engine enums, UnityException, UIVertex.
-using System;
-
+// Stand-in for the Unity engine: the engine enums the game names (only the members it uses), and UIVertex.
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16,
-    }
+    // The stand-in runs as a desktop player (LinuxPlayer); the rest are what the game tests for.
+    public enum RuntimePlatform { LinuxPlayer, OSXEditor, WindowsEditor, IPhonePlayer, Android }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-    }
+    public enum SystemLanguage { English }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Log, Warning, Error, Exception }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    // The back door sets an orientation by its number, 1 being portrait.
+    public enum ScreenOrientation { Portrait = 1 }
 
-    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32, ARGB32 }
 
-    public enum RenderTextureFormat { ARGB32 = 0 }
+    public enum RenderTextureFormat { ARGB32 }
 
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureWrapMode { Clamp }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Bilinear }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum PrimitiveType { Plane }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-    }
+    public enum TextAnchor { UpperLeft, UpperCenter, MiddleCenter }
 
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
-        public Vector4 uv0;
-        public Vector4 uv1;
-        public Vector4 uv2;
-        public Vector4 uv3;
+        public Vector2 uv0;
 
-        public static UIVertex simpleVert = new UIVertex
-        {
-            position = Vector3.zero,
-            normal = Vector3.back,
-            tangent = new Vector4(1f, 0f, 0f, -1f),
-            color = new Color32(255, 255, 255, 255),
-        };
+        // A white vertex at the origin, for the caller to place.
+        public static UIVertex simpleVert = new UIVertex { color = new Color32(255, 255, 255, 255) };
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.GameObject (components, activation, tags, messages).
+// Stand-in for the Unity engine: UnityEngine.GameObject (components, activation, tags, SendMessage).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -30,15 +30,11 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)m_Components[0]; } }
 
-        public int layer { get; set; }
-
         public string tag
         {
             get { return m_Tag; }
             set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
-
-        public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -88,10 +84,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                {
-                    if (req != null && GetComponent(req) == null) AddComponentInternal(req, awaken);
-                }
+                if (GetComponent(rc.type) == null) AddComponentInternal(rc.type, awaken);
             }
             if (typeof(Transform).IsAssignableFrom(type))
             {
@@ -129,7 +122,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in m_Components)
             {
@@ -140,7 +133,7 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
 
-        public Component[] GetComponents(Type type)
+        internal Component[] GetComponents(Type type)
         {
             List<Component> result = new List<Component>();
             foreach (Component c in m_Components)
@@ -157,9 +150,7 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) return null;
             Component c = GetComponent(type);
@@ -179,7 +170,7 @@ namespace UnityEngine
             return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             List<Component> result = new List<Component>();
             CollectInChildren(type, includeInactive, result);
@@ -197,37 +188,15 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.m_Parent)
             {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                Component c = t.m_GameObject.GetComponent(type);
-                if (c != null) return c;
+                if (!t.m_GameObject.activeInHierarchy) continue;
+                Component c = t.m_GameObject.GetComponent(typeof(T));
+                if (c != null) return (T)(object)c;
             }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<Component> result = new List<Component>();
-            for (Transform t = transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                result.AddRange(t.m_GameObject.GetComponents(typeof(T)));
-            }
-            return Cast<T>(result.ToArray());
+            return default(T);
         }
 
         static T[] Cast<T>(Component[] components)
@@ -239,34 +208,17 @@ namespace UnityEngine
 
         // ---- finding ----
 
-        // Active objects only, as in Unity; a name with '/' is a path through the hierarchy.
+        // The first active object of that name.
         public static GameObject Find(string name)
         {
-            if (string.IsNullOrEmpty(name)) return null;
-            bool rootOnly = name.StartsWith("/");
-            string path = rootOnly ? name.Substring(1) : name;
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
             foreach (GameObject go in EngineLoop.s_GameObjects.ToArray())
             {
-                if (go.m_Destroyed || go.name != first || !go.activeInHierarchy) continue;
-                if (rootOnly && go.transform.m_Parent != null) continue;
-                if (slash < 0) return go;
-                Transform t = go.transform.Find(path.Substring(slash + 1));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                if (!go.m_Destroyed && go.name == name && go.activeInHierarchy) return go;
             }
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
+        internal static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> result = new List<GameObject>();
             foreach (GameObject go in EngineLoop.s_GameObjects.ToArray())
@@ -279,72 +231,24 @@ namespace UnityEngine
         // ---- messages ----
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
+        // Calls the named method (no parameter, or one taking the value) on every script here;
+        // an inactive object gets nothing.
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
             bool received = false;
-            for (Transform t = transform; t != null; t = t.m_Parent)
+            if (!m_Destroyed && activeInHierarchy)
             {
-                received |= t.m_GameObject.Deliver(methodName, value);
+                foreach (Component c in m_Components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    MethodInfo m = mb == null ? null : EngineLoop.FindMethod(mb.GetType(), methodName, true);
+                    if (m == null) continue;
+                    received = true;
+                    EngineLoop.Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+                }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        bool Broadcast(string methodName, object value)
-        {
-            bool received = Deliver(methodName, value);
-            foreach (Transform child in transform.m_Children.ToArray())
-            {
-                received |= child.m_GameObject.Broadcast(methodName, value);
-            }
-            return received;
-        }
-
-        // Calls the named method (no parameter, or one taking the value) on every script here.
-        // Messages are not sent to inactive objects.
-        bool Deliver(string methodName, object value)
-        {
-            if (m_Destroyed || !activeInHierarchy) return false;
-            bool received = false;
-            foreach (Component c in m_Components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb == null) continue;
-                MethodInfo m = EngineLoop.FindMethod(mb.GetType(), methodName, true);
-                if (m == null) continue;
-                received = true;
-                EngineLoop.Call(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
-            }
-            return received;
+            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError(name + ": no script here has " + methodName);
         }
     }
 }

@@ -9,20 +9,13 @@ namespace UnityEngine
 {
     public partial class Object
     {
-        public static Object Instantiate(Object original) { return Clone(original, null, false, false, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, false, true, position, rotation); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+        public static Object Instantiate(Object original) { return Clone(original, null, false); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays); }
 
-        static Object Clone(Object original, Transform parent, bool worldStays, bool hasPose, Vector3 pos, Quaternion rot)
+        static Object Clone(Object original, Transform parent, bool worldStays)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original == null) throw new ArgumentException("Instantiate was given no object.");
             GameObject source = original as GameObject;
             if (source == null && original is Component) source = ((Component)original).gameObject;
             if (source == null)
@@ -41,11 +34,6 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             // The copy is built inactive; it wakes (Awake, OnEnable) once it sits in its place.
             if (parent != null) root.transform.SetParent(parent, worldStays);
-            if (hasPose)
-            {
-                root.transform.position = pos;
-                root.transform.rotation = rot;
-            }
             root.SetActive(source.m_ActiveSelf);
             return map[original];
         }
@@ -54,7 +42,6 @@ namespace UnityEngine
         {
             GameObject dst = new GameObject(src.name);
             dst.m_ActiveSelf = map.Count == 0 ? false : src.m_ActiveSelf;
-            dst.layer = src.layer;
             dst.tag = src.tag;
             map[src] = dst;
             Transform st = src.transform;

@@ -18,20 +18,12 @@ namespace UnityEngine
             CommentHandling = JsonCommentHandling.Skip,
         };
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            object obj = Serialization.NewInstance(type);
+            if (string.IsNullOrEmpty(json)) return default(T);
+            object obj = Serialization.NewInstance(typeof(T));
             Fill(obj, Parse(json));
-            return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            Fill(objectToOverwrite, Parse(json));
+            return (T)obj;
         }
 
         static JsonElement Parse(string json)
@@ -40,13 +32,13 @@ namespace UnityEngine
             {
                 using (JsonDocument doc = JsonDocument.Parse(json, s_Options))
                 {
-                    if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
+                    if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JsonUtility reads a JSON object only.");
                     return doc.RootElement.Clone();
                 }
             }
             catch (JsonException e)
             {
-                throw new ArgumentException("JSON parse error: " + e.Message);
+                throw new ArgumentException("Not JSON: " + e.Message);
             }
         }
 
@@ -171,13 +163,8 @@ namespace UnityEngine
             if (t == typeof(double)) { w.WriteRawValue(((double)v).ToString("R", CultureInfo.InvariantCulture), true); return; }
             if (t == typeof(char)) { w.WriteNumberValue((char)v); return; }
             if (t.IsPrimitive) { w.WriteRawValue(Convert.ToString(v, CultureInfo.InvariantCulture), true); return; }
-            if (typeof(Object).IsAssignableFrom(t))
-            {
-                w.WriteStartObject();
-                w.WriteNumber("instanceID", v is Object && (Object)v != null ? ((Object)v).GetInstanceID() : 0);
-                w.WriteEndObject();
-                return;
-            }
+            // The game writes no engine objects; one would be written as null.
+            if (typeof(Object).IsAssignableFrom(t)) { w.WriteNullValue(); return; }
             if (t.IsArray || Serialization.IsList(t))
             {
                 Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.Object (identity, == null after Destroy, Destroy, Instantiate, Find).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,8 +24,6 @@ namespace UnityEngine
 
         internal virtual string GetName() { return m_Name ?? ""; }
         internal virtual void SetName(string value) { m_Name = value; }
-
-        public int GetInstanceID() { return m_InstanceID; }
 
         public override int GetHashCode() { return m_InstanceID; }
 
@@ -64,18 +61,13 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
             if (obj == null) return;
             EngineLoop.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        [Obsolete("use Object.Destroy instead.")]
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
-        [Obsolete("use Object.Destroy instead.")]
+        // The game's older name for Destroy.
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 
         // No scenes are loaded in the stand-in, so nothing is unloaded.
@@ -83,34 +75,21 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
+            T[] all = FindObjectsOfType<T>();
             return all.Length > 0 ? all[0] : null;
         }
 
+        // Active GameObjects and the components on them, in creation order.
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            Object[] all = FindObjectsOfType(typeof(T));
-            T[] result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-            return result;
-        }
-
-        // Active GameObjects and the components on them, in creation order.
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> result = new List<Object>();
+            List<T> result = new List<T>();
             foreach (GameObject go in EngineLoop.s_GameObjects.ToArray())
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) result.Add(go);
+                if (go is T) result.Add(go as T);
                 foreach (Component c in go.m_Components)
                 {
-                    if (type.IsInstanceOfType(c)) result.Add(c);
+                    if (c is T) result.Add(c as T);
                 }
             }
             return result.ToArray();

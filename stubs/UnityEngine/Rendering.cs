@@ -13,17 +13,14 @@ namespace UnityEngine
         Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
         }
-
-        public Shader shader { get; set; }
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }

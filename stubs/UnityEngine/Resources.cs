@@ -133,7 +133,5 @@ namespace UnityEngine
             }
             return pa.Length.CompareTo(pb.Length);
         }
-
-        internal static void ResetCache() { s_Cache.Clear(); }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -25,19 +24,9 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * s_TimeScale;
             s_Time += deltaTime;
             s_UnscaledTime += dt;
-        }
-
-        internal static void ResetTime()
-        {
-            s_Time = s_UnscaledTime = 0;
-            deltaTime = unscaledDeltaTime = 0f;
-            frameCount = 0;
-            s_TimeScale = 1f;
-            fixedDeltaTime = 0.02f;
         }
     }
 }

@@ -3,21 +3,17 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient s_Client = new HttpClient();
 
-        readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         volatile bool m_Done;
         byte[] m_Bytes = new byte[0];
         string m_Error;
-        Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
-        Texture2D m_Texture;
 
         public WWW(string url) : this(url, null, null) { }
 
@@ -70,24 +66,15 @@ namespace UnityEngine
         {
             try
             {
-                using (HttpResponseMessage response = await s_Client.SendAsync(request, m_Cancel.Token))
+                using (HttpResponseMessage response = await s_Client.SendAsync(request))
                 {
                     m_Bytes = await response.Content.ReadAsByteArrayAsync();
-                    Dictionary<string, string> headers = new Dictionary<string, string>();
-                    headers["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    m_ResponseHeaders = headers;
                     if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
-            catch (OperationCanceledException)
-            {
-                m_Error = "Request aborted";
-            }
             catch (Exception e)
             {
-                m_Error = "Cannot connect to destination host (" + e.Message + ")";
+                m_Error = "No answer from " + request.RequestUri.Host + ": " + e.Message;
             }
             finally
             {
@@ -99,27 +86,7 @@ namespace UnityEngine
         public bool isDone { get { return m_Done; } }
         public override bool keepWaiting { get { return !m_Done; } }
         public string error { get { return m_Done ? m_Error : null; } }
-        public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
         public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return m_Done ? m_ResponseHeaders : new Dictionary<string, string>(); } }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if (m_Texture == null)
-                {
-                    m_Texture = new Texture2D(2, 2);
-                    if (m_Done) m_Texture.LoadImage(m_Bytes);
-                }
-                return m_Texture;
-            }
-        }
-
-        public void Dispose()
-        {
-            if (!m_Done) m_Cancel.Cancel();
-        }
     }
 
     // Fields are sent url-encoded, as Unity does when no binary data is added.
@@ -128,7 +95,6 @@ namespace UnityEngine
         List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
         public Dictionary<string, string> headers
         {

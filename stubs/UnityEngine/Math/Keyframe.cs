@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
+        internal float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
+        internal float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }
 }

@@ -5,20 +5,10 @@ namespace UnityEngine
     {
         static System.Random s_Random = new System.Random();
 
-        // Both ends included.
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (maxInclusive - minInclusive) * value;
-        }
+        // max is left out; an empty range gives min.
+        public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
 
-        // The upper end is excluded; an empty range returns min.
-        public static int Range(int minInclusive, int maxExclusive)
-        {
-            if (maxExclusive <= minInclusive) return minInclusive;
-            return s_Random.Next(minInclusive, maxExclusive);
-        }
-
-        // 0..1, both ends included.
-        public static float value { get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); } }
+        // 0 to 1, both ends included.
+        public static float value { get { return (float)(s_Random.Next(0, 1000001) / 1000000.0); } }
     }
 }

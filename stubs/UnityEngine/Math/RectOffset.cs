@@ -17,10 +17,5 @@ namespace UnityEngine
 
         public int horizontal { get { return left + right; } }
         public int vertical { get { return top + bottom; } }
-
-        public override string ToString()
-        {
-            return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom);
-        }
     }
 }
