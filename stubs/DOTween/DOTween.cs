@@ -1,6 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the DOTween class (To, Kill) and the list of playing tweens.
-// The runner is made lazily and made again if it was destroyed (EngineLoop.Reset destroys it; the
-// tweens of the old run are dropped then).
+// The first tween makes the runner that steps them all each frame.
 using System.Collections.Generic;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -22,19 +21,9 @@ namespace DG.Tweening
             return Add(new TweenerCore<int>(getter, setter, endValue, duration, (a, b, p) => (int)System.Math.Round(a + (b - a) * p)), null);
         }
 
-        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return Add(new TweenerCore<Vector2>(getter, setter, endValue, duration, (a, b, p) => new Vector2(a.x + (b.x - a.x) * p, a.y + (b.y - a.y) * p)), null);
-        }
-
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
-            return Add(new TweenerCore<Vector3>(getter, setter, endValue, duration, LerpVector3), null);
-        }
-
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        {
-            return Add(new TweenerCore<Color>(getter, setter, endValue, duration, (a, b, p) => new Color(a.r + (b.r - a.r) * p, a.g + (b.g - a.g) * p, a.b + (b.b - a.b) * p, a.a + (b.a - a.a) * p)), null);
+            return Add(new TweenerCore<Vector3>(getter, setter, endValue, duration, Vector3.LerpUnclamped), null);
         }
 
         // A virtual tween: calls setter with values from fromValue to endValue.
@@ -64,19 +53,11 @@ namespace DG.Tweening
             return count;
         }
 
-        internal static Vector3 LerpVector3(Vector3 a, Vector3 b, float p)
-        {
-            return new Vector3(a.x + (b.x - a.x) * p, a.y + (b.y - a.y) * p, a.z + (b.z - a.z) * p);
-        }
-
         internal static T Add<T>(T tween, object target) where T : Tween
         {
-            if (s_Runner == null)
+            if (ReferenceEquals(s_Runner, null))
             {
-                s_Tweens.Clear();
-                GameObject go = new GameObject("[DOTween]");
-                Object.DontDestroyOnLoad(go);
-                s_Runner = go.AddComponent<DOTweenComponent>();
+                s_Runner = new GameObject("[DOTween]").AddComponent<DOTweenComponent>();
             }
             tween.target = target;
             s_Tweens.Add(tween);
@@ -87,14 +68,14 @@ namespace DG.Tweening
         {
             foreach (Tween tween in s_Tweens.ToArray())
             {
-                // Safe mode: a tween whose target throws (a null target, say) is killed with a warning.
+                // A tween whose target throws (a destroyed one, say) ends with a warning; the others go on.
                 try
                 {
                     tween.Update(deltaTime);
                 }
                 catch (System.Exception e)
                 {
-                    Debug.LogWarning("DOTween safe mode: a tween's target threw, the tween is killed: " + e.Message);
+                    Debug.LogWarning("A tween's target failed, so the tween ends: " + e.Message);
                     tween.active = false;
                 }
             }

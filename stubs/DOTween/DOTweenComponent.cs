@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): the hidden MonoBehaviour, on a DontDestroyOnLoad GameObject,
+// Stand-in for DOTween (DG.Tweening): the MonoBehaviour, on its own GameObject,
 // that advances every tween by Time.deltaTime each frame.
 using UnityEngine;
 

@@ -4,7 +4,6 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
         Linear,
         OutQuad,
         OutSine,

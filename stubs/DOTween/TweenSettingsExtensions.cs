@@ -8,7 +8,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            t.easeType = ease == Ease.Unset ? Ease.OutQuad : ease;
+            t.easeType = ease;
             t.easeCurve = null;
             return t;
         }

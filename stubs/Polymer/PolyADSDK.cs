@@ -1,7 +1,8 @@
 // Stand-in for the Polymer ad SDK (namespace Polymer): PolyADSDK, the object through which the SDK reports its
 // events to the game. Reports are queued by PolyBaseApi and delivered in order on the next frame of the engine loop.
-// Test hooks: adsReady (false: no interstitial or rewarded video is ready, and a banner does not show) and
-// abtConfigs (the A/B configs the ad network hands out, by placement id; none unless a test adds them).
+// Test hooks: adsReady (false: no interstitial or rewarded video is ready, and a banner does not show), adsClicked
+// (true: the player clicks each rewarded video; POLY_AD_CLICKED=1 sets it at start) and abtConfigs (the A/B
+// configs the ad network hands out, by placement id; the banner placement "BannerAd" is open, nothing else is set).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,22 +36,21 @@ namespace Polymer
         // Test hook: whether the network has an ad to show.
         public static bool adsReady = true;
 
-        // Test hook: A/B config JSON by placement id ("global" holds the shared limits).
-        public static Dictionary<string, string> abtConfigs = new Dictionary<string, string>();
+        // Test hook: whether the player clicks the rewarded video while it plays.
+        public static bool adsClicked = Environment.GetEnvironmentVariable("POLY_AD_CLICKED") == "1";
+
+        // Test hook: A/B config JSON by placement id ("global" holds the shared limits). Banner ads are on.
+        public static Dictionary<string, string> abtConfigs = new Dictionary<string, string> { { "BannerAd", "{\"open\": 1}" } };
 
         static PolyADSDK s_Instance;
         static List<Action> s_Reports = new List<Action>();
 
-        // Queues a report for the next frame. The reporting object is made on first use and again after the engine
-        // was reset; reports queued before a reset are dropped with the old object.
+        // Queues a report for the next frame. The reporting object is made on first use.
         internal static void Post(Action report)
         {
-            if (s_Instance == null)
+            if (ReferenceEquals(s_Instance, null))
             {
-                s_Reports.Clear();
-                GameObject go = new GameObject("PolyADSDK");
-                DontDestroyOnLoad(go);
-                s_Instance = go.AddComponent<PolyADSDK>();
+                s_Instance = new GameObject("PolyADSDK").AddComponent<PolyADSDK>();
             }
             s_Reports.Add(report);
         }

@@ -1,6 +1,7 @@
 // Stand-in for the Polymer ad SDK (namespace Polymer): PolyBaseApi, the SDK's calls. The network always has ads
 // ready (unless PolyADSDK.adsReady is false) and shows them at once: an interstitial reports shown then closed, a
-// rewarded video opened, given, then closed (so the game pays its reward), a banner shown. The EU check answers
+// rewarded video opened, clicked (only when PolyADSDK.adsClicked is set), given, then closed (so the game pays its
+// reward), a banner shown. The EU check answers
 // "not an EU user". Every report comes through PolyADSDK's callbacks on the next frame.
 using System;
 using System.Collections.Generic;
@@ -68,16 +69,21 @@ namespace Polymer
             });
         }
 
-        // A video watched to the end: opened, reward given, closed; then the next video is loaded. Without an ad
-        // ready it only closes, with no reward.
+        // A video watched to the end: opened, clicked if the player clicks ads, reward given, closed; then the next
+        // video is loaded. Without an ad ready it only closes, with no reward.
         public static void showRewardAd(string placeId)
         {
             bool ready = PolyADSDK.adsReady;
+            bool clicked = PolyADSDK.adsClicked;
             PolyADSDK.Post(() =>
             {
                 if (ready)
                 {
                     PolyADSDK.Report(PolyADSDK.AvidlyRewardDidOpenCallback, placeId, "opened");
+                    if (clicked)
+                    {
+                        PolyADSDK.Report(PolyADSDK.AvidlyRewardDidClickCallback, placeId, "clicked");
+                    }
                     PolyADSDK.Report(PolyADSDK.AvidlyRewardDidGivenCallback, placeId, "given");
                 }
                 PolyADSDK.Report(PolyADSDK.AvidlyRewardDidCloseCallback, placeId, "closed");

@@ -1,6 +1,5 @@
 // Stand-in for the game's fork of SimpleJSON: JSONArray, a JSON array. Reading past the end gives
 // a JSONLazyCreator; writing past the end appends.
-using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
@@ -10,51 +9,34 @@ namespace SimpleJSON
     {
         private List<JSONNode> m_List = new List<JSONNode>();
 
-        public override JSONNode this[int aIndex]
+        public override JSONNode this[int index]
         {
             get
             {
-                if (aIndex < 0 || aIndex >= m_List.Count)
+                if (index < 0 || index >= m_List.Count)
                 {
                     return new JSONLazyCreator(this, null);
                 }
-                return m_List[aIndex];
+                return m_List[index];
             }
             set
             {
-                if (aIndex < 0 || aIndex >= m_List.Count)
+                if (index < 0 || index >= m_List.Count)
                 {
                     Add(value);
                 }
                 else
                 {
-                    m_List[aIndex] = value ?? new JSONNull();
+                    m_List[index] = value ?? new JSONNull();
                 }
             }
         }
 
         public override int Count { get { return m_List.Count; } }
 
-        public override void Add(string aKey, JSONNode aItem)
+        public override void Add(string key, JSONNode item)
         {
-            m_List.Add(aItem ?? new JSONNull());
-        }
-
-        public override JSONNode Remove(int aIndex)
-        {
-            if (aIndex < 0 || aIndex >= m_List.Count)
-            {
-                return null;
-            }
-            JSONNode node = m_List[aIndex];
-            m_List.RemoveAt(aIndex);
-            return node;
-        }
-
-        public override JSONNode Remove(JSONNode aNode)
-        {
-            int index = m_List.FindIndex(n => ReferenceEquals(n, aNode));
-            return index < 0 ? null : Remove(index);
+            m_List.Add(item ?? new JSONNull());
         }
 
         public override IEnumerable<JSONNode> Childs
@@ -62,7 +44,8 @@ namespace SimpleJSON
             get { return new List<JSONNode>(m_List); }
         }
 
-        public override IEnumerator GetEnumerator()
+        // foreach over the array walks a copy, so the loop may change the array.
+        public IEnumerator<JSONNode> GetEnumerator()
         {
             return new List<JSONNode>(m_List).GetEnumerator();
         }

@@ -1,6 +1,5 @@
 // Stand-in for the game's fork of SimpleJSON: JSONClass, a JSON object. Keys keep the order they
 // were first added in (callers sign and match "first entry wins" in child order).
-using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
@@ -11,87 +10,66 @@ namespace SimpleJSON
         private List<string> m_Keys = new List<string>();
         private Dictionary<string, JSONNode> m_Dict = new Dictionary<string, JSONNode>();
 
-        public override JSONNode this[string aKey]
+        public override JSONNode this[string key]
         {
             get
             {
                 JSONNode node;
-                if (aKey != null && m_Dict.TryGetValue(aKey, out node))
+                if (key != null && m_Dict.TryGetValue(key, out node))
                 {
                     return node;
                 }
-                return new JSONLazyCreator(this, aKey);
+                return new JSONLazyCreator(this, key);
             }
-            set { Add(aKey, value); }
+            set { Add(key, value); }
         }
 
-        public override JSONNode this[int aIndex]
+        public override JSONNode this[int index]
         {
             get
             {
-                if (aIndex < 0 || aIndex >= m_Keys.Count)
+                if (index < 0 || index >= m_Keys.Count)
                 {
                     return null;
                 }
-                return m_Dict[m_Keys[aIndex]];
+                return m_Dict[m_Keys[index]];
             }
             set
             {
-                if (aIndex < 0 || aIndex >= m_Keys.Count)
+                if (index < 0 || index >= m_Keys.Count)
                 {
                     return;
                 }
-                m_Dict[m_Keys[aIndex]] = value ?? new JSONNull();
+                m_Dict[m_Keys[index]] = value ?? new JSONNull();
             }
         }
 
         public override int Count { get { return m_Keys.Count; } }
 
         // A key already present keeps its place and takes the new value.
-        public override void Add(string aKey, JSONNode aItem)
+        public override void Add(string key, JSONNode item)
         {
-            if (aKey == null)
+            if (key == null)
             {
-                aKey = "";
+                key = "";
             }
-            if (!m_Dict.ContainsKey(aKey))
+            if (!m_Dict.ContainsKey(key))
             {
-                m_Keys.Add(aKey);
+                m_Keys.Add(key);
             }
-            m_Dict[aKey] = aItem ?? new JSONNull();
+            m_Dict[key] = item ?? new JSONNull();
         }
 
-        public override JSONNode Remove(string aKey)
+        public override JSONNode Remove(string key)
         {
             JSONNode node;
-            if (aKey == null || !m_Dict.TryGetValue(aKey, out node))
+            if (key == null || !m_Dict.TryGetValue(key, out node))
             {
                 return null;
             }
-            m_Dict.Remove(aKey);
-            m_Keys.Remove(aKey);
+            m_Dict.Remove(key);
+            m_Keys.Remove(key);
             return node;
-        }
-
-        public override JSONNode Remove(int aIndex)
-        {
-            if (aIndex < 0 || aIndex >= m_Keys.Count)
-            {
-                return null;
-            }
-            return Remove(m_Keys[aIndex]);
-        }
-
-        public override JSONNode Remove(JSONNode aNode)
-        {
-            foreach (string key in m_Keys)
-            {
-                if (ReferenceEquals(m_Dict[key], aNode))
-                {
-                    return Remove(key);
-                }
-            }
-            return null;
         }
 
         public override IEnumerable<JSONNode> Childs
@@ -110,14 +88,6 @@ namespace SimpleJSON
         public override IEnumerable<string> Keys
         {
             get { return new List<string>(m_Keys); }
-        }
-
-        public override IEnumerator GetEnumerator()
-        {
-            foreach (string key in new List<string>(m_Keys))
-            {
-                yield return new KeyValuePair<string, JSONNode>(key, m_Dict[key]);
-            }
         }
 
         internal override void Write(StringBuilder sb, string indent, string newline, int depth, bool sortKeys)

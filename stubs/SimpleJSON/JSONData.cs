@@ -11,29 +11,14 @@ namespace SimpleJSON
         private string m_Data;
         private bool m_Literal;
 
-        public JSONData(string aData)
+        public JSONData(string data)
         {
-            m_Data = aData;
+            m_Data = data;
         }
 
-        public JSONData(int aData)
+        public JSONData(int data)
         {
-            SetLiteral(aData.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public JSONData(float aData)
-        {
-            SetLiteral(aData.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public JSONData(double aData)
-        {
-            SetLiteral(aData.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public JSONData(bool aData)
-        {
-            SetLiteral(aData ? "true" : "false");
+            SetLiteral(data.ToString(CultureInfo.InvariantCulture));
         }
 
         public override string Value
@@ -46,9 +31,9 @@ namespace SimpleJSON
             }
         }
 
-        internal override void SetLiteral(string aText)
+        internal override void SetLiteral(string text)
         {
-            m_Data = aText;
+            m_Data = text;
             m_Literal = true;
         }
 

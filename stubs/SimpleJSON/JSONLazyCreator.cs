@@ -13,25 +13,25 @@ namespace SimpleJSON
         private string m_Key;
         private JSONNode m_Created;
 
-        // aKey null: the node is appended (a missing array index).
-        public JSONLazyCreator(JSONNode aNode, string aKey)
+        // key null: the node is appended (a missing array index).
+        public JSONLazyCreator(JSONNode node, string key)
         {
-            m_Node = aNode;
-            m_Key = aKey;
+            m_Node = node;
+            m_Key = key;
         }
 
         internal override bool IsNull { get { return m_Created == null; } }
 
-        private void Set(JSONNode aVal)
+        private void Set(JSONNode node)
         {
-            m_Created = aVal;
+            m_Created = node;
             if (m_Key == null)
             {
-                m_Node.Add(aVal);
+                m_Node.Add(node);
             }
             else
             {
-                m_Node.Add(m_Key, aVal);
+                m_Node.Add(m_Key, node);
             }
         }
 
@@ -44,40 +44,40 @@ namespace SimpleJSON
             return m_Created;
         }
 
-        public override JSONNode this[int aIndex]
+        public override JSONNode this[int index]
         {
             get
             {
                 if (m_Created != null)
                 {
-                    return m_Created[aIndex];
+                    return m_Created[index];
                 }
                 return new JSONLazyCreator(this, null);
             }
-            set { Container(true)[aIndex] = value; }
+            set { Container(true)[index] = value; }
         }
 
-        public override JSONNode this[string aKey]
+        public override JSONNode this[string key]
         {
             get
             {
                 if (m_Created != null)
                 {
-                    return m_Created[aKey];
+                    return m_Created[key];
                 }
-                return new JSONLazyCreator(this, aKey);
+                return new JSONLazyCreator(this, key);
             }
-            set { Container(false)[aKey] = value; }
+            set { Container(false)[key] = value; }
         }
 
-        public override void Add(JSONNode aItem)
+        public override void Add(JSONNode item)
         {
-            Container(true).Add(aItem);
+            Container(true).Add(item);
         }
 
-        public override void Add(string aKey, JSONNode aItem)
+        public override void Add(string key, JSONNode item)
         {
-            Container(false).Add(aKey, aItem);
+            Container(false).Add(key, item);
         }
 
         public override string Value
@@ -96,27 +96,23 @@ namespace SimpleJSON
             }
         }
 
-        internal override void SetLiteral(string aText)
+        internal override void SetLiteral(string text)
         {
             if (m_Created != null)
             {
-                m_Created.SetLiteral(aText);
+                m_Created.SetLiteral(text);
             }
             else
             {
-                JSONData data = new JSONData(aText);
-                data.SetLiteral(aText);
+                JSONData data = new JSONData(text);
+                data.SetLiteral(text);
                 Set(data);
             }
         }
 
         public override int Count { get { return m_Created != null ? m_Created.Count : 0; } }
 
-        public override JSONNode Remove(string aKey) { return m_Created != null ? m_Created.Remove(aKey) : null; }
-
-        public override JSONNode Remove(int aIndex) { return m_Created != null ? m_Created.Remove(aIndex) : null; }
-
-        public override JSONNode Remove(JSONNode aNode) { return m_Created != null ? m_Created.Remove(aNode) : aNode; }
+        public override JSONNode Remove(string key) { return m_Created != null ? m_Created.Remove(key) : null; }
 
         public override IEnumerable<JSONNode> Childs
         {
@@ -129,8 +125,6 @@ namespace SimpleJSON
         }
 
         public override JSONArray AsArray { get { return m_Created as JSONArray; } }
-
-        public override JSONClass AsObject { get { return m_Created as JSONClass; } }
 
         internal override void Write(StringBuilder sb, string indent, string newline, int depth, bool sortKeys)
         {

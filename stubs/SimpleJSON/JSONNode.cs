@@ -2,7 +2,6 @@
 // game's callers.
 // A missing key or index reads as a JSONLazyCreator: it equals null, reads as "" / 0 / false,
 // and assigning through it creates the node in its parent ("a"["b"] = x creates "a" as a class).
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -11,43 +10,31 @@ namespace SimpleJSON
 {
     public class JSONNode
     {
-        public virtual JSONNode this[int aIndex] { get { return null; } set { } }
+        public virtual JSONNode this[int index] { get { return null; } set { } }
 
-        public virtual JSONNode this[string aKey] { get { return null; } set { } }
+        public virtual JSONNode this[string key] { get { return null; } set { } }
 
         public virtual string Value { get { return ""; } set { } }
 
         public virtual int Count { get { return 0; } }
 
-        public virtual void Add(string aKey, JSONNode aItem) { }
+        public virtual void Add(string key, JSONNode item) { }
 
-        public virtual void Add(JSONNode aItem)
+        public virtual void Add(JSONNode item)
         {
-            Add("", aItem);
+            Add("", item);
         }
 
-        public virtual JSONNode Remove(string aKey) { return null; }
-
-        public virtual JSONNode Remove(int aIndex) { return null; }
-
-        public virtual JSONNode Remove(JSONNode aNode) { return aNode; }
+        public virtual JSONNode Remove(string key) { return null; }
 
         public virtual IEnumerable<JSONNode> Childs { get { yield break; } }
 
         public virtual IEnumerable<string> Keys { get { yield break; } }
 
-        public virtual IEnumerator GetEnumerator()
-        {
-            foreach (JSONNode child in Childs)
-            {
-                yield return child;
-            }
-        }
-
         // Writes a number or true/false; JSONData keeps it unquoted when written.
-        internal virtual void SetLiteral(string aText)
+        internal virtual void SetLiteral(string text)
         {
-            Value = aText;
+            Value = text;
         }
 
         public virtual int AsInt
@@ -122,11 +109,6 @@ namespace SimpleJSON
             get { return this as JSONArray; }
         }
 
-        public virtual JSONClass AsObject
-        {
-            get { return this as JSONClass; }
-        }
-
         // Compact JSON text.
         public override string ToString()
         {
@@ -135,11 +117,11 @@ namespace SimpleJSON
             return sb.ToString();
         }
 
-        // Indented JSON text, one level of nesting per aIndent.
-        public virtual string ToString(string aIndent)
+        // Indented JSON text, one level of nesting per indent.
+        public virtual string ToString(string indent)
         {
             StringBuilder sb = new StringBuilder();
-            Write(sb, aIndent ?? "", "\n", 0, false);
+            Write(sb, indent ?? "", "\n", 0, false);
             return sb.ToString();
         }
 
@@ -206,9 +188,9 @@ namespace SimpleJSON
         /// (`{ v1 : "items" }`), a trailing comma is ignored. Empty text gives null. Unbalanced
         /// brackets or quotes throw.
         /// </summary>
-        public static JSONNode Parse(string aJSON)
+        public static JSONNode Parse(string text)
         {
-            return JSONParser.Parse(aJSON, false);
+            return JSONParser.Parse(text, false);
         }
 
         /// <summary>
@@ -216,11 +198,11 @@ namespace SimpleJSON
         /// true/false/null, nothing after the value); anything else, empty text included, throws
         /// a FormatException. The game passes true for text from outside (notification payloads,
         /// attribution, ad config, the view settings file) and catches the exception where it can
-        /// occur. With strict false this is Parse(aJSON).
+        /// occur. With strict false this is Parse(text).
         /// </summary>
-        public static JSONNode Parse(string aJSON, bool strict)
+        public static JSONNode Parse(string text, bool strict)
         {
-            return JSONParser.Parse(aJSON, strict);
+            return JSONParser.Parse(text, strict);
         }
 
         public static implicit operator JSONNode(string s)

@@ -14,19 +14,19 @@ namespace SimpleJSON
         private readonly bool m_Strict;
         private int m_Pos;
 
-        private JSONParser(string aText, bool aStrict)
+        private JSONParser(string text, bool strict)
         {
-            m_Text = aText;
-            m_Strict = aStrict;
+            m_Text = text;
+            m_Strict = strict;
         }
 
-        public static JSONNode Parse(string aJSON, bool aStrict)
+        public static JSONNode Parse(string text, bool strict)
         {
-            JSONParser parser = new JSONParser(aJSON ?? "", aStrict);
+            JSONParser parser = new JSONParser(text ?? "", strict);
             parser.SkipSpace();
             if (parser.m_Pos >= parser.m_Text.Length)
             {
-                if (aStrict)
+                if (strict)
                 {
                     throw parser.Error("empty text");
                 }

@@ -1,20 +1,16 @@
 // Stand-in for the platform billing store (Google Play / App Store billing). It sells the game's goods (the store
 // ids of Data/goods plus a month card) and answers UNPAID: a purchase fails with "payment declined" and a restore
-// finds nothing. Test hook: Store.MarkPaid(productId) makes the next purchase of that product paid; nothing else
-// does. Owned entitlements are kept in store_account.json under the persistent data path, as the store account
-// keeps them, so a restore gives back what a paid purchase bought.
+// finds nothing. Test hook: Store.MarkPaid(productId) pays the next purchase that reaches the store if it is of
+// that product; that purchase uses the mark up either way, and nothing else is ever paid. The account (what paid
+// purchases own) lives only in memory for this run, so a restore gives back only what was paid in it.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
 using UnityEngine;
 
 namespace Billing
 {
     public static class Store
     {
-        const string AccountFile = "store_account.json";
-
         static readonly List<StoreProduct> s_Products = new List<StoreProduct>
         {
             new StoreProduct("pkg_coin_1", StoreProduct.Consumable, 0.99, "200 Coins", "A pile of coins", "coin", 200),
@@ -28,90 +24,70 @@ namespace Billing
             new StoreProduct("pkg_monthcard", StoreProduct.MonthCard, 4.99, "Month Card", "100 coins a day for 30 days", "coin", 100, 30),
         };
 
-        static readonly HashSet<string> s_PaidNext = new HashSet<string>();
+        // The product MarkPaid named, until the next purchase reaches the store.
+        static string s_PaidProduct;
+        // The entitlements paid for in this run.
+        static readonly List<StorePurchase> s_Owned = new List<StorePurchase>();
 
         public static IList<StoreProduct> products
         {
             get { return s_Products.AsReadOnly(); }
         }
 
-        public static StoreProduct GetProduct(string productId)
+        static StoreProduct GetProduct(string productId)
         {
             return s_Products.Find(p => p.productId == productId);
         }
 
-        // Test hook: the next purchase of this product is paid.
+        // Test hook: the next purchase that reaches the store is paid if it is of this product.
         public static void MarkPaid(string productId)
         {
-            s_PaidNext.Add(productId);
+            s_PaidProduct = productId;
         }
 
         // Charges for the product. Returns the receipt, or null with the reason in error. An entitlement already
         // owned is not sold again.
         public static StorePurchase Purchase(string productId, string developerPayload, out string error)
         {
+            bool paid = s_PaidProduct == productId;
+            s_PaidProduct = null;
             StoreProduct product = GetProduct(productId);
             if (product == null)
             {
                 error = "item unavailable";
                 return null;
             }
-            List<StorePurchase> owned = ReadAccount();
-            if (product.type != StoreProduct.Consumable && product.type != StoreProduct.MonthCard && owned.Exists(p => p.productId == productId))
+            if (product.type == StoreProduct.Entitled && s_Owned.Exists(p => p.productId == productId))
             {
                 error = "item already owned";
                 return null;
             }
-            if (!s_PaidNext.Remove(productId))
+            if (!paid)
             {
                 error = "payment declined";
                 Debug.Log("Store: purchase of " + productId + " not paid");
                 return null;
             }
             StorePurchase purchase = new StorePurchase("order." + Guid.NewGuid().ToString("N"), productId, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), developerPayload);
-            if (product.type == StoreProduct.Entitled || product.type == StoreProduct.Subscription)
+            if (product.type == StoreProduct.Entitled)
             {
-                owned.Add(purchase);
-                WriteAccount(owned);
+                s_Owned.Add(purchase);
             }
             error = null;
             Debug.Log("Store: purchase of " + productId + " paid, order " + purchase.orderId);
             return purchase;
         }
 
-        // The entitlements and subscriptions the account owns.
+        // The entitlements the account owns.
         public static List<StorePurchase> Restore()
         {
-            return ReadAccount();
+            return new List<StorePurchase>(s_Owned);
         }
 
         // Forgets the owned entitlements, so they can be bought again (the store's test reset).
         public static void ResetNonConsumables()
         {
-            List<StorePurchase> owned = ReadAccount();
-            owned.RemoveAll(p => GetProduct(p.productId) == null || GetProduct(p.productId).type == StoreProduct.Entitled);
-            WriteAccount(owned);
+            s_Owned.Clear();
         }
-
-        static string AccountPath
-        {
-            get { return Path.Combine(Application.persistentDataPath, AccountFile); }
-        }
-
-        static List<StorePurchase> ReadAccount()
-        {
-            if (!File.Exists(AccountPath))
-            {
-                return new List<StorePurchase>();
-            }
-            return JsonSerializer.Deserialize<List<StorePurchase>>(File.ReadAllText(AccountPath), JsonOptions) ?? new List<StorePurchase>();
-        }
-
-        static void WriteAccount(List<StorePurchase> owned)
-        {
-            File.WriteAllText(AccountPath, JsonSerializer.Serialize(owned, JsonOptions));
-        }
-
-        static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { IncludeFields = true };
     }
 }

@@ -4,12 +4,10 @@ namespace Billing
     public class StoreProduct
     {
         // Product types: a consumable is bought again and again; an entitlement (non-consumable) is owned once and
-        // given back by a restore; a month card is a consumable that pays a daily reward for its period; a
-        // subscription is owned for its period.
+        // given back by a restore; a month card is a consumable that pays a daily reward for its period.
         public const string Consumable = "consumable";
         public const string Entitled = "entitled";
         public const string MonthCard = "monthcard";
-        public const string Subscription = "subscription";
 
         public readonly string productId;
         public readonly string type;
@@ -20,7 +18,7 @@ namespace Billing
         // What the product gives, as the store lists it: item name and amount.
         public readonly string varName;
         public readonly int varValue;
-        // Days a month card pays or a subscription lasts; 0 for the others.
+        // Days a month card pays; 0 for the others.
         public readonly int periodDays;
 
         public StoreProduct(string productId, string type, double price, string title, string description, string varName, int varValue, int periodDays = 0)

@@ -9,10 +9,6 @@ namespace Billing
         public long purchaseTime;
         public string developerPayload;
 
-        public StorePurchase()
-        {
-        }
-
         public StorePurchase(string orderId, string productId, long purchaseTime, string developerPayload)
         {
             this.orderId = orderId;

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public override string ToString() { return text; }
     }
 
     public class Texture : Object

@@ -18,7 +18,6 @@ namespace UnityEngine
         }
 
         public RenderTexture targetTexture { get; set; }
-        public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 

@@ -1,12 +1,9 @@
-// Stand-in for the Unity engine: Material, Shader, Renderer, MeshRenderer, LineRenderer, ParticleSystem, Animator, AudioSource (values held, nothing drawn or heard).
+// Stand-in for the Unity engine: Shader, Material, Renderer, MeshRenderer, LineRenderer, ParticleSystem, Animator, AudioSource (values held, nothing drawn or heard).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public sealed class Shader : Object { }
 
     public class Material : Object
     {
@@ -15,7 +12,7 @@ namespace UnityEngine
 
         public Material(Shader shader) { }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             m_Floats = new Dictionary<string, float>(source.m_Floats);

@@ -17,7 +17,6 @@ namespace UnityEngine
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -39,8 +38,6 @@ namespace UnityEngine
             for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
             return result;
         }
-
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 
         // Every matching asset in the folder and below, sorted by name (digits compare as numbers).
         public static Object[] LoadAll(string path, Type systemTypeInstance)

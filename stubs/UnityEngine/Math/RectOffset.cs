@@ -16,6 +16,5 @@ namespace UnityEngine
         public int bottom { get; set; }
 
         public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
     }
 }
