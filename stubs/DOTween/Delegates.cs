@@ -8,5 +8,5 @@ namespace DG.Tweening.Core
 {
     public delegate T DOGetter<out T>();
 
-    public delegate void DOSetter<in T>(T pNewValue);
+    public delegate void DOSetter<in T>(T value);
 }

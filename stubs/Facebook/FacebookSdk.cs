@@ -17,7 +17,7 @@ namespace Facebook
 
         static string s_UserId = string.Empty;
 
-        public static bool IsInitialized { get; private set; }
+        static bool IsInitialized { get; set; }
 
         public static bool IsLoggedIn
         {

@@ -37,8 +37,8 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmaps) : this(width, height) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmaps, bool linear) : this(width, height) { }
 
         public bool LoadImage(byte[] data)
         {

@@ -20,9 +20,9 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static void BeginArea(Rect screenRect) { }
+        public static void BeginArea(Rect area) { }
         public static void EndArea() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 position) { return position; }
         public static void EndScrollView() { }
         public static void Label(string text) { }
     }
@@ -34,6 +34,6 @@ namespace UnityEngine
 
     public static class GL
     {
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+        public static void Clear(bool depth, bool color, Color background) { }
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
         static int s_Phase;
         static float s_FixedTime;
 
-        /// <summary>Set once Application.Quit has sent OnApplicationQuit; the host ends on it.</summary>
+        // Set by Application.Quit once OnApplicationQuit is sent; the host ends on it.
         public static bool quitRequested;
 
         class InvokeEntry
@@ -201,7 +201,7 @@ namespace UnityEngine
         {
             if (obj is Transform)
             {
-                Debug.LogError("Destroying the transform component is not allowed.");
+                Debug.LogError("A Transform goes only with its GameObject: destroy that instead.");
                 return;
             }
             s_Destroys.Add(new KeyValuePair<Object, float>(obj, t > 0f ? Time.time + t : float.NegativeInfinity));
@@ -240,7 +240,7 @@ namespace UnityEngine
             }
             else if (comp is Transform)
             {
-                Debug.LogError("Destroying the transform component is not allowed.");
+                Debug.LogError("A Transform goes only with its GameObject: destroy that instead.");
             }
             else if (comp != null)
             {

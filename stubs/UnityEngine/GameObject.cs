@@ -79,7 +79,7 @@ namespace UnityEngine
         {
             if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
             {
-                Debug.LogError("AddComponent asking for invalid type " + type);
+                Debug.LogError("AddComponent: " + type + " is not a component that can be added.");
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))

@@ -31,26 +31,21 @@ namespace UnityEngine
         {
             Object o = other as Object;
             if ((object)o == null && other != null) return false;
-            return CompareBaseObjects(this, o);
+            return Same(this, o);
         }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        static bool IsAlive(Object o) { return !o.m_Destroyed; }
-
-        static bool CompareBaseObjects(Object lhs, Object rhs)
+        // The same object; a null reference also matches a destroyed object.
+        static bool Same(Object x, Object y)
         {
-            bool lhsNull = (object)lhs == null;
-            bool rhsNull = (object)rhs == null;
-            if (lhsNull && rhsNull) return true;
-            if (rhsNull) return !IsAlive(lhs);
-            if (lhsNull) return !IsAlive(rhs);
-            return lhs.m_InstanceID == rhs.m_InstanceID;
+            if ((object)x == null || (object)y == null) return ((object)x == null || x.m_Destroyed) && ((object)y == null || y.m_Destroyed);
+            return x.m_InstanceID == y.m_InstanceID;
         }
 
-        public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
-        public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
-        public static implicit operator bool(Object exists) { return !CompareBaseObjects(exists, null); }
+        public static bool operator ==(Object x, Object y) { return Same(x, y); }
+        public static bool operator !=(Object x, Object y) { return !Same(x, y); }
+        public static implicit operator bool(Object o) { return !Same(o, null); }
 
         // Deferred to the end of the frame (or t seconds of game time later), as in Unity.
         public static void Destroy(Object obj, float t)

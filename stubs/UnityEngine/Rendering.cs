@@ -89,8 +89,8 @@ namespace UnityEngine
     // No animation data exists here: a state plays instantly and its length is 0.
     public sealed class Animator : Behaviour
     {
-        public void Play(string stateName) { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public void Play(string state) { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
     }
 
     public sealed class AudioSource : Behaviour

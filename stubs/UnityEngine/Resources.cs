@@ -18,15 +18,15 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        static Object Load(string path, Type type)
         {
             string basePath = Path.Combine(Root, path.Trim('/'));
             string dir = Path.GetDirectoryName(basePath);
             if (!Directory.Exists(dir)) return null;
-            foreach (string ext in Extensions(systemTypeInstance))
+            foreach (string ext in Extensions(type))
             {
                 string file = basePath + ext;
-                if (File.Exists(file)) return LoadFile(file, systemTypeInstance);
+                if (File.Exists(file)) return LoadFile(file, type);
             }
             return null;
         }
@@ -40,23 +40,23 @@ namespace UnityEngine
         }
 
         // Every matching asset in the folder and below, sorted by name (digits compare as numbers).
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        static Object[] LoadAll(string path, Type type)
         {
             List<Object> result = new List<Object>();
             string folder = Path.Combine(Root, path.Trim('/'));
             if (Directory.Exists(folder))
             {
-                List<string> ext = new List<string>(Extensions(systemTypeInstance));
+                List<string> ext = new List<string>(Extensions(type));
                 foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
                 {
                     if (!ext.Contains(Path.GetExtension(file).ToLowerInvariant())) continue;
-                    Object o = LoadFile(file, systemTypeInstance);
+                    Object o = LoadFile(file, type);
                     if (o != null) result.Add(o);
                 }
             }
             else
             {
-                Object single = Load(path, systemTypeInstance);
+                Object single = Load(path, type);
                 if (single != null) result.Add(single);
             }
             result.Sort((a, b) => NaturalCompare(a.name, b.name));

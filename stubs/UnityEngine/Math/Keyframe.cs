@@ -18,8 +18,8 @@ namespace UnityEngine
             m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent;
         }
 
-        public float time { get { return m_Time; } set { m_Time = value; } }
-        public float value { get { return m_Value; } set { m_Value = value; } }
+        internal float time { get { return m_Time; } set { m_Time = value; } }
+        internal float value { get { return m_Value; } set { m_Value = value; } }
         internal float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
         internal float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }

@@ -19,10 +19,10 @@ namespace UnityEngine
 
         public Vector2 position { get { return new Vector2(x, y); } }
         public Vector2 size { get { return new Vector2(width, height); } }
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
+        internal float xMin { get { return x; } }
+        internal float yMin { get { return y; } }
+        internal float xMax { get { return x + width; } }
+        internal float yMax { get { return y + height; } }
 
         public bool Contains(Vector2 point) { return point.x >= x && point.x < xMax && point.y >= y && point.y < yMax; }
 
