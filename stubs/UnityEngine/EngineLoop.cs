@@ -17,8 +17,8 @@ namespace UnityEngine
         static int s_Phase;
         static float s_FixedTime;
 
-        // Set once the game has called Application.Quit; the host ends then.
-        public static bool quitRequested { get; internal set; }
+        // Set by Application.Quit once OnApplicationQuit is sent; the host ends on it.
+        public static bool quitRequested;
 
         class InvokeEntry
         {
@@ -64,30 +64,6 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step(deltaTime);
         }
 
-        // Destroys every object and clears the engine's state, so a test starts clean.
-        public static void Reset()
-        {
-            foreach (GameObject go in s_GameObjects.ToArray())
-            {
-                if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
-            }
-            foreach (GameObject go in s_GameObjects.ToArray()) DestroyNow(go);
-            s_GameObjects.Clear();
-            s_Behaviours.Clear();
-            s_Coroutines.Clear();
-            s_Invokes.Clear();
-            s_Destroys.Clear();
-            Time.ResetTime();
-            s_FixedTime = 0f;
-            Screen.ResetScreen();
-            Input.ResetInput();
-            Application.ResetApplication();
-            PlayerPrefs.ResetCache();
-            Resources.ResetCache();
-            RenderTexture.active = null;
-            GUIUtility.systemCopyBuffer = "";
-        }
-
         // The app gains or loses focus: OnApplicationFocus(focus) and OnApplicationPause(!focus) to every active script.
         public static void SetApplicationFocus(bool focus)
         {
@@ -123,7 +99,7 @@ namespace UnityEngine
                     MethodInfo m = FindMethod(mb.GetType(), "Start", false);
                     if (m == null) continue;
                     IEnumerator routine = Call(mb, m, null) as IEnumerator;
-                    if (routine != null && !mb.m_Destroyed) StartCoroutine(mb, routine, null);
+                    if (routine != null && !mb.m_Destroyed) StartCoroutine(mb, routine);
                 }
             }
         }
@@ -157,7 +133,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Debug.LogException(e, target);
+                Debug.LogException(e);
                 return null;
             }
         }
@@ -226,7 +202,7 @@ namespace UnityEngine
         {
             if (obj is Transform)
             {
-                Debug.LogError("Destroying the transform component is not allowed.");
+                Debug.LogError("A Transform goes only with its GameObject: destroy that instead.");
                 return;
             }
             s_Destroys.Add(new KeyValuePair<Object, float>(obj, t > 0f ? Time.time + t : float.NegativeInfinity));
@@ -265,7 +241,7 @@ namespace UnityEngine
             }
             else if (comp is Transform)
             {
-                Debug.LogError("Destroying the transform component is not allowed.");
+                Debug.LogError("A Transform goes only with its GameObject: destroy that instead.");
             }
             else if (comp != null)
             {
@@ -312,15 +288,15 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.m_Destroyed || !owner.m_GameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError(owner.name + " is inactive or gone: no coroutine starts on it.");
                 return null;
             }
-            Coroutine c = new Coroutine(owner, routine, methodName);
+            Coroutine c = new Coroutine(owner, routine);
             s_Coroutines.Add(c);
             Resume(c);
             return c;
@@ -365,7 +341,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Debug.LogException(e, c.m_Owner);
+                Debug.LogException(e);
                 return false;
             }
         }
@@ -382,7 +358,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e, c.m_Owner);
+                    Debug.LogException(e);
                     more = false;
                 }
                 if (c.m_Done) return;
@@ -427,7 +403,7 @@ namespace UnityEngine
             }
             else if (y is IEnumerator)
             {
-                Coroutine child = new Coroutine(c.m_Owner, (IEnumerator)y, null);
+                Coroutine child = new Coroutine(c.m_Owner, (IEnumerator)y);
                 s_Coroutines.Add(child);
                 c.m_Wait = Coroutine.Wait.Other;
                 child.m_Waiters.Add(c);
@@ -462,7 +438,7 @@ namespace UnityEngine
 
         internal static bool IsInvoking(MonoBehaviour target, string method)
         {
-            return s_Invokes.Exists(e => e.target == (object)target && (method == null || e.method == method));
+            return s_Invokes.Exists(e => e.target == (object)target && e.method == method);
         }
 
         static void RunInvokes()
@@ -478,7 +454,7 @@ namespace UnityEngine
                 if (e.repeat > 0f) e.due += e.repeat;
                 else s_Invokes.Remove(e);
                 MethodInfo m = FindMethod(e.target.GetType(), e.method, false);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
+                if (m == null) Debug.LogError(e.target.GetType().Name + " has no method " + e.method + " to invoke.");
                 else Call(e.target, m, null);
             }
         }

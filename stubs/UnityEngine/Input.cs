@@ -35,7 +35,5 @@ namespace UnityEngine
             }
             s_MouseHeld = held;
         }
-
-        internal static void ResetInput() { multiTouchEnabled = true; }
     }
 }

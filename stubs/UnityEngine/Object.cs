@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.Object (identity, == null after Destroy, Destroy, Instantiate, Find).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,34 +25,27 @@ namespace UnityEngine
         internal virtual string GetName() { return m_Name ?? ""; }
         internal virtual void SetName(string value) { m_Name = value; }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         public override int GetHashCode() { return m_InstanceID; }
 
         public override bool Equals(object other)
         {
             Object o = other as Object;
             if ((object)o == null && other != null) return false;
-            return CompareBaseObjects(this, o);
+            return Same(this, o);
         }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        static bool IsAlive(Object o) { return !o.m_Destroyed; }
-
-        static bool CompareBaseObjects(Object lhs, Object rhs)
+        // The same object; a null reference also matches a destroyed object.
+        static bool Same(Object x, Object y)
         {
-            bool lhsNull = (object)lhs == null;
-            bool rhsNull = (object)rhs == null;
-            if (lhsNull && rhsNull) return true;
-            if (rhsNull) return !IsAlive(lhs);
-            if (lhsNull) return !IsAlive(rhs);
-            return lhs.m_InstanceID == rhs.m_InstanceID;
+            if ((object)x == null || (object)y == null) return ((object)x == null || x.m_Destroyed) && ((object)y == null || y.m_Destroyed);
+            return x.m_InstanceID == y.m_InstanceID;
         }
 
-        public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
-        public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
-        public static implicit operator bool(Object exists) { return !CompareBaseObjects(exists, null); }
+        public static bool operator ==(Object x, Object y) { return Same(x, y); }
+        public static bool operator !=(Object x, Object y) { return !Same(x, y); }
+        public static implicit operator bool(Object o) { return !Same(o, null); }
 
         // Deferred to the end of the frame (or t seconds of game time later), as in Unity.
         public static void Destroy(Object obj, float t)
@@ -64,18 +56,13 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
             if (obj == null) return;
             EngineLoop.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        [Obsolete("use Object.Destroy instead.")]
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
-        [Obsolete("use Object.Destroy instead.")]
+        // The game's older name for Destroy.
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 
         // No scenes are loaded in the stand-in, so nothing is unloaded.
@@ -83,34 +70,21 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
+            T[] all = FindObjectsOfType<T>();
             return all.Length > 0 ? all[0] : null;
         }
 
+        // Active GameObjects and the components on them, in creation order.
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            Object[] all = FindObjectsOfType(typeof(T));
-            T[] result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-            return result;
-        }
-
-        // Active GameObjects and the components on them, in creation order.
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> result = new List<Object>();
+            List<T> result = new List<T>();
             foreach (GameObject go in EngineLoop.s_GameObjects.ToArray())
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) result.Add(go);
+                if (go is T) result.Add(go as T);
                 foreach (Component c in go.m_Components)
                 {
-                    if (type.IsInstanceOfType(c)) result.Add(c);
+                    if (c is T) result.Add(c as T);
                 }
             }
             return result.ToArray();

@@ -1,29 +1,23 @@
-// Stand-in for the Unity engine: Material, Shader, Renderer, MeshRenderer, LineRenderer, ParticleSystem, Animator, AudioSource (values held, nothing drawn or heard).
+// Stand-in for the Unity engine: Shader, Material, Renderer, MeshRenderer, LineRenderer, ParticleSystem, Animator, AudioSource (values held, nothing drawn or heard).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public sealed class Shader : Object { }
 
     public class Material : Object
     {
         Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
         }
-
-        public Shader shader { get; set; }
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
@@ -95,8 +89,8 @@ namespace UnityEngine
     // No animation data exists here: a state plays instantly and its length is 0.
     public sealed class Animator : Behaviour
     {
-        public void Play(string stateName) { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public void Play(string state) { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
     }
 
     public sealed class AudioSource : Behaviour

@@ -65,6 +65,11 @@ namespace SYVORIX.UIFrame
         public override void OnUnload()
         {
             base.OnUnload();
+            if (m_AutoFitAdBanner)
+            {
+                viewManager.RemoveListener("adbanner_show", new AY_EmptyHandler(OnAdBannerShow));
+                viewManager.RemoveListener("adbanner_hide", new AY_EmptyHandler(OnAdBannerHide));
+            }
 
             // onClose fires before its listeners are removed, so they still receive the final
             // closeDetail.
@@ -76,22 +81,12 @@ namespace SYVORIX.UIFrame
         public override void OnEnterEnd()
         {
             base.OnEnterEnd();
-            // Banner events are watched only between entering and exiting; OnLoad handles the
-            // first fit.
+            // Banner events are watched from entering until the dialog is unloaded (a dialog closed
+            // without an effect does not exit); OnLoad handles the first fit.
             if (m_AutoFitAdBanner)
             {
                 viewManager.AddListener("adbanner_show", new AY_EmptyHandler(OnAdBannerShow));
                 viewManager.AddListener("adbanner_hide", new AY_EmptyHandler(OnAdBannerHide));
-            }
-        }
-        
-        public override void OnExitBegin()
-        {
-            base.OnExitBegin();
-            if (m_AutoFitAdBanner)
-            {
-                viewManager.RemoveListener("adbanner_show", new AY_EmptyHandler(OnAdBannerShow));
-                viewManager.RemoveListener("adbanner_hide", new AY_EmptyHandler(OnAdBannerHide));
             }
         }
         

@@ -16,11 +16,5 @@ namespace UnityEngine
         public int bottom { get; set; }
 
         public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
-
-        public override string ToString()
-        {
-            return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom);
-        }
     }
 }
