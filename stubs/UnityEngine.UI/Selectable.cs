@@ -1,10 +1,9 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Selectable (interactable state; no transitions or navigation).
+// Stand-in for the Unity engine: UnityEngine.UI.Selectable (interactable state and selection; no transitions or navigation).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler,
-        ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
     {
         private bool m_Interactable = true;
 
@@ -29,22 +28,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
         }
 
         public virtual void OnSelect(BaseEventData eventData)
