@@ -1,6 +1,9 @@
 using SYVORIX.UIFrame;
 using Xunit;
 
+/// <summary>
+/// Job 1: the start.
+/// </summary>
 [Collection("Game")]
 public class StartTests
 {
@@ -12,11 +15,12 @@ public class StartTests
     }
 
     [Fact]
-    public void StartInitialisesManagersLoadsPlayerAndShowsFirstScreen()
+    public void StartInitialisesEveryManagerAndEntersHomeWithoutAnError()
     {
-        Assert.Same(game.App, GameApp.Instance);
-        Assert.True(GameApp.levelMgr.levelCount > 0);
         Assert.True(game.Views.Inited);
-        Assert.Equal("HomeScreen", game.Views.GetCurrScreenName());
+        Assert.True(GameApp.levelMgr.levelCount > 0);
+        Assert.NotNull(GameApp.player);
+        Assert.IsType<HomeScreen>(game.Views.GetCurrScreen());
+        Assert.DoesNotContain(game.Log, line => line.StartsWith("Exception"));
     }
 }
