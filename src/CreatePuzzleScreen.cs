@@ -38,7 +38,7 @@ public class CreatePuzzleScreen : AY_ScreenView
         string letters = string.Concat(words);
         if (letters.Length < 3 || letters.Length > 7 || !System.Text.RegularExpressions.Regex.IsMatch(letters, "^[A-Z]+$"))
         {
-            CodeText.text = "Words of A to Z, 3 to 7 letters in all.";
+            CodeText.text = AY_Localization.GetViewText(viewName, "WordsError");
             return;
         }
 
@@ -50,7 +50,7 @@ public class CreatePuzzleScreen : AY_ScreenView
             SetEnable();
             AY_ViewManager.main.SetEnable();
             AY_ViewManager.SetLoadingHud(false, 8f, false);
-            CodeText.text = puzzleId != null ? "Puzzle code: " + puzzleId : "The puzzle could not be saved.";
+            CodeText.text = puzzleId != null ? string.Format(AY_Localization.GetViewText(viewName, "Code"), puzzleId) : AY_Localization.GetViewText(viewName, "SaveFailed");
         });
     }
 

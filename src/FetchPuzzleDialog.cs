@@ -42,7 +42,7 @@ public class FetchPuzzleDialog : AY_DialogView
             // ret 2 is no answer from the server; 1 is no puzzle of that code.
             if (ret != 0)
             {
-                MessageText.text = ret == 2 ? "No connection." : "No puzzle has this code.";
+                MessageText.text = AY_Localization.GetViewText(viewName, ret == 2 ? "NoConnection" : "NoPuzzle");
                 return;
             }
             GameApp.player.fetchedPuzzleID = code;

@@ -20,7 +20,7 @@ public class LeaderBoardScreen : AY_ScreenView
     public override void OnEnterEnd()
     {
         base.OnEnterEnd();
-        PlayerText.text = AY_Facebook.GetUserId() + "  Level " + GameApp.player.TopLevel;
+        PlayerText.text = string.Format(AY_Localization.GetViewText(viewName, "Row"), AY_Facebook.GetUserId(), GameApp.player.TopLevel);
     }
 
     void OnBtnBackClick()
