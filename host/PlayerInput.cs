@@ -150,11 +150,12 @@ public static class PlayerInput
     }
 
     /// <summary>
-    /// The view that takes the player's taps: the top dialog, else the screen.
+    /// The view that takes the player's taps: the top dialog (the last opened, also where two of a
+    /// name are open), else the screen.
     /// </summary>
     public static AY_View Top()
     {
-        return Views.GetCurrScreenOrDialog();
+        return Views.GetDialogCount() > 0 ? Views.GetDialog(Views.GetDialogCount() - 1) : Views.GetCurrScreen();
     }
 
     static T Find<T>(string name) where T : Component

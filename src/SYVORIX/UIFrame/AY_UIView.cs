@@ -63,6 +63,21 @@ namespace SYVORIX.UIFrame
             onLoadInvoked = true;
         }
 
+        /// <summary>
+        /// Views opened inside this one (AddView) are unloaded with it.
+        /// </summary>
+        public override void OnUnload()
+        {
+            base.OnUnload();
+            foreach (AY_UIView inner in GetComponentsInChildren<AY_UIView>())
+            {
+                if (inner != this && inner.transform.parent.GetComponentInParent<AY_UIView>() == this)
+                {
+                    viewManager.UnloadView(inner);
+                }
+            }
+        }
+
         public override void OnEnterBegin()
         {
             base.OnEnterBegin();
