@@ -814,13 +814,13 @@ public class HomeScreen : AY_ScreenView,CollectionMoveDestElement
 	{
 		viewManager.SetEnable();
 		AY_ViewManager.SetLoadingHud(false, 8);
-		// Feedback 0 hides the no-ads button and 1 shows the failure dialog; other values only
-		// release the HUD.
+		// Feedback 0 hides the no-ads button once ads are removed and 1 shows the failure dialog,
+		// unless the shop is open and shows its own; other values only release the HUD.
 		if (feedback == 0)
 		{
-			m_NoAdsBtn.SetActive(false);
+			UpdateRemoveAdsBtn();
 		}
-		else if (feedback == 1)
+		else if (feedback == 1 && viewManager.GetDialog("ShopDialog") == null)
 		{
 			viewManager.PopupDialogByDef("ShopFailedDialog", buyId);
 		}

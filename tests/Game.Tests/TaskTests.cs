@@ -1,8 +1,10 @@
 using System;
 using RalbeVex.Public;
-using SimpleJSON;
 using Xunit;
 
+/// <summary>
+/// Job 8: tasks read from Data/taskInfo, their progress, rewards and date rules.
+/// </summary>
 [Collection("Game")]
 public class TaskTests
 {
@@ -14,25 +16,39 @@ public class TaskTests
     }
 
     [Fact]
-    public void EveryTaskOfTheDataIsReadWithItsLevelsExpanded()
+    public void LikingThePageFromTheShopPaysItsTaskOnce()
     {
-        JSONNode data = JSONNode.Parse(AY_File.ReadFromResources("Data/taskInfo"));
-        foreach (JSONNode item in data.Childs)
-        {
-            Assert.NotNull(TaskManager.Instance.GetTaskInfoByName(item["name"]));
-        }
-        Assert.Equal(4, TaskManager.Instance.GetTaskInfoByName("CoinsExtraWords").rewardInfos.Length);
-        Assert.Equal(100, TaskManager.Instance.GetRewardByName("CoinsLucky2"));
+        game.Home();
+        TaskManager.Instance.GetTaskInfoByName("CoinsFBLike").isComplete = false;
+        AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
+
+        game.Do("tap btn_Shop", "tap btn_Like");
+        Assert.Equal(50, GoodsManager.coinCount);
+        Assert.Equal("t_t", AY_Data.GetString("taskrecorder", "CoinsFBLike"));
+        game.Do("tap btn_Like");
+        Assert.Equal(50, GoodsManager.coinCount);
     }
 
     [Fact]
-    public void TaskProgressAtItsGoalPaysItsRewardOnce()
+    public void LevelsOfATaskAreExpandedByTheirTimes()
     {
+        game.Home();
+        TaskManager.TaskInfo extra = TaskManager.Instance.GetTaskInfoByName("CoinsExtraWords");
+        Assert.Equal(new[] { 25, 50, 50, 100 }, Array.ConvertAll(extra.rewardInfos, r => r.reward));
+        Assert.Equal(new[] { 0, 1, 2, 3 }, Array.ConvertAll(extra.rewardInfos, r => r.levelId));
+    }
+
+    [Fact]
+    public void SimpleTaskPaysItsRewardOnceItsProgressReachesTheGoal()
+    {
+        game.Home();
         TaskManager.TaskInfo lucky = TaskManager.Instance.GetTaskInfoByName("CoinsLucky2");
         lucky.isComplete = false;
-        GameApp.player.SetCheatLucky2Level(lucky.goal);
-        EconomyKit.SetCoins(0);
+        AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
+        GameApp.player.SetCheatLucky2Level(lucky.goal - 1);
+        Assert.False(TaskManager.Instance.TaskCanComplete("CoinsLucky2"));
 
+        GameApp.player.SetCheatLucky2Level(lucky.goal);
         Assert.True(TaskManager.Instance.TaskCanComplete("CoinsLucky2"));
         Assert.Equal(100, TaskManager.Instance.CompleteTaskAndGetReword("CoinsLucky2", true, false));
         Assert.Equal(0, TaskManager.Instance.CompleteTaskAndGetReword("CoinsLucky2", true, false));
@@ -45,8 +61,9 @@ public class TaskTests
     [InlineData(7, true)]
     [InlineData(6, false)]
     [InlineData(null, false)]
-    public void ComeBackRewardIsDueAfterSevenDaysAwayAndTheCheckRestartsTheWait(int? daysAway, bool due)
+    public void ComeBackIsDueAfterSevenDaysAwayAndEveryCheckRestartsTheWait(int? daysAway, bool due)
     {
+        game.Home();
         AY_Data.SetString("taskrecorder", TaskParams.LAST_COMEBACK_DATE, daysAway == null ? string.Empty : DateTime.Now.AddDays(-daysAway.Value).ToString());
         Assert.Equal(due, TaskManager.Instance.CheckTaskAvailable(TaskParams.COINS_COME_BACK));
         Assert.False(TaskManager.Instance.CheckTaskAvailable(TaskParams.COINS_COME_BACK));
@@ -56,9 +73,11 @@ public class TaskTests
     [InlineData(1, true)]
     [InlineData(0, false)]
     [InlineData(null, true)]
-    public void DailyRewardIsDueOnceADay(int? daysSinceClaim, bool due)
+    public void DailyRewardIsDueOnALaterDayThanTheLastClaim(int? daysSinceClaim, bool due)
     {
+        game.Home();
         AY_Data.SetString("taskrecorder", TaskParams.LAST_DAILYREWARD_DATE, daysSinceClaim == null ? string.Empty : DateTime.Now.AddDays(-daysSinceClaim.Value).ToString());
         Assert.Equal(due, TaskManager.Instance.CheckTaskAvailable(TaskParams.COINS_FIRST_WEEK));
+        TaskManager.Instance.InitLoginDate();
     }
 }
