@@ -47,8 +47,6 @@ public class AudioTests
         finally
         {
             AY_AudioMgr.soundMute = false;
-            // The first win queues the limited sale; it is not this test's.
-            GameFixture.GetField<List<DialogInfo>>(game.Views, "DialogSequence").Clear();
             game.Home();
         }
     }

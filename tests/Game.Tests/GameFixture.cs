@@ -71,11 +71,12 @@ public class GameFixture : IDisposable
     }
 
     /// <summary>
-    /// Back on the home screen with no dialog open, whatever the last test left.
+    /// Back on the home screen with no dialog open or queued, whatever the last test left.
     /// </summary>
     public void Home()
     {
         PlayerInput.Settle();
+        GetField<List<DialogInfo>>(Views, "DialogSequence").Clear();
         Views.CloseAllDialog();
         if (Views.GetCurrScreenName() != "HomeScreen")
         {

@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using SYVORIX.UIFrame;
 using Xunit;
 
 /// <summary>
@@ -35,8 +33,6 @@ public class PuzzleTests
         game.Do("swipe CAT", "swipe TEA");
         Assert.IsType<HomeScreen>(game.Views.GetCurrScreen());
         Assert.Equal(3, GameApp.player.TopLevel);
-        // The first win queues the limited sale; it is not this test's.
-        GameFixture.GetField<List<DialogInfo>>(game.Views, "DialogSequence").Clear();
         game.Home();
     }
 
