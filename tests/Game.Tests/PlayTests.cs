@@ -1,0 +1,225 @@
+using RalbeVex.Public;
+using Xunit;
+
+/// <summary>
+/// Jobs 2 to 5: playing a level from HomeScreen's play button, finishing it, hints, and the coin
+/// rewards of star words, the gold letter and bonus words.
+/// </summary>
+[Collection("Game")]
+public class PlayTests
+{
+    readonly GameFixture game;
+
+    public PlayTests(GameFixture game)
+    {
+        this.game = game;
+    }
+
+    /// <summary>
+    /// The tutorials' records, each the end of one tutorial.
+    /// </summary>
+    internal static readonly string[] Tutorials = { "FirstHTPEnd", "ShowHintShuffleTutorial", "ShowGoldLetterHandTutorialEnd",
+        "ShowGoldenLetterTutorial", "ShowStarTutorial", "ShowSpecialLevelTutorial", "ShowCrossyTutorial", RecordKey.HideWordsShow, "ShowLevelSceneTutorial" };
+
+    internal static void SeeTutorials(bool seen)
+    {
+        foreach (string key in Tutorials)
+        {
+            AY_Data.SetBool("eventrecorder", key, seen, true);
+        }
+    }
+
+    /// <summary>
+    /// From home, the player at `level` with its record and bonus words dropped and the tutorials
+    /// seen, taps play; returns the play screen's core.
+    /// </summary>
+    internal static CoreController Play(GameFixture game, int level, string record = null)
+    {
+        game.Home();
+        GameCheat.ExecuteCheatCode("gotolevel" + level);
+        foreach (string category in new[] { "hintrecorder", "hidewords", "hidewordscur" })
+        {
+            AY_Data.DeleteKey(category, level.ToString());
+        }
+        if (record != null)
+        {
+            AY_Data.SetString("hintrecorder", level.ToString(), record, true);
+        }
+        SeeTutorials(true);
+        game.Do("tap btn_MainLevel");
+        return Core(game);
+    }
+
+    internal static CoreController Core(GameFixture game)
+    {
+        PlayScreen screen = game.View<PlayScreen>();
+        Assert.True(screen != null, PlayerInput.Describe());
+        CoreController core = screen.GetComponentInChildren<CoreController>();
+        Assert.True(core.IsInteractable());
+        return core;
+    }
+
+    /// <summary>
+    /// Coins held set to `count` through the item store.
+    /// </summary>
+    internal static void SetCoins(int count)
+    {
+        AY_ItemMgr.ConsumeItem(GoodsManager.COIN, GoodsManager.coinCount, null, null, "test");
+        GoodsManager.IncreaseCoin(count);
+    }
+
+    /// <summary>
+    /// A right word, the same word again (already found), a bonus word and a non-word, on a
+    /// word-list and on a crossword level; the record and bonus words are read back when the level
+    /// is played again.
+    /// </summary>
+    [Theory]
+    [InlineData(11, "LOW", "OWL", "BWO", "v=2|t=0|h=0,0,0|r=LOW,0,0|c=BLOW@3:1,4:2|s=00")]
+    [InlineData(21, "TEN", "NET", "SNT", "v=2|t=1|h=0,0,0@|r=TEN,0,0@0_TEN|c=ENOST@--N--STONE--T---TEN-|s=00")]
+    public void WordsAreJudgedAndTheRecordIsReadBack(int level, string right, string bonus, string wrong, string record)
+    {
+        CoreController core = Play(game, level);
+        game.Do("swipe " + right);
+        Assert.Equal(new[] { right, "0", "0" }, core.recordInfo.revaealedWords);
+        game.Do("swipe " + right);
+        Assert.Equal(1, GameFixture.GetField<int>(core, "pressRevealedAnsCount"));
+        Assert.Empty(core.CurLevelExtraList);
+        game.Do("swipe " + bonus);
+        Assert.Equal(new[] { bonus }, core.CurLevelExtraList);
+        Assert.Equal(bonus, AY_Data.GetString("hidewords", level.ToString()));
+        game.Do("swipe " + wrong);
+        Assert.Equal(0, GameFixture.GetField<int>(core, "pressRevealedAnsCount"));
+        Assert.Equal(new[] { bonus }, core.CurLevelExtraList);
+        Assert.Equal(new[] { right, "0", "0" }, core.recordInfo.revaealedWords);
+        Assert.Equal(4, core.TryPressCount);
+        Assert.Equal(record, AY_Data.GetString("hintrecorder", level.ToString()));
+
+        game.Home();
+        game.Do("tap btn_MainLevel");
+        core = Core(game);
+        Assert.Equal(new[] { right, "0", "0" }, core.recordInfo.revaealedWords);
+        Assert.Equal(new[] { bonus }, core.CurLevelExtraList);
+    }
+
+    /// <summary>
+    /// Records of earlier versions: the old "q_" format, one that keeps the gold letter off ("g="),
+    /// and one of an earlier version of the level. A hint saves it in the current format.
+    /// </summary>
+    [Theory]
+    [InlineData("q_1_0_0_TEA_0_0", "0,TEA", "v=2|t=0|h=2,0|r=0,TEA|c=AET@3:2|s=00")]
+    [InlineData("g=2|t=0|h=1,0|r=0,TEA|c=AET@3:2|s=00", "0,TEA", "g=2|t=0|h=2,0|r=0,TEA|c=AET@3:2|s=00")]
+    [InlineData("v=2|t=0|h=2,2|r=0,TEA|c=AEST@4:2|s=00", "EAT,0", "v=2|t=0|h=3,2|r=EAT,0|c=AET@3:2|s=00")]
+    public void SavedRecordsOfEarlierVersionsAreReadAndSavedInTheCurrentFormat(string record, string found, string saved)
+    {
+        CoreController core = Play(game, 2, record);
+        Assert.Equal(found, string.Join(",", core.recordInfo.revaealedWords));
+        SetCoins(500);
+        game.Do("tap btn_Hint");
+        Assert.Equal(saved, AY_Data.GetString("hintrecorder", "2"));
+    }
+
+    /// <summary>
+    /// The last word of a level pays its reward and moves the player on; the last level of a pack
+    /// (every fifth up to 20, then every 20th) shows the pack's win dialog. Its next button plays
+    /// the next level.
+    /// </summary>
+    [Theory]
+    [InlineData(1, "ACT CAT", "WinLevelDialog")]
+    [InlineData(5, "ADD DAD", "WinMainLevelDialog")]
+    [InlineData(25, "HIT THE TIE WET WITH WHITE", "WinLevelDialog")]
+    public void FinishingALevelSavesProgressAndCoinsAndNextPlaysTheNext(int level, string words, string dialog)
+    {
+        Play(game, level);
+        int coins = GoodsManager.coinCount;
+        foreach (string word in words.Split(' '))
+        {
+            game.Do("swipe " + word);
+        }
+        Player.LevelWinInfo win = GameApp.player.lastLevelWinInfo;
+        Assert.Equal(level, win.SelectedLevel);
+        Assert.True(win.Reward > 0);
+        Assert.Equal(coins + win.Reward, AY_Data.GetInt("ay_item_recorder", GoodsManager.COIN));
+        Assert.Equal(level + 1, GameApp.player.TopLevel);
+        Assert.Equal(level + 1, AY_Data.GetInt("apprecorder", "Level"));
+        Assert.EndsWith("|s=01", AY_Data.GetString("hintrecorder", level.ToString()));
+        Assert.NotNull(game.Views.GetDialog(dialog));
+
+        game.Do("tap btn_Next");
+        Assert.Null(game.Views.GetDialog(dialog));
+        Assert.Equal(level + 1, Core(game).Level);
+    }
+
+    /// <summary>
+    /// A hint costs hint_cost, or the pushed discount's price while it lasts, and is recorded; with
+    /// too few coins it takes nothing and offers more hints.
+    /// </summary>
+    [Theory]
+    [InlineData(null, 500, 120, "v=2|t=0|h=1,0|r=0,0|c=AET@3:2|s=00")]
+    [InlineData("0.5", 500, 60, "v=2|t=0|h=1,0|r=0,0|c=AET@3:2|s=00")]
+    [InlineData(null, 100, 0, null)]
+    public void HintTakesItsPriceAndRecordsTheLetter(string discount, int coins, int price, string record)
+    {
+        game.Home();
+        if (discount != null)
+        {
+            game.App.DealWithNotificationSource("{\"source\":\"hint_discd\",\"discount\":" + discount + ",\"time\":600}", false);
+        }
+        try
+        {
+            CoreController core = Play(game, 2);
+            SetCoins(coins);
+            game.Do("tap btn_Hint");
+            Assert.Equal(coins - price, GoodsManager.coinCount);
+            Assert.Equal(coins - price, AY_Data.GetInt("ay_item_recorder", GoodsManager.COIN));
+            Assert.Equal(record, AY_Data.GetString("hintrecorder", "2"));
+            Assert.Equal(price > 0 ? "E" : "", core.GetAnswerBox(0, 0).Character.text);
+            Assert.Equal(price == 0, game.Views.GetDialog("MoreHintDialog") != null);
+        }
+        finally
+        {
+            // The discount runs out.
+            GameApp.SurplusDiscdTime = 0;
+            game.Frames(1);
+        }
+    }
+
+    /// <summary>
+    /// The star word, the half-star word (through its task), the crossword's star and the first
+    /// word holding the gold letter pay coins; the last word swiped pays `reward`.
+    /// </summary>
+    [Theory]
+    [InlineData(6, "HOW SHOW", 20)]
+    [InlineData(8, "NET NOT ONE", 10)]
+    [InlineData(21, "TEN", 10)]
+    [InlineData(13, "CAR", 15)]
+    [InlineData(13, "CAR FACT", 0)]
+    public void StarWordsAndTheGoldLetterPayCoins(int level, string words, int reward)
+    {
+        Play(game, level);
+        int coins = 0;
+        foreach (string word in words.Split(' '))
+        {
+            coins = GoodsManager.coinCount;
+            game.Do("swipe " + word);
+        }
+        Assert.Equal(coins + reward, GoodsManager.coinCount);
+    }
+
+    [Fact]
+    public void BonusWordFillsTheBonusWordsTask()
+    {
+        Play(game, 11);
+        game.Do("swipe LOW");
+        TaskManager tasks = TaskManager.Instance;
+        while (tasks.TaskCanComplete("CoinsExtraWords"))
+        {
+            tasks.CompleteTaskAndGetReword("CoinsExtraWords");
+        }
+        int goal;
+        int left = tasks.CalculateExtraWords(AnswerWordsMgr.AllExtraWords, out goal);
+        GameCheat.ExecuteCheatCode("extraword" + (goal - 1 - left));
+        Assert.False(tasks.TaskCanComplete("CoinsExtraWords"));
+        game.Do("swipe OWL");
+        Assert.True(tasks.TaskCanComplete("CoinsExtraWords"));
+    }
+}
