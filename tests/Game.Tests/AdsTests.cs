@@ -21,12 +21,9 @@ public class AdsTests
     [InlineData(false, 0)]
     public void TripleRewardOfferedOnOpeningTheWinBoxPaysOnlyAClickingPlayer(bool clicked, int rewards)
     {
-        game.Home();
+        game.Level(1);
         TaskManager.Instance.InitLoginDate();
         AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true);
-        GameCheat.ExecuteCheatCode("gotolevel1");
-        AY_Data.DeleteKey("hintrecorder", "1");
-        AY_Data.SetBool("eventrecorder", "ShowHintShuffleTutorial", true);
         GameApp.isShowNextTripleReward = false;
         PolyADSDK.adsClicked = clicked;
         try
@@ -78,12 +75,9 @@ public class AdsTests
     [Fact]
     public void LevelPassInterstitialShowsAfterAWinThenWaitsOutItsCooldown()
     {
-        game.Home();
+        game.Level(1);
         TaskManager.Instance.InitLoginDate();
         AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true);
-        GameCheat.ExecuteCheatCode("gotolevel1");
-        AY_Data.DeleteKey("hintrecorder", "1");
-        AY_Data.SetBool("eventrecorder", "ShowHintShuffleTutorial", true);
         AY_Data.DeleteKey("hintrecorder", "2");
         AY_Data.SetInt("sys", AY_AdsUtils.GetTagInterstitialTimeKey("Interstitial_LevelPass"), 0);
         PolyADSDK.abtConfigs["Interstitial_LevelPass"] = "{\"open\":1,\"cdSeconds\":600}";

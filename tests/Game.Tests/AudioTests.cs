@@ -27,8 +27,7 @@ public class AudioTests
     [InlineData(true)]
     public void PlayingLevelOnePlaysTheConfiguredVariantsUnlessMuted(bool muted)
     {
-        game.Home();
-        GameCheat.ExecuteCheatCode("gotolevel1");
+        game.Level(1);
         Dictionary<string, AudioClip> played = GameFixture.GetField<Dictionary<string, AudioClip>>(typeof(AY_AudioMgr), "clips");
         played.Clear();
         AY_AudioMgr.SoundSource.clip = null;

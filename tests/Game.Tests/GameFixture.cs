@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using RalbeVex.Public;
 using ShareServer;
 using SYVORIX.UIFrame;
 using UnityEngine;
@@ -49,7 +50,8 @@ public class GameFixture : IDisposable
     {
         foreach (string action in actions)
         {
-            Assert.Null(PlayerInput.Do(action));
+            string error = PlayerInput.Do(action);
+            Assert.True(error == null, error + "\n" + PlayerInput.Describe());
             PlayerInput.Settle();
         }
     }
@@ -85,6 +87,61 @@ public class GameFixture : IDisposable
         PlayerInput.Settle();
         Views.CloseAllDialog();
         PlayerInput.Settle();
+    }
+
+    /// <summary>
+    /// The tutorials' records, each the end of one tutorial.
+    /// </summary>
+    public static readonly string[] Tutorials = { "FirstHTPEnd", "ShowHintShuffleTutorial", "ShowGoldLetterHandTutorialEnd",
+        "ShowGoldenLetterTutorial", "ShowStarTutorial", "ShowSpecialLevelTutorial", "ShowCrossyTutorial", RecordKey.HideWordsShow, "ShowLevelSceneTutorial" };
+
+    public static void SeeTutorials(bool seen)
+    {
+        foreach (string key in Tutorials)
+        {
+            AY_Data.SetBool("eventrecorder", key, seen, true);
+        }
+    }
+
+    /// <summary>
+    /// At home, the player at `level` with its record (or the one given) and bonus words dropped,
+    /// and the tutorials seen.
+    /// </summary>
+    public void Level(int level, string record = null)
+    {
+        Home();
+        GameCheat.ExecuteCheatCode("gotolevel" + level);
+        foreach (string category in new[] { "hintrecorder", "hidewords", "hidewordscur" })
+        {
+            AY_Data.DeleteKey(category, level.ToString());
+        }
+        if (record != null)
+        {
+            AY_Data.SetString("hintrecorder", level.ToString(), record, true);
+        }
+        SeeTutorials(true);
+    }
+
+    /// <summary>
+    /// The player at `level` (see Level) taps play; returns the play screen's core.
+    /// </summary>
+    public CoreController Play(int level, string record = null)
+    {
+        Level(level, record);
+        Do("tap btn_MainLevel");
+        return Core();
+    }
+
+    /// <summary>
+    /// The play screen's core, ready for the player's swipes.
+    /// </summary>
+    public CoreController Core()
+    {
+        PlayScreen screen = View<PlayScreen>();
+        Assert.True(screen != null, PlayerInput.Describe());
+        CoreController core = screen.GetComponentInChildren<CoreController>();
+        Assert.True(core.IsInteractable());
+        return core;
     }
 
     public void Frames(int count)

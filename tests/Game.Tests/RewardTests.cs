@@ -20,12 +20,9 @@ public class RewardTests
     [Fact]
     public void DailyRewardQueuedByALevelWinTopsCoinsUpToAHintAndIsNotDueAgainToday()
     {
-        game.Home();
+        game.Level(1);
         AY_Data.SetString("taskrecorder", "LastDailyRewardDate", DateTime.Now.AddDays(-1).ToString());
         AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true);
-        GameCheat.ExecuteCheatCode("gotolevel1");
-        AY_Data.DeleteKey("hintrecorder", "1");
-        AY_Data.SetBool("eventrecorder", "ShowHintShuffleTutorial", true);
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
 
         game.Do("tap btn_MainLevel", "swipe ACT", "swipe CAT", "tap btn_Next");

@@ -64,15 +64,12 @@ public class ShopTests
     [Fact]
     public void LimitedSaleCountsDownOnPlayScreenAndOnceBoughtGivesWayToSaleB()
     {
-        game.Home();
+        game.Level(1);
         AY_Data.SetInt("taskrecorder", "FlashSaleBuyTimes", 0);
         AY_Data.SetBool("taskrecorder", "OnBuyLimitSale", false);
         AY_Data.SetString("taskrecorder", "LimitedSaleDisplayedEndTime", DateTime.Now.AddSeconds(3630).ToString());
         AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true);
         TaskManager.Instance.InitLoginDate();
-        GameCheat.ExecuteCheatCode("gotolevel1");
-        AY_Data.DeleteKey("hintrecorder", "1");
-        AY_Data.SetBool("eventrecorder", "ShowHintShuffleTutorial", true);
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
 
         game.Do("tap btn_MainLevel");

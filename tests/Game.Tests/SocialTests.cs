@@ -75,8 +75,7 @@ public class SocialTests
     [Fact]
     public void ShareForHintsOpensTheAppLinkAndPaysItsGiftOnce()
     {
-        game.Home();
-        GameCheat.ExecuteCheatCode("gotolevel1");
+        game.Level(1);
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
         GameApp.player.SetMeData("apprecorder", RecordKey.FBShareOnce, false, true);
         int from = game.Log.Count;

@@ -1,4 +1,5 @@
-using SYVORIX.UIFrame;
+using System;
+using System.IO;
 using Xunit;
 
 /// <summary>
@@ -20,7 +21,17 @@ public class StartTests
         Assert.True(game.Views.Inited);
         Assert.True(GameApp.levelMgr.levelCount > 0);
         Assert.NotNull(GameApp.player);
-        Assert.IsType<HomeScreen>(game.Views.GetCurrScreen());
-        Assert.DoesNotContain(game.Log, line => line.StartsWith("Exception"));
+
+        string dataPath = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            string output = GameFixture.RunHost(dataPath);
+            Assert.StartsWith("screen HomeScreen", output.Substring(output.IndexOf("screen ")));
+            Assert.DoesNotContain("[Exception]", output);
+        }
+        finally
+        {
+            Directory.Delete(dataPath, true);
+        }
     }
 }

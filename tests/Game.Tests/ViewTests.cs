@@ -69,8 +69,7 @@ public class ViewTests
     [Fact]
     public void ViewOpenedInsideAScreenIsUnloadedWithIt()
     {
-        game.Home();
-        GameCheat.ExecuteCheatCode("gotolevel1");
+        game.Level(1);
         AY_Data.SetBool("eventrecorder", RecordKey.FirstHTPEnd, false, true);
         game.Do("tap btn_MainLevel");
         Assert.NotNull(game.View<HandTutorialDialog>());
