@@ -48,6 +48,11 @@ public class PackBoardItemView : AY_GridView.AY_GridItemViewBase, ILayoutElement
         FBHelper.onFBConnect.AddListener(OnFBConnect);
     }
 
+    void OnDestroy()
+    {
+        FBHelper.onFBConnect.RemoveListener(OnFBConnect);
+    }
+
     private List<AY_GridView.GridItem> Griditems = new List<AY_GridView.GridItem>();
     /// <summary>
     /// Rebuilds the packs only when the last started sync id equals the last successful one and at

@@ -31,7 +31,7 @@ public class GameFixture : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
         Server = LocalShareServer.Start();
         Environment.SetEnvironmentVariable("UNITY_WWW_URL_MAP", "https://share.example/=" + Server.Url);
-        Application.logMessageReceived += (condition, stackTrace, type) => Log.Add(type + ": " + condition);
+        Application.logMessageReceived += (condition, stackTrace, type) => Log.Add(type + ": " + condition + (type == LogType.Exception ? "\n" + stackTrace : string.Empty));
 
         App = Scene.Load();
         PlayerInput.Settle();
@@ -53,7 +53,21 @@ public class GameFixture : IDisposable
             string error = PlayerInput.Do(action);
             Assert.True(error == null, error + "\n" + PlayerInput.Describe());
             PlayerInput.Settle();
+            NoException();
         }
+    }
+
+    int m_Checked;
+
+    /// <summary>
+    /// Fails where the game logged an exception since the last check.
+    /// </summary>
+    public void NoException()
+    {
+        int from = m_Checked;
+        m_Checked = Log.Count;
+        string logged = Log.GetRange(from, m_Checked - from).Find(line => line.StartsWith("Exception"));
+        Assert.True(logged == null, logged);
     }
 
     /// <summary>
@@ -147,6 +161,7 @@ public class GameFixture : IDisposable
     public void Frames(int count)
     {
         EngineLoop.Run(count);
+        NoException();
     }
 
     /// <summary>
@@ -161,6 +176,7 @@ public class GameFixture : IDisposable
             System.Threading.Thread.Sleep(2);
         }
         Assert.True(condition(), "condition not reached after " + maxFrames + " frames");
+        NoException();
     }
 
     /// <summary>

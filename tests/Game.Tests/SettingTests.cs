@@ -52,6 +52,31 @@ public class SettingTests
         }
     }
 
+    /// <summary>
+    /// The player's name from the settings: an empty one is not taken; a name is saved with a
+    /// capital first letter and greets the player at home.
+    /// </summary>
+    [Fact]
+    public void NameIsTakenOnlyWhenGivenAndGreetsThePlayerAtHome()
+    {
+        game.Home();
+        AY_Data.DeleteKey("taskrecorder", "UserName");
+        try
+        {
+            game.Do("tap btn_Setting", "tap btn_Name", "type inputField ", "tap btn_OK");
+            Assert.Equal("LevelSceneTutorialDialog", game.Views.GetCurrDialogName());
+            Assert.Equal(string.Empty, AY_Data.GetString("taskrecorder", "UserName", string.Empty));
+
+            game.Do("type inputField maRIA", "tap btn_OK", "tap btn_OK1", "tap btn_CloseDialog");
+            Assert.Equal("Maria", AY_Data.GetString("taskrecorder", "UserName", string.Empty));
+            Assert.Equal("-Maria's-", GameFixture.GetField<UnityEngine.UI.Text>(game.View<HomeScreen>(), "m_UserNameText").text);
+        }
+        finally
+        {
+            AY_Data.DeleteKey("taskrecorder", "UserName");
+        }
+    }
+
     [Fact]
     public void BlockedNotificationsComeOnOnlyWhenThePlayerAgreesToOpenTheSystemSettings()
     {

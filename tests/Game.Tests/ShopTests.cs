@@ -23,7 +23,11 @@ public class ShopTests
         game.Home();
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 100);
 
-        game.Do("tap btn_Shop", "tap btn_Buy1");
+        game.Do("tap btn_Shop");
+        // Each pack shows its price and its coins, with a thousands separator.
+        Assert.Equal("$0.99", game.View<ShopDialog>().PriceTag[0].text);
+        Assert.Equal("9,000", game.View<ShopDialog>().PriceBgTitle[4].text);
+        game.Do("tap btn_Buy1");
         Assert.Equal("ShopFailedDialog", game.Views.GetCurrDialogName());
         Assert.Equal(100, GoodsManager.coinCount);
 

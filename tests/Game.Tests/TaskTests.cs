@@ -29,6 +29,34 @@ public class TaskTests
         Assert.Equal(50, GoodsManager.coinCount);
     }
 
+    /// <summary>
+    /// The last level ends the game: home offers the finish-game reward, which its claim pays once.
+    /// </summary>
+    [Fact]
+    public void FinishingTheLastLevelOffersTheFinishGameRewardAtHome()
+    {
+        game.Play(60);
+        TaskManager.Instance.GetTaskInfoByName("CoinsFinishGame").isComplete = false;
+        foreach (string word in new[] { "RUN", "EVEN", "EVER", "NERVE", "NEVER", "REVENUE" })
+        {
+            game.Do("swipe " + word);
+        }
+        try
+        {
+            game.Do("tap btn_Next");
+            Assert.Equal("FinishGameDialog", game.Views.GetCurrDialogName());
+            int coins = GoodsManager.coinCount;
+            game.Do("tap btn_Claim");
+            Assert.Equal(coins + 200, GoodsManager.coinCount);
+            Assert.Null(game.Views.GetDialog("FinishGameDialog"));
+        }
+        finally
+        {
+            // The game starts over with every level counted as finished.
+            AY_Data.DeleteKey("apprecorder", "LevelFinished");
+        }
+    }
+
     [Fact]
     public void LevelsOfATaskAreExpandedByTheirTimes()
     {
