@@ -4570,7 +4570,7 @@ public class CoreController : MonoBehaviour
         }
     }
     /// <summary>
-    /// Starts the tutorial demo. wordIdx, when given, is remembered and used instead of the first
+    /// Starts the tutorial demo. wordIdx, when given, is remembered until the demo stops and used instead of the first
     /// unfinished answer. A new hand object is made on every call.
     /// </summary>
     public void StartSimulatePlay1(int wordIdx = -1,bool playGestureRightNow = false)
@@ -4682,6 +4682,7 @@ public class CoreController : MonoBehaviour
             DestroyObject(guideHand.gameObject);
         }
         simulatePlaying = false;
+        gestureWordIdx = -1;
     }
     #endregion
 

@@ -73,6 +73,47 @@ public class TutorialTests
         }
     }
 
+    /// <summary>
+    /// Level 13's golden-letter tutorial: OK starts its hand demo once the step's animation ends,
+    /// the player's word stops it, and Got it closes the tutorial. The next demo on the same
+    /// screen, the crossword tutorial's on level 21, shows a word of its own level.
+    /// </summary>
+    [Fact]
+    public void GoldenLetterDemoRunsAfterItsStepGotItClosesItAndTheNextDemoShowsItsOwnLevel()
+    {
+        List<string> thrown = new List<string>();
+        Application.LogCallback onLog = (condition, stackTrace, type) =>
+        {
+            if (type == LogType.Exception && (stackTrace.Contains("Tutorial") || stackTrace.Contains("SimulatePlay")))
+            {
+                thrown.Add(condition + stackTrace);
+            }
+        };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            ShowTutorial(13, null, "tap btn_MainLevel|tap btn_OK");
+            CoreController core = game.View<PlayScreen>().GetComponentInChildren<CoreController>();
+            Assert.True(GameFixture.GetField<bool>(core, "simulatePlaying"));
+            game.Do("swipe ART", "tap btn_Continue", "tap btn_GotIt");
+            Assert.Null(game.View<GoldenLetterHandTutorialDialog>());
+
+            AY_Data.SetBool("eventrecorder", "ShowStarTutorial", true, true);
+            AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true, true);
+            AY_Data.SetString("taskrecorder", "LastDailyRewardDate", DateTime.Now.ToString());
+            GameCheat.ExecuteCheatCode("gotolevel20");
+            game.Do("swipe CAR", "swipe FAR", "swipe FACT", "swipe CRAFT", "tap btn_Next", "tap btn_Continue1");
+            Assert.Equal(21, core.Level);
+            Assert.True(GameFixture.GetField<bool>(core, "simulatePlaying"));
+            Assert.Empty(thrown);
+        }
+        finally
+        {
+            Application.logMessageReceived -= onLog;
+            CloseTutorial();
+        }
+    }
+
     static double Area(IList<UIVertex> triangles)
     {
         double area = 0;

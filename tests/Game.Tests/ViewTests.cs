@@ -79,4 +79,30 @@ public class ViewTests
         Assert.NotNull(game.View<HandTutorialDialog>());
         Assert.DoesNotContain(game.Log.Skip(from), line => line.StartsWith("Exception"));
     }
+
+    /// <summary>
+    /// A view closed without an effect keeps its parts until its caller's lines are done; it is
+    /// unloaded on the next frame, once, however often it is closed.
+    /// </summary>
+    [Fact]
+    public void ViewClosedWithoutEffectIsUnloadedOnceAfterTheCallersLines()
+    {
+        game.Level(1);
+        AY_Data.SetBool("eventrecorder", RecordKey.FirstHTPEnd, false, true);
+        game.Do("tap btn_MainLevel");
+        HandTutorialDialog tutorial = game.View<HandTutorialDialog>();
+        int closed = 0;
+        tutorial.onClose.AddListener(detail => closed++);
+        int from = game.Log.Count;
+
+        tutorial.CloseView(tutorial);
+        tutorial.CloseView(tutorial);
+        Assert.NotNull(tutorial.GetComponentInChildren<Poly2TriTest>());
+        game.Frames(2);
+        tutorial.CloseView(tutorial);
+        game.Frames(2);
+        Assert.Null(game.View<HandTutorialDialog>());
+        Assert.Equal(1, closed);
+        Assert.DoesNotContain(game.Log.Skip(from), line => line.StartsWith("Exception"));
+    }
 }

@@ -24,6 +24,7 @@ namespace SYVORIX.UIFrame
         private string m_ViewName;
         private CanvasGroup m_CanvasGroup;
         private Coroutine m_EnableLater;
+        private bool m_Closing;
 
         // Raised through onInitUpdated(view) / onLoadUpdated(view); AY_UIView exposes them under
         // those names for subscribers.
@@ -194,10 +195,16 @@ namespace SYVORIX.UIFrame
 
         /// <summary>
         /// Closes `view`: exit begins, the effect plays when useEffect is set (effectArgs, or
-        /// "subViewClose" by default), exit ends, and the manager unloads it.
+        /// "subViewClose" by default), exit ends, and the manager unloads it; without an effect on
+        /// the next frame, after the caller's own lines. A view closing or gone is closed once.
         /// </summary>
         public void CloseView(AY_View view, bool useEffect = false, Hashtable effectArgs = null)
         {
+            if (view == null || view.m_Closing)
+            {
+                return;
+            }
+            view.m_Closing = true;
             AY_ViewManager mgr = view.viewManager;
             if (useEffect && effectArgs == null)
             {
@@ -210,13 +217,14 @@ namespace SYVORIX.UIFrame
             view.OnExitBegin();
             Action<object> closed = (object arg) =>
             {
+                view.m_Closing = false;
                 view.OnExitEnd();
                 mgr.UnloadView(view);
             };
             GameObject parent = view.transform.parent != null ? view.transform.parent.gameObject : null;
             if (!useEffect)
             {
-                closed(null);
+                view.WaitForFramesDo(1, () => closed(null));
             }
             else if (effectArgs.ContainsKey("enteranim") || effectArgs.ContainsKey("exitanim"))
             {

@@ -51,7 +51,7 @@ namespace SYVORIX.UIFrame
         private Coroutine m_Running;
 
         /// <summary>
-        /// Starts the named timeline, stopping the one running.
+        /// Starts the named timeline, stopping the one running; it ends on a later frame.
         /// </summary>
         public void Play(string animName)
         {
@@ -98,6 +98,11 @@ namespace SYVORIX.UIFrame
             if (timeline.duration > elapsed)
             {
                 yield return new WaitForSeconds(timeline.duration - elapsed);
+            }
+            else if (elapsed == 0f)
+            {
+                // Nothing to wait for: it still ends on a later frame, never inside Play.
+                yield return null;
             }
             m_Running = null;
             onComplete.Invoke(timeline.name);
