@@ -8,7 +8,8 @@ using UnityEngine.Events;
 /// in the item recorder. Goods are bought through AY_ItemMgr.BuyItem: store goods go to the store,
 /// exchanges spend their source item; nothing is granted here. Listeners hear coin changes through
 /// onGoodsIncrease / onGoodsDecrease (amount, item id) and purchase outcomes through onBuyResult
-/// (BuyCoinResult as int, buy id, goods id, coins gained).
+/// (BuyCoinResult as int, buy id, goods id, coins gained). Items received elsewhere (a redeem
+/// code, a mail, a restore, an ad's reward) reach onGoodsIncrease through AY_ItemMgr's receive event.
 /// </summary>
 public static class GoodsManager
 {
@@ -33,6 +34,8 @@ public static class GoodsManager
 
     private static Dictionary<int, PendingBuy> pendingBuys = new Dictionary<int, PendingBuy>();
     private static int lastBuyId = 0;
+    // Set while IncreaseCoin receives its coins, which it reports itself.
+    private static bool increasing;
 
     public static int coinCount
     {
@@ -46,6 +49,21 @@ public static class GoodsManager
     public static void Init()
     {
         AY_ItemMgr.InitItemCount();
+        AY_EventDispatcher.Instance.AddListener(AY_ItemMgr.EVENT_RECEIVE_ITEM, OnReceiveItem);
+    }
+
+    /// <summary>
+    /// IncreaseCoin and Buy (purchases and exchanges) tell their own listeners; other receives are
+    /// told here.
+    /// </summary>
+    private static void OnReceiveItem(AY_Event evt)
+    {
+        JSONNode item = (JSONNode)evt.data;
+        int source = item["item_source"].AsInt;
+        if (!increasing && source != AY_ItemMgr.GET_ITEM_SOURCE_PURCHASE && source != AY_ItemMgr.GET_ITEM_SOURCE_EXCHANGE)
+        {
+            onGoodsIncrease.Invoke(item["item_count"].AsInt, item["item_id"].Value);
+        }
     }
 
     public static int GetItemCount(string itemId)
@@ -76,7 +94,9 @@ public static class GoodsManager
             attachMsg = JSONNode.Parse("{}");
             attachMsg["other_title"] = otherTitle;
         }
+        increasing = true;
         AY_ItemMgr.ReceiveItem(COIN, count, null, source, attachMsg);
+        increasing = false;
         if (!updateBtn)
         {
             HintAnim.Instance.IncreaseHint(count);

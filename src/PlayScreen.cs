@@ -208,14 +208,15 @@ public class PlayScreen : AY_ScreenView
     /// A level of a pack shows WinLevelDialog, the last level of a pack WinMainLevelDialog, and the
     /// game goes on with the next level; after the last level of all it goes home, which offers
     /// FinishGameDialog. A daily level shows FinishDailyDialog and goes home. The win dialogs show
-    /// pack titles, so master levels go straight on (home after the last one) and a fetched puzzle
-    /// goes home.
+    /// pack titles, so master levels show only the dialogs queued by the win (a daily reward) and go
+    /// straight on (home after the last one), and a fetched puzzle goes home.
     /// </summary>
     private void ShowWin(Player.LevelWinInfo winInfo)
     {
         switch ((GameMode)winInfo.Mode)
         {
             case GameMode.Master:
+                viewManager.ShowSequenceDialogs();
                 if (GameApp.player.IsFinishMasterModeGame())
                 {
                     GoHome(null);
@@ -425,10 +426,16 @@ public class PlayScreen : AY_ScreenView
     }
 
     /// <summary>
-    /// The bonus words found in this level.
+    /// The bonus words found in this level; once all the bonus words found reach the CoinsExtraWords
+    /// task's goal, the dialog that pays its reward instead.
     /// </summary>
     private void OnBtnExtraClick(AY_Button button)
     {
+        if (TaskManager.Instance.TaskCanComplete(TaskParams.COINS_EXTRA_WORDS))
+        {
+            viewManager.PopupDialogByDef("ExtraProgressDialog");
+            return;
+        }
         viewManager.PopupDialogByDef("BonusWordsListDialog", m_CoreController.CurLevelExtraList);
     }
 

@@ -59,12 +59,17 @@ public class LevelTests
         Assert.Equal(top, GameApp.player.TopLevel);
     }
 
+    /// <summary>
+    /// The win also shows the daily reward it queued, as the next master level opens.
+    /// </summary>
     [Fact]
-    public void MasterLevelWonPlaysTheNextAndIsSaved()
+    public void MasterLevelWonPlaysTheNextShowsTheDailyRewardAndIsSaved()
     {
         game.Home();
         GameCheat.ExecuteCheatCode("gotolevel61");
         GameFixture.SeeTutorials(true);
+        AY_Data.SetString("taskrecorder", "LastDailyRewardDate", DateTime.Now.AddDays(-1).ToString());
+        AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true);
         int level = GameApp.player.TopMasterLevel;
         AY_Data.DeleteKey("masterrecorder", level.ToString());
         ShowHome();
@@ -79,6 +84,7 @@ public class LevelTests
         Assert.Equal(level + 1, game.Core().Level);
         Assert.Equal(level + 1, GameApp.player.TopMasterLevel);
         Assert.Equal(level + 1, AY_Data.GetInt("apprecorder", "MasterLevel"));
+        Assert.Equal("DailyRewardDialog", game.Views.GetCurrDialogName());
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using RalbeVex.Public;
+using UnityEngine.Events;
 using Xunit;
 
 /// <summary>
@@ -76,7 +77,7 @@ public class PlayTests
 
     /// <summary>
     /// The last word of a level pays its reward and moves the player on; the last level of a pack
-    /// (every fifth up to 20, then every 20th) shows the pack's win dialog. Its next button plays
+    /// (levels 5, 10, 20, 40 and 60) shows the pack's win dialog. Its next button plays
     /// the next level.
     /// </summary>
     [Theory]
@@ -161,8 +162,13 @@ public class PlayTests
         Assert.Equal(coins + reward, GoodsManager.coinCount);
     }
 
+    /// <summary>
+    /// A bonus word fills the bonus-words task to its goal; the bonus words button then opens the
+    /// dialog that pays the goal's reward, told once to the coin counters, and the task goes on to
+    /// its next goal.
+    /// </summary>
     [Fact]
-    public void BonusWordFillsTheBonusWordsTask()
+    public void BonusWordFillsTheBonusWordsTaskWhoseRewardTheBonusButtonPays()
     {
         game.Play(11);
         game.Do("swipe LOW");
@@ -177,5 +183,17 @@ public class PlayTests
         Assert.False(tasks.TaskCanComplete("CoinsExtraWords"));
         game.Do("swipe OWL");
         Assert.True(tasks.TaskCanComplete("CoinsExtraWords"));
+
+        int coins = GoodsManager.coinCount;
+        int reward = tasks.GetRewardByName("CoinsExtraWords");
+        int told = 0;
+        UnityAction<int, string> count = (amount, item) => told++;
+        GoodsManager.onGoodsIncrease.AddListener(count);
+        game.Do("tap btn_Extra");
+        GoodsManager.onGoodsIncrease.RemoveListener(count);
+        Assert.NotNull(game.Views.GetDialog("ExtraProgressDialog"));
+        Assert.Equal(coins + reward, GoodsManager.coinCount);
+        Assert.Equal(1, told);
+        Assert.False(tasks.TaskCanComplete("CoinsExtraWords"));
     }
 }

@@ -14,11 +14,19 @@ public class RedeemTests
         this.game = game;
     }
 
+    /// <summary>
+    /// The coins are saved and reach the home screen's counter, shown again once the code's
+    /// dialogs are closed.
+    /// </summary>
     [Fact]
     public void CodeFromSettingsIsTypedInCapitalsAndPaysItsCoins()
     {
         game.Home();
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
+        game.Views.GotoScreen("HomeScreen");
+        game.Home();
+        HomeScreen home = game.View<HomeScreen>();
+        Assert.Equal("0", home.HintCount.text);
 
         game.Do("tap btn_Setting", "tap btn_Redeem", "type CodeInputField welcome-100");
         Assert.Equal("WELCOME100", game.View<RedeemDialog>().CodeInputField.text);
@@ -28,6 +36,8 @@ public class RedeemTests
         Assert.Equal(100, GoodsManager.coinCount);
         game.Do("tap btn_OK");
         Assert.True(game.View<RedeemDialog>().interactable);
+        game.Do("tap btn_CloseDialog", "tap btn_CloseDialog");
+        Assert.Equal("100", home.HintCount.text);
     }
 
     [Fact]
