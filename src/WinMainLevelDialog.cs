@@ -180,6 +180,7 @@ public class WinMainLevelDialog : AY_DialogView
         isMainCompl = winInfo.IsMainLevelFinished;
         isBoardCompl = winInfo.IsBoardFinished;
         isFinishGame = winInfo.IsAllLevelFinished;
+        IsShowRateButton();
 
 
         // With no video button the grid is raised; SetStartBtn2ShowState reuses the same
@@ -430,6 +431,7 @@ public class WinMainLevelDialog : AY_DialogView
     private void IsShowRateButton()
     {
         isShowRate = RateHelper.RequireShowRate(winInfo.SelectedMainLevel);
+        m_RateBtn.SetActive(isShowRate);
     }
 
     private void IsShowCompleteBtn()

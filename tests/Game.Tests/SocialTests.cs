@@ -90,14 +90,14 @@ public class SocialTests
     }
 
     /// <summary>
-    /// The level list of pack 5 offers it, which the start reaches only after the last level; the
-    /// test goes there itself.
+    /// The level list of pack 5, the last, offers it once every level is played.
     /// </summary>
     [Fact]
     public void QuestionnairePaysItsRewardWhenAnsweredAndItsRateButtonEndsThePrompts()
     {
         game.Home();
-        GameCheat.ExecuteCheatCode("gotolevel25");
+        GameCheat.ExecuteCheatCode("gotolevel61");
+        GameFixture.SeeTutorials(true);
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
         AY_Data.SetBool("eventrecorder", "ShowQuestionareDialog", false, true);
         AY_Data.SetBool("apprecorder", "QuCmpl", false, true);
@@ -105,8 +105,7 @@ public class SocialTests
         int from = game.Log.Count;
         try
         {
-            game.Views.GotoScreen("LevelScreen");
-            PlayerInput.Settle();
+            game.Do("tap btn_MainLevel", "tap Forest");
             Assert.NotNull(game.View<QuestionnaireDialog>());
 
             game.Do("tap btn_Start", "tap btn_Next", "tap btn_Next");
@@ -124,6 +123,27 @@ public class SocialTests
             AY_Data.SetBool("apprecorder", "QuCmpl", false, true);
             AY_Data.SetBool("apprecorder", "HaveClickRate", false, true);
         }
+    }
+
+    /// <summary>
+    /// Pack 1's win dialog offers the rate button only as the rate prompt's rules say: not there,
+    /// but where a tester's "rate" cheat asks for the prompt.
+    /// </summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PackWinOffersTheRateButtonOnlyWhereTheRatePromptIsDue(bool tester)
+    {
+        AY_Data.SetBool("apprecorder", "HaveClickRate", false, true);
+        game.Play(5);
+        GameApp.player._rate_test = false;
+        if (tester)
+        {
+            GameCheat.ExecuteCheatCode("rate");
+        }
+        game.Do("swipe ADD", "swipe DAD");
+        WinMainLevelDialog win = game.View<WinMainLevelDialog>();
+        Assert.Equal(tester, GameFixture.GetField<UnityEngine.GameObject>(win, "m_RateBtn").activeSelf);
     }
 
     [Theory]
