@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using RalbeVex.Public;
@@ -81,6 +82,24 @@ public class NotificationTests
         Assert.True(game.App.DealWithNotificationSource(click.ToString(), true));
         game.RunUntil(() => game.Views.GetCurrDialogName() == "DailyRewardDialog");
         DailyRewardClaimed(0);
+    }
+
+    [Fact]
+    public void ComeBackNotificationThePlayerOpensTheGameFromPaysItsCoins()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-notify-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_NOTIFICATION_SOURCE", "{\"source\":\"back_reward\",\"reward_count\":50}");
+        try
+        {
+            string output = GameFixture.RunHost(data, "tap btn_CloseDialog");
+            Assert.Contains("dialog ComeBackDialog", output.Substring(0, output.IndexOf("> tap")));
+            Assert.Contains("texts: \"50\"", output.Substring(output.IndexOf("> tap")));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_NOTIFICATION_SOURCE", null);
+            Directory.Delete(data, true);
+        }
     }
 
     [Theory]

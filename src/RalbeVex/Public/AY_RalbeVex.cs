@@ -41,18 +41,9 @@ namespace RalbeVex.Public
             AY_AdsUtils.Init();
             AY_Mail.Init();
 
-            // AY_Notification talks to the Android notification plugin. Elsewhere no notification
-            // can have opened the app, so the game gets an empty source, as Android gives it when
-            // the app was opened normally; the player's saved choice is read on every platform.
-            AY_Notification.SetEnableInternal(AY_Data.GetInt("sys", "notification_enable", AY_BaseGameApp.GetNotificationEnabled() ? 1 : 0));
-            if (Application.platform == RuntimePlatform.Android)
-            {
-                AY_Notification.Init();
-            }
-            else if (AY_BaseGameApp.GetInstance() != null)
-            {
-                AY_BaseGameApp.GetInstance().DealWithNotificationSource(string.Empty, false);
-            }
+            // Reads the player's saved choice and hands the game the notification the app was opened
+            // from (empty when it was opened normally).
+            AY_Notification.Init();
         }
 
         /// <summary>
