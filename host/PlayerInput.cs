@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
+using DG.Tweening;
 using SYVORIX;
 using SYVORIX.UIFrame;
 using TMPro;
@@ -16,6 +17,9 @@ using UnityEngine.UI;
 /// </summary>
 public static class PlayerInput
 {
+    // Where the last action began, among the coroutines and Invokes started.
+    static int s_Mark;
+
     static AY_ViewManager Views
     {
         get { return AY_ViewManager.main; }
@@ -26,6 +30,7 @@ public static class PlayerInput
     /// </summary>
     public static string Do(string line)
     {
+        s_Mark = EngineLoop.started;
         string[] words = line.Trim().Split(new[] { ' ' }, 2);
         string command = words[0];
         string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
@@ -176,7 +181,10 @@ public static class PlayerInput
 
     /// <summary>
     /// Runs frames until the game has settled: until the view taking taps, and the wheel on it, have
-    /// been ready for ten frames, or twenty seconds have passed. Each frame leaves the network a moment.
+    /// been ready, and the last action's short delayed calls (up to two seconds; longer ones are
+    /// timers) and the tweens that end have ended (or three seconds have passed, since some views
+    /// animate for ever), for ten frames, or twenty seconds have passed. Each frame leaves the
+    /// network a moment.
     /// </summary>
     public static void Settle()
     {
@@ -187,9 +195,16 @@ public static class PlayerInput
             Thread.Sleep(1);
             AY_View top = Top();
             CoreController core = top != null ? top.GetComponentInChildren<CoreController>() : null;
-            bool idle = !Views.IsTransiting() && Views.interactable && top != null && top.interactable && (core == null || core.IsInteractable());
+            bool idle = !Views.IsTransiting() && Views.interactable && top != null && top.interactable && (core == null || core.IsInteractable())
+                && (i >= 180 || (!EngineLoop.Delaying(s_Mark, 2f) && !Tweening()));
             ready = idle ? ready + 1 : 0;
         }
+    }
+
+    static bool Tweening()
+    {
+        List<Tween> tweens = DOTween.PlayingTweens();
+        return tweens != null && tweens.Exists(t => t.Loops() >= 0);
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): the DOTween class (To, Kill) and the list of playing tweens.
+// Stand-in for DOTween (DG.Tweening): the DOTween class (To, Kill, PlayingTweens) and the list of playing tweens.
 // The first tween makes the runner that steps them all each frame.
 using System.Collections.Generic;
 using DG.Tweening.Core;
@@ -51,6 +51,13 @@ namespace DG.Tweening
             }
             s_Tweens.RemoveAll(t => !t.active);
             return count;
+        }
+
+        // The tweens playing now, or null when none is.
+        public static List<Tween> PlayingTweens()
+        {
+            List<Tween> playing = s_Tweens.FindAll(t => t.active);
+            return playing.Count > 0 ? playing : null;
         }
 
         internal static T Add<T>(T tween, object target) where T : Tween

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): Kill on a tween.
+// Stand-in for DOTween (DG.Tweening): Kill and Loops on a tween.
 namespace DG.Tweening
 {
     public static class TweenExtensions
@@ -7,6 +7,12 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false)
         {
             t.Kill(complete);
+        }
+
+        // The loops it plays; -1 for ever.
+        public static int Loops(this Tween t)
+        {
+            return t.loops;
         }
     }
 }

@@ -13,10 +13,12 @@ namespace UnityEngine
         internal bool m_Done;
         internal Wait m_Wait;
         internal float m_ResumeAt;
+        internal float m_Delay;
         internal int m_YieldFrame;
         internal int m_WaitPhase;
         internal CustomYieldInstruction m_Custom;
         internal List<Coroutine> m_Waiters = new List<Coroutine>();
+        internal int m_Serial = EngineLoop.started++;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {

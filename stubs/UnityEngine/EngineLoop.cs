@@ -20,12 +20,17 @@ namespace UnityEngine
         // Set by Application.Quit once OnApplicationQuit is sent; the host ends on it.
         public static bool quitRequested;
 
+        // How many coroutines and Invokes have been started: a mark for Delaying.
+        public static int started { get; internal set; }
+
         class InvokeEntry
         {
             public MonoBehaviour target;
             public string method;
             public float due;
             public float repeat;
+            public float delay;
+            public int serial = started++;
         }
 
         // ---- the frame ----
@@ -102,6 +107,14 @@ namespace UnityEngine
                     if (routine != null && !mb.m_Destroyed) StartCoroutine(mb, routine);
                 }
             }
+        }
+
+        // Whether a coroutine or a one-off Invoke started since the mark still waits out a delay in game time
+        // (WaitForSeconds, Invoke) of at most `longest` seconds. Repeating Invokes and waits in real time are left out.
+        public static bool Delaying(int mark, float longest)
+        {
+            return s_Coroutines.Exists(c => c.m_Serial >= mark && !c.m_Done && c.m_Wait == Coroutine.Wait.Seconds && c.m_Delay <= longest)
+                || s_Invokes.Exists(e => e.serial >= mark && e.repeat <= 0f && e.delay <= longest);
         }
 
         // ---- messages ----
@@ -380,7 +393,8 @@ namespace UnityEngine
             if (y is WaitForSeconds)
             {
                 c.m_Wait = Coroutine.Wait.Seconds;
-                c.m_ResumeAt = Time.time + ((WaitForSeconds)y).m_Seconds;
+                c.m_Delay = ((WaitForSeconds)y).m_Seconds;
+                c.m_ResumeAt = Time.time + c.m_Delay;
             }
             else if (y is WaitForEndOfFrame)
             {
@@ -428,7 +442,7 @@ namespace UnityEngine
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
         {
-            s_Invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + time, repeat = repeat });
+            s_Invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + time, repeat = repeat, delay = time });
         }
 
         internal static void CancelInvoke(MonoBehaviour target, string method)

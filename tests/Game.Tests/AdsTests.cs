@@ -1,10 +1,13 @@
+using System;
+using System.IO;
 using Polymer;
 using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
 /// Job 10: rewarded videos paid on completion, their daily limit, and the rules that hold
-/// interstitials and banners back. PolyADSDK's switches and configs are put back after each test.
+/// interstitials and banners back, on the configs the ad network serves. PolyADSDK's switches and
+/// configs are put back after each test.
 /// </summary>
 [Collection("Game")]
 public class AdsTests
@@ -46,6 +49,7 @@ public class AdsTests
     public void ShopVideoPaysItsCoinsUntilTheDailyLimitAndWithoutAnAdOpensTheError()
     {
         game.Home();
+        string served = PolyADSDK.abtConfigs["RewardVideo_Shop"];
         PolyADSDK.abtConfigs["RewardVideo_Shop"] = "{\"open\":1,\"maxTimes\":2,\"rewardCoins\":20}";
         AY_Data.SetInt("sys", AY_AdsUtils.GetTagRewardVideoCountKey("RewardVideo_Shop"), 0);
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
@@ -53,8 +57,6 @@ public class AdsTests
         {
             game.Do("tap btn_Shop", "tap btn_Video");
             Assert.Equal(20, GoodsManager.coinCount);
-            // The button is locked while the coins fly.
-            game.Frames(90);
 
             PolyADSDK.adsReady = false;
             game.Do("tap btn_Video");
@@ -62,13 +64,29 @@ public class AdsTests
             PolyADSDK.adsReady = true;
             game.Do("tap btn_CloseDialog", "tap btn_Video");
             Assert.Equal(40, GoodsManager.coinCount);
-            game.Frames(90);
             Assert.False(game.View<ShopDialog>().transform.Find("btn_Video").gameObject.activeSelf);
         }
         finally
         {
             PolyADSDK.adsReady = true;
-            PolyADSDK.abtConfigs.Remove("RewardVideo_Shop");
+            PolyADSDK.abtConfigs["RewardVideo_Shop"] = served;
+        }
+    }
+
+    [Fact]
+    public void StartedWithNoAdReadyTheShopsServedVideoOpensTheWatchError()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-ads-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("POLY_ADS_READY", "0");
+        try
+        {
+            string output = GameFixture.RunHost(data, "tap btn_Shop", "tap btn_Video");
+            Assert.Contains("dialog VideoWatchErrorDialog", output.Substring(output.IndexOf("> tap btn_Video")));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("POLY_ADS_READY", null);
+            Directory.Delete(data, true);
         }
     }
 
@@ -80,6 +98,7 @@ public class AdsTests
         AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true);
         AY_Data.DeleteKey("hintrecorder", "2");
         AY_Data.SetInt("sys", AY_AdsUtils.GetTagInterstitialTimeKey("Interstitial_LevelPass"), 0);
+        string served = PolyADSDK.abtConfigs["Interstitial_LevelPass"];
         PolyADSDK.abtConfigs["Interstitial_LevelPass"] = "{\"open\":1,\"cdSeconds\":600}";
         try
         {
@@ -92,7 +111,7 @@ public class AdsTests
         }
         finally
         {
-            PolyADSDK.abtConfigs.Remove("Interstitial_LevelPass");
+            PolyADSDK.abtConfigs["Interstitial_LevelPass"] = served;
         }
     }
 
@@ -105,6 +124,7 @@ public class AdsTests
     public void InterstitialIsHeldBackByItsConfigRemovedAdsAndTheNoAdsWindow(string config, bool removeAds, int noAdsSeconds, string reason)
     {
         game.Home();
+        string served = PolyADSDK.abtConfigs["Interstitial_LevelPass"];
         PolyADSDK.abtConfigs["Interstitial_LevelPass"] = config;
         AY_Data.SetInt("sys", "is_removeads", removeAds ? 1 : 0);
         AY_AdsUtils.SetNoAdsTime(noAdsSeconds);
@@ -114,7 +134,7 @@ public class AdsTests
         }
         finally
         {
-            PolyADSDK.abtConfigs.Remove("Interstitial_LevelPass");
+            PolyADSDK.abtConfigs["Interstitial_LevelPass"] = served;
             AY_Data.SetInt("sys", "is_removeads", 0);
             AY_Data.SetInt("sys", "no_ads_time_end", 0);
         }

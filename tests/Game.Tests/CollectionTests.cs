@@ -25,12 +25,15 @@ public class CollectionTests
         AY_Data.SetString("taskrecorder", "CollectionInfos", "n");
         GameApp.player._collection_test = false;
         game.Play(1);
-        game.Do("swipe CAT");
+        // The dialog closes itself once its animation has played.
+        PlayerInput.Do("swipe CAT");
+        game.RunUntil(() => game.View<CollectionDialog>() != null);
         Assert.Equal(new List<string> { "cat" }, CollectionManager.Instance.ParseCollectionInfo());
         CollectionDialog collected = game.View<CollectionDialog>();
         Assert.Equal("Cat", GameFixture.GetField<TextMeshProUGUI>(collected, "m_BrandText").text);
         Assert.Equal("cat", GameFixture.GetField<Image>(collected, "m_CollectionImg").sprite.name);
 
+        PlayerInput.Settle();
         game.Do("tap btn_Collection");
         Image[] pictures = game.View<CollectionDisplayDialog>().GetComponentsInChildren<Image>();
         Assert.Equal(ResourcesManager.Instance.CollectionSprites.Length, pictures.Length);
