@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using RalbeVex.Public;
 using SimpleJSON;
 using UnityEngine;
@@ -7,7 +9,8 @@ using Xunit;
 
 /// <summary>
 /// Job 17: local and remote mails, reading a mail applies its actions, and the month card's daily
-/// reward mails. No view of the game lists mails, so they are read through AY_Mail.
+/// reward mails. No view of the game lists mails, so they are read through AY_Mail, as the example
+/// program (examples/Mail) reads them.
 /// </summary>
 [Collection("Game")]
 public class MailTests
@@ -47,6 +50,31 @@ public class MailTests
         AY_Mail.ReadMail(welcome, null);
         Assert.Equal(50, GoodsManager.coinCount);
         Assert.DoesNotContain(AY_Mail.GetAllUnreadMail(), m => m.mailId == "welcome_gift");
+    }
+
+    [Fact]
+    public void ExampleReadsTheWelcomeMailAndARemoteOneAndNoneOfAnUnknownId()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-mail-" + Guid.NewGuid().ToString("N"));
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(MailExample).Assembly.Location + "\"");
+        start.RedirectStandardOutput = true;
+        start.Environment["UNITY_PERSISTENT_DATA_PATH"] = data;
+        start.Environment.Remove("UNITY_WWW_URL_MAP");
+        try
+        {
+            using (Process example = Process.Start(start))
+            {
+                string output = example.StandardOutput.ReadToEnd();
+                example.WaitForExit();
+                Assert.Contains("read welcome_gift: coins 0 -> 50", output);
+                Assert.Contains("read support_1: coins 50 -> 150", output);
+                Assert.Contains("\"Error\" \"Please contact us to fix it.\"", output);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
     }
 
     [Fact]
