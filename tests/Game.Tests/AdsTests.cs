@@ -45,6 +45,21 @@ public class AdsTests
         }
     }
 
+    /// <summary>
+    /// A pack's win dialog offers its video, as the shipped appparams turn it on: the video pays the
+    /// level's reward again, once.
+    /// </summary>
+    [Fact]
+    public void PackWinVideoPaysTheLevelsRewardAgainOnce()
+    {
+        game.Play(5);
+        game.Do("swipe ADD", "swipe DAD");
+        int coins = GoodsManager.coinCount;
+        game.Do("tap btn_Video");
+        Assert.Equal(coins + GameApp.player.lastLevelWinInfo.Reward, GoodsManager.coinCount);
+        Assert.Equal("no control named btn_Video", PlayerInput.Do("tap btn_Video"));
+    }
+
     [Fact]
     public void ShopVideoPaysItsCoinsUntilTheDailyLimitAndWithoutAnAdOpensTheError()
     {
