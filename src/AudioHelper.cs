@@ -104,8 +104,7 @@ public class AudioHelper
     }
 
     /// <summary>
-    /// Runs once per process; a second call returns early, so a later change to _audio_test is not
-    /// picked up.
+    /// Runs once; a second call returns early until inited is cleared, as the audio cheat does.
     /// </summary>
     public static void Init()
     {

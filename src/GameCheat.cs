@@ -69,6 +69,8 @@ public static class GameCheat
                 return code + " " + player._onekey_test;
             case "audio":
                 player._audio_test = !player._audio_test;
+                AudioHelper.inited = false;
+                AudioHelper.Init();
                 return code + " " + player._audio_test;
             case "collection":
                 player._collection_test = !player._collection_test;

@@ -83,7 +83,7 @@ public class TestAudioDialog : AY_DialogView
 
 		// Feeds the chosen variant's count from countList to an open PlayScreen; if none exists,
 		// the value is dropped and applies only on a later selection.
-		if(audioInfo.type == AudioHelper.AudioType.Multi)
+		if(info != null && audioInfo.type == AudioHelper.AudioType.Multi)
 		{
 			if(audioInfo.name == "OnClickCB")
 			{

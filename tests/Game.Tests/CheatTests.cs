@@ -44,6 +44,38 @@ public class CheatTests
         }
     }
 
+    /// <summary>
+    /// The sound test opens on its own, and after the audio code it lists each sound's variants
+    /// from audioDefault.
+    /// </summary>
+    [Fact]
+    public void SoundTestOpensAloneAndListsTheVariantsAfterTheAudioCode()
+    {
+        game.Home();
+        try
+        {
+            GameCheat.ExecuteCheatCode("testaudio");
+            game.Frames(2);
+            Assert.Empty(Options("OnClickCB"));
+            game.Home();
+            GameCheat.ExecuteCheatCode("audio");
+            GameCheat.ExecuteCheatCode("testaudio");
+            game.Frames(2);
+            Assert.Equal(new[] { "1" }, Options("OnClickCB"));
+        }
+        finally
+        {
+            GameCheat.ExecuteCheatCode("audio");
+            game.Home();
+        }
+    }
+
+    string[] Options(string sound)
+    {
+        AudioItem item = System.Array.Find(game.View<TestAudioDialog>().GetComponentsInChildren<AudioItem>(), row => row.name == sound);
+        return GameFixture.GetField<UnityEngine.UI.Dropdown>(item, "m_Dropdown").options.ConvertAll(option => option.text).ToArray();
+    }
+
     [Theory]
     [InlineData("sandbox", 1)]
     [InlineData("123SANDBOX 7!!", 7)]

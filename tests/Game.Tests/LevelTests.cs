@@ -33,7 +33,7 @@ public class LevelTests
     public void APackAndALevelChosenThroughTheListsArePlayedAgainWithoutPay()
     {
         game.Home();
-        GameCheat.ExecuteCheatCode("gotolevel61");
+        GameCheat.ExecuteCheatCode("gotolevel41");
         AY_Data.DeleteKey("hintrecorder", "6");
         GameFixture.SeeTutorials(true);
         game.Do("tap btn_MainLevel");
@@ -66,7 +66,7 @@ public class LevelTests
     public void MasterLevelWonPlaysTheNextShowsTheDailyRewardAndIsSaved()
     {
         game.Home();
-        GameCheat.ExecuteCheatCode("gotolevel61");
+        GameCheat.ExecuteCheatCode("gotolevel41");
         GameFixture.SeeTutorials(true);
         AY_Data.SetString("taskrecorder", "LastDailyRewardDate", DateTime.Now.AddDays(-1).ToString());
         AY_Data.SetBool("eventrecorder", "ShowLimitedSale", true);

@@ -77,7 +77,7 @@ public class PlayTests
 
     /// <summary>
     /// The last word of a level pays its reward and moves the player on; the last level of a pack
-    /// (levels 5, 10, 20, 40 and 60) shows the pack's win dialog. Its next button plays
+    /// (levels 5, 10, 15, 20 and 40) shows the pack's win dialog. Its next button plays
     /// the next level.
     /// </summary>
     [Theory]
@@ -104,6 +104,24 @@ public class PlayTests
         game.Do("tap btn_Next");
         Assert.Null(game.Views.GetDialog(dialog));
         Assert.Equal(level + 1, game.Core().Level);
+    }
+
+    /// <summary>
+    /// Levels 15 and 20 end packs by Player's rule, and each win names the pack that ends there.
+    /// </summary>
+    [Fact]
+    public void EachPackWinNamesThePackItsLevelEnds()
+    {
+        foreach (var (level, title) in new[] { (15, "Seedling"), (20, "Sapling") })
+        {
+            CoreController core = game.Play(level);
+            foreach (string word in core.levelInfo.words)
+            {
+                game.Do("swipe " + word);
+            }
+            WinMainLevelDialog win = game.View<WinMainLevelDialog>();
+            Assert.Equal(title + " complete!", GameFixture.GetField<UnityEngine.UI.Text>(win, "m_GradeTitleText").text);
+        }
     }
 
     /// <summary>

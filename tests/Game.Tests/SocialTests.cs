@@ -96,7 +96,7 @@ public class SocialTests
     public void QuestionnairePaysItsRewardWhenAnsweredAndItsRateButtonEndsThePrompts()
     {
         game.Home();
-        GameCheat.ExecuteCheatCode("gotolevel61");
+        GameCheat.ExecuteCheatCode("gotolevel41");
         GameFixture.SeeTutorials(true);
         AY_ItemMgr.SetItemCount(GoodsManager.COIN, 0);
         AY_Data.SetBool("eventrecorder", "ShowQuestionareDialog", false, true);
@@ -105,7 +105,7 @@ public class SocialTests
         int from = game.Log.Count;
         try
         {
-            game.Do("tap btn_MainLevel", "tap Forest");
+            game.Do("tap btn_MainLevel", "tap Grove");
             Assert.NotNull(game.View<QuestionnaireDialog>());
 
             game.Do("tap btn_Start", "tap btn_Next", "tap btn_Next");

@@ -35,9 +35,9 @@ public class TaskTests
     [Fact]
     public void FinishingTheLastLevelOffersTheFinishGameRewardAtHome()
     {
-        game.Play(60);
+        game.Play(40);
         TaskManager.Instance.GetTaskInfoByName("CoinsFinishGame").isComplete = false;
-        foreach (string word in new[] { "RUN", "EVEN", "EVER", "NERVE", "NEVER", "REVENUE" })
+        foreach (string word in new[] { "SUE", "USE", "CORE", "SURE", "USER", "SCORE", "COURSE", "SOURCE" })
         {
             game.Do("swipe " + word);
         }

@@ -58,8 +58,8 @@ public class TutorialTests
     [InlineData(6, null, "tap btn_MainLevel", "StarTutorialDialog")]
     [InlineData(13, null, "tap btn_MainLevel", "GoldenLetterHandTutorialDialog")]
     [InlineData(21, "ShowStarTutorial", "tap btn_MainLevel", "CrossyTutorialDialog")]
-    [InlineData(61, null, "tap btn_MainLevel", "LevelSceneTutorialDialog")]
-    [InlineData(61, null, "tap btn_MainLevel|tap btn_Close|tap btn_Close|tap Starter|tap Level 2", null)]
+    [InlineData(41, null, "tap btn_MainLevel", "LevelSceneTutorialDialog")]
+    [InlineData(41, null, "tap btn_MainLevel|tap btn_Close|tap btn_Close|tap Starter|tap Level 2", null)]
     public void TheTutorialOfTheLevelOpensOnTheTopLevelOnly(int top, string seen, string actions, string tutorial)
     {
         try
