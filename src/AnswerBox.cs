@@ -169,6 +169,7 @@ public class AnswerBox : MonoBehaviour, ILayoutElement, ILayoutIgnorer
     private IEnumerator ToHintedCor()
     {
         StarImage.gameObject.SetActive(value: false);
+        UGUIFadeTo(HintedImage.gameObject, 0.15f, 0.5f);
         UGUIFadeTo(Character.gameObject, 0.15f, 0.8f);
         yield return new WaitForSeconds(0.15f);
         UGUIFadeTo(Character.gameObject, 0.15f, 0f);
