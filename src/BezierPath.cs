@@ -128,7 +128,7 @@ public class BezierPath
         for (int i = 0; i < cur; i++)
         {
             float now = dist * i;
-            if (now >= countLen)
+            while (now >= countLen)
             {
                 precurLen += m_Curves[curveCount].length;
                 curveCount += 1;
