@@ -442,8 +442,11 @@ public class CoinIncreaseSimpleAnim : MonoBehaviour
 
     private void EnableDestTrans()
     {
-        // There is no plusSign null check here, unlike DiableDestTrans, so this throws when no
-        // plus sign was found.
+        // Like DiableDestTrans, this does nothing when no plus sign was found.
+        if(plusSign==null)
+        {
+            return;
+        }
         var sourceCanvasGroup = plusSign.gameObject.GetComponent<CanvasGroup>();
         if (sourceCanvasGroup == null)
         {
