@@ -253,6 +253,7 @@ public class CrossyTutorialDialog : AY_HandTutorDialogView
                 viewManager.CloseView(this);
             });
             AY_Data.SetBool(SaveCategory.eventRecorder, CrossywordSaveDefine.FirstHTPEnd, true);
+            return;
         }
 
         AY_ViewAnim aY_View = GetComponent<AY_ViewAnim>();
