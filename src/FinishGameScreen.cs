@@ -55,6 +55,7 @@ public class FinishGameScreen : AY_ScreenView
         base.OnEnterEnd();
         // Input stays off while a prompt may open; without a prompt it comes back at once.
         SetDisable();
+        isShowRate = false;
         ShowRate();
         if(!isShowRate)
         {
