@@ -74,7 +74,7 @@ public class FlashAnim : MonoBehaviour
 
     /// <summary>
     /// The first call only clears isFirstStartAnim; each later call hides the object at zero scale
-    /// and restarts the loop after m_RandomDelay.
+    /// (Fade keeps full scale, as its loop only fades) and restarts the loop after m_RandomDelay.
     /// </summary>
     public void StartAnim()
     {
@@ -84,7 +84,7 @@ public class FlashAnim : MonoBehaviour
         }
         else
         {
-            transform.localScale = Vector3.zero;
+            transform.localScale = blingMode == BlingMode.Fade ? Vector3.one : Vector3.zero;
             GameUtils.WaitForSecondsDo(m_RandomDelay, () =>
             {
                 doingAnim = true;
