@@ -2,6 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using System.Globalization;
 using SYVORIX.UIFrame;
 
 /// <summary>
@@ -32,7 +33,7 @@ public class HintDiscdDialog : AY_DialogView
         // args must be a boxed int holding the hint count; any other type throws on this cast.
         int hintBeforeCount = (int)args;
         float discdValue = 1;
-        if (!float.TryParse(defaultVal.Split('_')[2], out discdValue))
+        if (!float.TryParse(defaultVal.Split('_')[2], NumberStyles.Float, CultureInfo.InvariantCulture, out discdValue))
         {
             Debug.Log("discd value does not change");
         }
