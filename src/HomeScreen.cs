@@ -51,6 +51,7 @@ public class HomeScreen : AY_ScreenView,CollectionMoveDestElement
 		// The argument "delay" defers music by a frame in OnEnterBegin; any other string
 		// containing "|" asks OnEnterEnd to show the finish dialog.
 		hasBeginDelay = (args as string) == "delay";
+		needShowFinishGame = false;
 		if (!hasBeginDelay)
 		{
 			string sArg = args as string;
