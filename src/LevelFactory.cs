@@ -424,6 +424,7 @@ public class LevelFactory : MonoBehaviour
             {
                 useWordInThisStep = true;
                 Console.WriteLine("Delete:  " + Word);
+                RemoveWord(WordPosList, ref MapForCheck, mapSize);
                 PrintCheckAnswerMap();
                 CheckStage(ref useFirstWord, LastWordList, ref badAnswer);
                 ReplaceMap(thisStepMap, ref MapForCheck);
