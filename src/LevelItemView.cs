@@ -101,6 +101,10 @@ public class LevelItemView : AY_GridItemViewBase
         {
             GetComponentInChildren<BreathEffect>().enabled = true;
         }
+        else
+        {
+            GetComponentInChildren<BreathEffect>().enabled = false;
+        }
         
         if (m_LineImage != null && m_AllLineSprites.Length > 0)
         {
