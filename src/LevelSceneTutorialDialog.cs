@@ -218,7 +218,7 @@ public class LevelSceneTutorialDialog : SYVORIX.UIFrame.AY_DialogView
 
     public override void OnExitBegin()
     {
-        base.OnEnterBegin();
+        base.OnExitBegin();
         if (isTutorial)
         {
             TutorialManager.Instance.CloseDialog(viewName);
