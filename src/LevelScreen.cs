@@ -391,6 +391,9 @@ public class LevelScreen : AY_ScreenView
         // Added in InitGridView; removed here so a reloaded screen does not handle clicks twice.
         m_GridView.onItemPointerClick.RemoveListener(OnGridItemClick);
 
+        GoodsManager.onGoodsIncrease.RemoveListener(OnGoodsCountChanged);
+        GoodsManager.onGoodsDecrease.RemoveListener(OnGoodsCountChanged);
+
         FBHelper.onFBConnect.RemoveListener(OnFBConnect);
     }
 
@@ -400,9 +403,6 @@ public class LevelScreen : AY_ScreenView
     public override void OnEnterBegin()
     {
         base.OnEnterBegin();
-
-        GoodsManager.onGoodsIncrease.RemoveListener(OnGoodsCountChanged);
-        GoodsManager.onGoodsDecrease.RemoveListener(OnGoodsCountChanged);
 
         // Scrolling stays off during the enter animation and is turned back on in OnEnterEnd.
         m_GridView.scrollEnabled = false;
@@ -692,12 +692,12 @@ public class LevelScreen : AY_ScreenView
         {
             // The handler ignores count and reads the stored total, so OnLoad can call it with 0
             // to fill the text.
-            m_HintText.text = GoodsManager.GetItemCount(itemID).ToString();
+            m_HintText.text = GoodsManager.GetItemCount("hint").ToString();
         }
 
         if (m_CoinText != null)
         {
-            m_CoinText.text = GoodsManager.GetItemCount(itemID).ToString();
+            m_CoinText.text = GoodsManager.GetItemCount("coin").ToString();
         }
     }
 
@@ -819,8 +819,8 @@ public class LevelScreen : AY_ScreenView
             //仅擦出感谢对话说
             GameUtils.WaitForFramesDo(2, () =>
             {
-                // Rows are rebuilt from TopMainLevel and the current top sublevel.
-                int mainLevel = player.TopMainLevel;
+                // Rows are rebuilt from SelectedMainLevel and the current top sublevel.
+                int mainLevel = player.SelectedMainLevel;
                 int levelCount = levelMgr.packs[mainLevel - 1].levelCount;
                 int subLevel;
                 int level;

@@ -1,5 +1,6 @@
 using System;
 using RalbeVex.Public;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -43,6 +44,13 @@ public class LevelTests
         Assert.Equal(new[] { "Level 6", "Level 7", "Level 8", "Level 9", "Level 10" }, Array.ConvertAll(items, item => item.data.caption));
         // Each thumbnail draws the level's four letters, two triangles (six vertices) a letter.
         Assert.Equal(6 * 4, GameFixture.GetField<ThumbnailGraphic>(items[0], "m_ThumbnailGraphic").drawnTriangles.Count);
+        // The list shows the hint and coin counts, each its own, and follows a change.
+        Text hints = GameFixture.GetField<Text>(game.View<LevelScreen>(), "m_HintText");
+        Text coinText = GameFixture.GetField<Text>(game.View<LevelScreen>(), "m_CoinText");
+        Assert.Equal(GoodsManager.GetItemCount("hint").ToString(), hints.text);
+        GoodsManager.IncreaseCoin(5);
+        Assert.Equal(GoodsManager.coinCount.ToString(), coinText.text);
+        Assert.Equal(GoodsManager.GetItemCount("hint").ToString(), hints.text);
         game.Do("tap btn_Back");
         Assert.NotNull(game.View<MainLevelScreen>());
         game.Do("tap Sprout", "tap Level 6");
