@@ -245,7 +245,7 @@ public class LevelThumbnailCreater : MonoBehaviour {
         GameObject gridGo = levelGrids[idx];
         // Uses the string overload, so held or null characters are shown as text rather than
         // hidden. queue must be at least as long as the grid's cell count.
-        ThumbnailCharItem[] charItems = gridGo.GetComponentsInChildren<ThumbnailCharItem>();
+        ThumbnailCharItem[] charItems = gridGo.GetComponentsInChildren<ThumbnailCharItem>(true);
         for (int i = 0; i < charItems.Length; i++) {
             charItems[i].SetText(item.queue.Substring(i, 1));
         }
