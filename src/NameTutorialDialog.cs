@@ -121,7 +121,7 @@ public class NameTutorialDialog : AY_DialogView
 
     public override void OnExitBegin()
     {
-        base.OnEnterBegin();
+        base.OnExitBegin();
         // Tells TutorialManager this dialog is closing.
         TutorialManager.Instance.CloseDialog(viewName);
     }
