@@ -56,6 +56,11 @@ public class PromptBar : MonoBehaviour
     public bool Open()
     {
         isAnimComplete = false;
+        if (coroutine != null)
+        {
+            StopCoroutine(coroutine);
+            coroutine = null;
+        }
         gameObject.SetActive(true);
         origPos = starPos;
         if (m_AnimType == AnimType.Origin)//渐显
@@ -132,6 +137,7 @@ public class PromptBar : MonoBehaviour
         if (coroutine != null)
         {
             StopCoroutine(coroutine);
+            coroutine = null;
         }
         //还有id超界的问题，可以用异常处理。目前删除对象上的EvneRa实现方式。
         var tweens = this.transform.GetComponents<EvneRa>();
