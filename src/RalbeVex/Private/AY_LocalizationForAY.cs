@@ -32,6 +32,7 @@ namespace RalbeVex.Private{
         }
 
         public static void ChangeLanguage(string language){
+            if (Resources.Load<TextAsset>(string.Format(languagePathFormat, language)) == null) return;
             // Init reads the language back from AY_Data, so it has to be stored before Init runs.
             AY_Data.SetString("sys", KEY_CURRENT_LANGUAGE, language, true);
             Init();
