@@ -51,6 +51,8 @@ namespace RalbeVex.Public
 
 		private static int currPlaySeconds = -1;
 
+		private static int addedPlaySeconds = 0;
+
 		private static bool initialized = false;
 
 		private static string appInstallInfo = string.Empty;
@@ -1954,15 +1956,16 @@ namespace RalbeVex.Public
 		public static int GetCurrPlaySeconds()
 		{
 			// currPlaySeconds is assigned before AddTodayPlaySecond runs. That way the -1 check in
-			// GetTodayPlaySeconds does not call back into this method. Each call adds the full
-			// elapsed session seconds to the daily total, so the daily figure depends on how many
-			// times this runs per session.
+			// GetTodayPlaySeconds does not call back into this method. Each call adds only the
+			// session seconds not yet added to the daily total, so repeated calls do not inflate
+			// the daily figure.
 			currPlaySeconds = 0;
 			if (paramsJson["curr_time_session_start"] != null)
 			{
 				currPlaySeconds = GetUtcDtSec() - paramsJson["curr_time_session_start"].AsInt;
 			}
-			AddTodayPlaySecond(currPlaySeconds);
+			AddTodayPlaySecond(currPlaySeconds - addedPlaySeconds);
+			addedPlaySeconds = currPlaySeconds;
 			return currPlaySeconds;
 		}
 		public static int GetTodayPlaySeconds()
@@ -2856,6 +2859,7 @@ namespace RalbeVex.Public
 		}
 		private static void SetCurrPlaySeconds(int utcDtSec)
 		{
+			addedPlaySeconds = 0;
 			paramsJson["curr_time_session_start"].AsInt = utcDtSec;
 		}
 		///当前关卡游玩时间
