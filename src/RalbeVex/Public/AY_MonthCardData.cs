@@ -119,6 +119,10 @@ namespace RalbeVex.Public
         /// </summary>
         public int RewardRemainDays()
         {
+            if (this.lastGainDateSec < this.effectDateSec)
+            {
+                return (this.GetLastRewardDate() - AY_Utils.GetReadableTime(this.effectDateSec).AddDays(-1.0)).Days;
+            }
             return (this.GetLastRewardDate() - AY_Utils.GetReadableTime(this.lastGainDateSec)).Days;
         }
     }
