@@ -88,7 +88,7 @@ namespace RalbeVex.Public {
 								if (isMatch) {
 									// Random.Range with int bounds excludes the upper bound, so
 									// idx is a valid index in 0..Length-1.
-									int idx = UnityEngine.Random.Range(0, notifyDataSubGroup.notifyDatas.Length);
+									int idx = notifyDataSubGroup.checkFlashSaleLeftTimeLess ? 0 : UnityEngine.Random.Range(0, notifyDataSubGroup.notifyDatas.Length);
 									needNotifyDatas.Add(notifyDataSubGroup.notifyDatas[idx]);
 									break;
 								}
