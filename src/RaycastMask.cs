@@ -57,7 +57,7 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
                         return false;
                     }
                 }
-                if (centeroffset.y < 2f * centeroffset.x - 1.5f) {
+                if (centeroffset.y < 2f * centeroffset.x - 1.5f || centeroffset.y > 1f) {
                     return false;
                 }
                 break;
