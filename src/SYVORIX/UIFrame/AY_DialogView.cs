@@ -114,14 +114,14 @@ namespace SYVORIX.UIFrame
         /// <summary>
         /// The _closing flag makes repeated clicks or back presses close only once. The cancel flag
         /// is read after onBeginClose runs, so a listener can call CancelClose to stop this close.
-        /// It is reset only in OnLoad, so after a cancel, later calls here do not reach
-        /// CloseDialog.
+        /// It is cleared at the start of each attempt, so a cancel stops only that one close.
         /// </summary>
         protected virtual void NormalClose()
         {
             if (!_closing)
             {
                 _closing = true;
+                _closeCancelled = false;
                 this.onBeginClose.Invoke(this.closeDetail);
                 if (!_closeCancelled)
                 {
