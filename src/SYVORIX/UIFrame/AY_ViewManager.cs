@@ -492,7 +492,7 @@ namespace SYVORIX.UIFrame
             // Instantiate appends "(Clone)" (7 characters) to the name. Stripping it lets the
             // GameObject name equal the view name, which SetDisableHudsInteractable compares
             // against the configured HUD names.
-            if (view.gameObject.name.Substring(view.gameObject.name.Length - 7) == "(Clone)")
+            if (view.gameObject.name.EndsWith("(Clone)"))
             {
                 view.gameObject.name = view.gameObject.name.Substring(0, view.gameObject.name.Length - 7);
             }
@@ -637,7 +637,7 @@ namespace SYVORIX.UIFrame
                         if (!cacheViews.ContainsKey(key))
                         {
                             AY_View dialog = null;
-                            dialog = AddViewToLayer(cacheLayer, AY_ViewType.Screen, explicitCacheDialogList[i]);
+                            dialog = AddViewToLayer(cacheLayer, AY_ViewType.Dialog, explicitCacheDialogList[i]);
                             if (dialog != null)
                             {
                                 cacheViews[key] = dialog;
