@@ -165,7 +165,10 @@ namespace SYVORIX.UIFrame
                 if (layerInfo.raycaster != null)
                     layerInfo.raycaster.enabled = true;
                 if (layerInfo.canvas != null)
+                {
+                    layerInfo.canvas.sortingOrder = preOrder;
                     layerInfo.canvas.overrideSorting = false;
+                }
                 DeleteKey (trans);
             }
 
