@@ -152,8 +152,8 @@ public class ScreenChangeByMaskAnim : MonoBehaviour, SYVORIX.UIFrame.IAY_AnimCli
     }
 
     /// <summary>
-    /// Both duration and toUp are ignored; the loop never advances its local time, so it ends only
-    /// when the coroutine is stopped and onPlayComplete is not reached from here.
+    /// toUp is ignored; the loop runs for duration seconds, then runs the callback and
+    /// onPlayComplete.
     /// </summary>
     IEnumerator ChangeMaskOffset(float duration, bool toUp = false)
     {
@@ -171,6 +171,7 @@ public class ScreenChangeByMaskAnim : MonoBehaviour, SYVORIX.UIFrame.IAY_AnimCli
 
         while (time < duration)
         {
+            time += Time.deltaTime;
             Vector3 localPos = this.transform.InverseTransformPoint(this.maskcloudGo.transform.position);
 
             // Distance of the cloud target above this rect's bottom edge, since local y is
@@ -198,6 +199,7 @@ public class ScreenChangeByMaskAnim : MonoBehaviour, SYVORIX.UIFrame.IAY_AnimCli
             yield return null;
         }
 
+        callback();
         this.onPlayComplete.Invoke();
     }
 
