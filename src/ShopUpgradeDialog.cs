@@ -72,7 +72,7 @@ public class ShopUpgradeDialog : AY_DialogView
 
     /// <summary>
     /// Pack names come from a localized list separated by '&gt;'. An unknown or first name gives
-    /// index 0, and then index -1 is read.
+    /// index 0, and then the first name in the list is returned.
     /// </summary>
     private string GetPriviousBoardName(string nowBoardName)
     {
@@ -88,7 +88,7 @@ public class ShopUpgradeDialog : AY_DialogView
             }
         }
 
-        return result[nowIndex - 1];
+        return result[Mathf.Max(nowIndex - 1, 0)];
     }
 
     void ChangeNameText(string text)
