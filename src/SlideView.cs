@@ -144,7 +144,7 @@ public class SlideView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     private void OnScrollRectValueChanged(Vector2 arg0)
     {
         if (this.pointerPressed) {
-            int idx = GetIndexInViewport();
+            int idx = Mathf.Clamp(GetIndexInViewport(), 0, Mathf.Max(itemCount - 1, 0));
             if (currIndex != idx) {
                 currIndex = idx;
             }
@@ -284,8 +284,8 @@ public class SlideView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
         moving = true;
         // Page positions are spread evenly in 0..1. With 5 items, page 3 is at 3/4 = 0.75. With
-        // one item this divides 0 by 0 and gives NaN.
-        targetNormailedPos = idx / (items.Count - 1f);
+        // one item the only page is at 0.
+        targetNormailedPos = items.Count > 1 ? idx / (items.Count - 1f) : 0f;
     }
 
     public int GetCurrIndex() { return _currIndex; }
