@@ -54,7 +54,7 @@ public class SwingEffect : MonoBehaviour {
             curPos = target;
             swingCor = StartCoroutine(PlayNextSwing(angle));            
         };
-        transform.DOLocalMove(target, time).SetEase(ownerGroup.firstCurve).SetDelay(ownerGroup.delayArr[id]).OnComplete(tb);
+        transform.DOLocalMove(target, time).SetEase(ownerGroup.firstCurve).SetDelay(ownerGroup.delayArr[id]).OnComplete(tb).SetId("swing" + id);
     }
 
     /// <summary>
