@@ -354,12 +354,12 @@ public class TaskManager : MonoBehaviour
                 else
                 {
                     reward = taskInfo.reward;
-                }
 
-                // With autoComplete false the task can stay open and pay again on later calls.
-                if (autoComplete && taskInfo.curLevel >= taskInfo.goal)
-                {
-                    taskInfo.isComplete = true;
+                    // With autoComplete false the task can stay open and pay again on later calls.
+                    if (autoComplete)
+                    {
+                        taskInfo.isComplete = true;
+                    }
                 }
             }
 
