@@ -396,13 +396,14 @@ public class WinMainLevelDialog : AY_DialogView
         }
         
         //The grade text
+        string gradeTitle = titles[UnityEngine.Random.Range(0, titles.Length)];
         if (m_GradeText)
         {
-            m_GradeText.text = titles[UnityEngine.Random.Range(0, titles.Length)];
+            m_GradeText.text = gradeTitle;
         }
         
-        if (m_GradeMeshText != null) SetTMPText(m_GradeMeshText, m_GradeText.text);
-        if (m_GradeRepeatText != null) SetTMPText(m_GradeRepeatText, m_GradeText.text);
+        if (m_GradeMeshText != null) SetTMPText(m_GradeMeshText, gradeTitle);
+        if (m_GradeRepeatText != null) SetTMPText(m_GradeRepeatText, gradeTitle);
 
         if (m_PackIconImage != null && m_LoadPackIcon)
         {
