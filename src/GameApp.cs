@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using SYVORIX.UIFrame;
 using RalbeVex.Private;
@@ -110,7 +111,7 @@ public class GameApp : AY_BaseGameApp
                 discdEndTime = int.Parse(discdSplit[1]);
                 SurplusDiscdTime = discdEndTime-curr;
                 float multiplier;
-                if (float.TryParse(discdSplit[2], out multiplier))
+                if (float.TryParse(discdSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out multiplier))
                 {
                     UseHintDiscd = multiplier;
                 }
