@@ -5,7 +5,7 @@ using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
-/// Job 10: rewarded videos paid on completion, their daily limit, and the rules that hold
+/// Rewarded videos paid on completion, their daily limit, and the rules that hold
 /// interstitials and banners back, on the configs the ad network serves. PolyADSDK's switches and
 /// configs are put back after each test.
 /// </summary>

@@ -6,7 +6,7 @@ using SimpleJSON;
 using Xunit;
 
 /// <summary>
-/// Job 23: AY_GTA builds and signs an event and hands it to the uploader, which writes it as a
+/// AY_GTA builds and signs an event and hands it to the uploader, which writes it as a
 /// line of gta_events.jsonl in the data folder.
 /// </summary>
 [Collection("Game")]

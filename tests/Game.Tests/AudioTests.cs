@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 22: AudioHelper turns the game's sound names into the variants audioConfig sets, and
+/// AudioHelper turns the game's sound names into the variants audioConfig sets, and
 /// AY_AudioMgr plays them unless the player muted the sound.
 /// </summary>
 [Collection("Game")]

@@ -2,7 +2,7 @@ using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
-/// Job 21: codes typed in the unlocked cheat dialog (GameCheat.ExecuteCheatCode), and the SDK's
+/// Codes typed in the unlocked cheat dialog (GameCheat.ExecuteCheatCode), and the SDK's
 /// back door (AY_Backdoor.DealCommand) that takes the codes the game doesn't know.
 /// </summary>
 [Collection("Game")]

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 19: a collection word swiped in a level collects its picture once, and the collection shows
+/// A collection word swiped in a level collects its picture once, and the collection shows
 /// it unlocked.
 /// </summary>
 [Collection("Game")]

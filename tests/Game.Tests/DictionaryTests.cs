@@ -3,7 +3,7 @@ using SYVORIX;
 using Xunit;
 
 /// <summary>
-/// Job 18: the words found in a level, answers and bonus words, looked up in the dictionary from
+/// The words found in a level, answers and bonus words, looked up in the dictionary from
 /// the play screen.
 /// </summary>
 [Collection("Game")]

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 6, choosing a level: packs, pack lists and levels with their thumbnails once the game is
+/// Choosing a level: packs, pack lists and levels with their thumbnails once the game is
 /// finished, master levels and the daily puzzle, each from the home screen's buttons.
 /// </summary>
 [Collection("Game")]

@@ -2,7 +2,7 @@ using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
-/// Job 24: the game's texts (AY_Localization) and the SDK's (AY_LocalizationForAY) as the views
+/// The game's texts (AY_Localization) and the SDK's (AY_LocalizationForAY) as the views
 /// show them.
 /// </summary>
 [Collection("Game")]

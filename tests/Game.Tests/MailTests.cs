@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 17: local and remote mails, reading a mail applies its actions, and the month card's daily
+/// Local and remote mails, reading a mail applies its actions, and the month card's daily
 /// reward mails. No view of the game lists mails, so they are read through AY_Mail, as the example
 /// program (examples/Mail) reads them.
 /// </summary>

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 13: the notifications scheduled when the player leaves (notify_datas and their conditions)
+/// The notifications scheduled when the player leaves (notify_datas and their conditions)
 /// and the deep links GameApp.DealWithNotificationSource handles when one is tapped.
 /// </summary>
 [Collection("Game")]

@@ -5,7 +5,7 @@ using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
-/// Job 25: the player's state kept in AY_Data's categories survives a restart of the program, and
+/// The player's state kept in AY_Data's categories survives a restart of the program, and
 /// saved records are read back.
 /// </summary>
 [Collection("Game")]

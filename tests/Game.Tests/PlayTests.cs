@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 to 5: playing a level from HomeScreen's play button, finishing it, hints, and the coin
+/// Playing a level from HomeScreen's play button, finishing it, hints, and the coin
 /// rewards of star words, the gold letter and bonus words.
 /// </summary>
 [Collection("Game")]

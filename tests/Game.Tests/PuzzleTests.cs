@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Job 20: a player's puzzle made on CreatePuzzleScreen, kept by the share server, fetched by its
+/// A player's puzzle made on CreatePuzzleScreen, kept by the share server, fetched by its
 /// code in FetchPuzzleDialog and played.
 /// </summary>
 [Collection("Game")]

@@ -2,7 +2,7 @@ using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
-/// Job 16: redeem codes typed in RedeemDialog, fetched from the share server and applied.
+/// Redeem codes typed in RedeemDialog, fetched from the share server and applied.
 /// </summary>
 [Collection("Game")]
 public class RedeemTests

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 7: the daily reward after a level's win, the come-back and new-version rewards, and the
+/// The daily reward after a level's win, the come-back and new-version rewards, and the
 /// coin formulas behind the rewards.
 /// </summary>
 [Collection("Game")]

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 12: the settings dialog from the home screen (sound, music and notification toggles,
+/// The settings dialog from the home screen (sound, music and notification toggles,
 /// how-to-play, rating, support mail, redeem, logout) and its cheat entry.
 /// </summary>
 [Collection("Game")]

@@ -4,7 +4,7 @@ using TMPro;
 using Xunit;
 
 /// <summary>
-/// Job 9: the shop. The store answers unpaid; a test's own Billing.Store.MarkPaid pays the next
+/// The shop. The store answers unpaid; a test's own Billing.Store.MarkPaid pays the next
 /// purchase that reaches it.
 /// </summary>
 [Collection("Game")]

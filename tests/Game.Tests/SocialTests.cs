@@ -6,7 +6,7 @@ using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
-/// Job 14: Facebook sign-in, cloud sync, the leaderboard and invite. Job 15: sharing, the rating
+/// Facebook sign-in, cloud sync, the leaderboard and invite. Sharing, the rating
 /// prompts and the questionnaire.
 /// </summary>
 [Collection("Game")]

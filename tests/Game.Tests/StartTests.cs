@@ -3,7 +3,7 @@ using System.IO;
 using Xunit;
 
 /// <summary>
-/// Job 1: the start.
+/// The start.
 /// </summary>
 [Collection("Game")]
 public class StartTests

@@ -3,7 +3,7 @@ using RalbeVex.Public;
 using Xunit;
 
 /// <summary>
-/// Job 8: tasks read from Data/taskInfo, their progress, rewards and date rules.
+/// Tasks read from Data/taskInfo, their progress, rewards and date rules.
 /// </summary>
 [Collection("Game")]
 public class TaskTests

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 11: which tutorial opens when (TutorialManager's conditions from Data/tutorCondInfo), and the
+/// Which tutorial opens when (TutorialManager's conditions from Data/tutorCondInfo), and the
 /// hole its mask (Poly2TriTest) cuts over what a tutorial points at.
 /// </summary>
 [Collection("Game")]
