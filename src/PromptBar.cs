@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.Events;
-using EvneRa = AY_Tween;
 
 /// <summary>
 /// Animates the bar in and out around the local position it had in Awake; m_MoveFrom is the offset
@@ -68,12 +67,12 @@ public class PromptBar : MonoBehaviour
             // Starts m_MoveFrom away, 50 units above with the default, and eases back while fading
             // in; OnOpenComplete fires from the fade.
             gameObject.transform.localPosition = new Vector2(origPos.x + m_MoveFrom.x, origPos.y + m_MoveFrom.y);
-            EvneRa.MoveTo(gameObject, EvneRa.Hash(
+            AY_Tween.MoveTo(gameObject, AY_Tween.Hash(
                 "x", origPos.x,
                 "y", origPos.y,
                 "time", m_OpenDuration,
                 "islocal", true,
-                "easetype", EvneRa.EaseType.easeOutSine
+                "easetype", AY_Tween.EaseType.easeOutSine
                 ));
             CanvasGroup canvasGroup = gameObject.GetComponent<CanvasGroup>();
             if (canvasGroup == null)
@@ -81,22 +80,22 @@ public class PromptBar : MonoBehaviour
                 canvasGroup = gameObject.AddComponent<CanvasGroup>();
             }
             canvasGroup.alpha = 0;
-            EvneRa.UGUIFadeTo(gameObject, EvneRa.Hash(
+            AY_Tween.UGUIFadeTo(gameObject, AY_Tween.Hash(
                 "alpha", 1,
                 "time", m_OpenDuration,
-                "easetype", EvneRa.EaseType.easeOutSine,
+                "easetype", AY_Tween.EaseType.easeOutSine,
                 "oncomplete", "OnOpenComplete"
                 ));
         }
         else if (m_AnimType == AnimType.Position)//位移
         {
             gameObject.transform.localPosition = new Vector2(origPos.x + m_MoveFrom.x, origPos.y + m_MoveFrom.y);
-            EvneRa.MoveTo(gameObject, EvneRa.Hash(
+            AY_Tween.MoveTo(gameObject, AY_Tween.Hash(
                 "x", origPos.x,
                 "y", origPos.y,
                 "time", m_OpenDuration,
                 "islocal", true,
-                "easetype", EvneRa.EaseType.easeOutSine,
+                "easetype", AY_Tween.EaseType.easeOutSine,
                 "oncomplete", "OnOpenComplete"
                 ));
         }else if(m_AnimType == AnimType.Encourage)//鼓励弹窗
@@ -104,14 +103,14 @@ public class PromptBar : MonoBehaviour
             gameObject.transform.localPosition = origPos;
             CanvasGroup canvasGroup = gameObject.GetAddComponent<CanvasGroup>();
             canvasGroup.alpha = 0;
-            EvneRa.UGUIFadeTo(gameObject, EvneRa.Hash(
+            AY_Tween.UGUIFadeTo(gameObject, AY_Tween.Hash(
                 "alpha", 1,
                 "time", m_OpenDuration
                 ));
 
             // Grows from zero along scaleOpenAnim, and only this tween calls OnOpenComplete.
             gameObject.transform.localScale = Vector3.zero;
-            EvneRa.ScaleTo(gameObject, EvneRa.Hash(
+            AY_Tween.ScaleTo(gameObject, AY_Tween.Hash(
                 "time", m_OpenDuration,
                 "x", 1,
                 "y", 1,
@@ -139,11 +138,11 @@ public class PromptBar : MonoBehaviour
             StopCoroutine(coroutine);
             coroutine = null;
         }
-        //还有id超界的问题，可以用异常处理。目前删除对象上的EvneRa实现方式。
-        var tweens = this.transform.GetComponents<EvneRa>();
+        //还有id超界的问题，可以用异常处理。目前删除对象上的AY_Tween实现方式。
+        var tweens = this.transform.GetComponents<AY_Tween>();
         // Copied so each tween component can be disabled and destroyed in turn. Destroy takes
         // effect at the end of the frame, so disabling is what stops them now.
-        System.Collections.Generic.List<EvneRa> listTemp = new System.Collections.Generic.List<EvneRa>(tweens);
+        System.Collections.Generic.List<AY_Tween> listTemp = new System.Collections.Generic.List<AY_Tween>(tweens);
         while (listTemp.Count > 0)
         {
             listTemp[0].enabled = false;
@@ -164,41 +163,41 @@ public class PromptBar : MonoBehaviour
         {
             if (m_AnimType == AnimType.Origin)//渐隐
             {
-                EvneRa.UGUIFadeTo(this.gameObject, EvneRa.Hash(
+                AY_Tween.UGUIFadeTo(this.gameObject, AY_Tween.Hash(
                     "alpha", 0,
                     "time", m_CloseDuration,
-                    "easetype", EvneRa.EaseType.easeInSine
+                    "easetype", AY_Tween.EaseType.easeInSine
                     ));
                 yield return new WaitForSeconds(m_CloseDuration);
             }
             else if (m_AnimType == AnimType.Position)//位移
             {
-                EvneRa.MoveTo(this.gameObject, EvneRa.Hash(
+                AY_Tween.MoveTo(this.gameObject, AY_Tween.Hash(
                     "x", origPos.x + m_MoveFrom.x,
                     "y", origPos.y + m_MoveFrom.y,
                     "time", m_CloseDuration,
                     "islocal", true,
-                    "easetype", EvneRa.EaseType.easeOutSine
+                    "easetype", AY_Tween.EaseType.easeOutSine
                     ));
                 yield return new WaitForSeconds(m_CloseDuration);
             }else if (m_AnimType == AnimType.Encourage)//鼓励弹窗
             {
-                EvneRa.ScaleTo(this.gameObject, EvneRa.Hash(
+                AY_Tween.ScaleTo(this.gameObject, AY_Tween.Hash(
                     "x", 0.9f,
                     "y", 0.9f,
                     "time", m_OpenDuration * 2
                     ));
-                EvneRa.MoveTo(this.gameObject, EvneRa.Hash(
+                AY_Tween.MoveTo(this.gameObject, AY_Tween.Hash(
                     "x", origPos.x + m_MoveFrom.x,
                     "y", origPos.y + m_MoveFrom.y,
                     "time", m_CloseDuration * 2,
                     "islocal", true,
-                    "easetype", EvneRa.EaseType.easeOutSine
+                    "easetype", AY_Tween.EaseType.easeOutSine
                     ));
-                EvneRa.UGUIFadeTo(this.gameObject, EvneRa.Hash(
+                AY_Tween.UGUIFadeTo(this.gameObject, AY_Tween.Hash(
                     "alpha", 0,
                     "time", m_CloseDuration * 2,
-                    "easetype", EvneRa.EaseType.easeOutQuint
+                    "easetype", AY_Tween.EaseType.easeOutQuint
                     ));
                 // Waits twice m_CloseDuration, 0.4 s with the default, before CloseNow removes
                 // whatever tweens remain.
