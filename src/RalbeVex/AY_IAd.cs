@@ -37,13 +37,14 @@ namespace RalbeVex
                         SimpleJSON.JSONNode node = SimpleJSON.JSONNode.Parse(attribution, true);
                         if (attribution != null)
                         {
-                            // Takes the first top-level entry that has both fields. For example,
-                            // ad group A and keyword b give sads|A|b.
+                            // Takes the first top-level entry that has both fields and reports it
+                            // as the install source. For example, ad group A and keyword b give sads|A|b.
                             foreach (var key in node.Keys)
                             {
                                 if (node[key]["iad-adgroup-name"] != null && node[key]["iad-keyword"] != null)
                                 {
                                     YAttribution = string.Format("sads|{0}|{1}",node[key]["iad-adgroup-name"].Value, node[key]["iad-keyword"].Value);
+                                    RalbeVex.Public.AY_GTA.TrackeventAdjust(YAttribution);
                                     break;
                                 }
                             }
